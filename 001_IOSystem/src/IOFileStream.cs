@@ -1,0 +1,233 @@
+using IOSystem;
+using System;
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Runtime.ExceptionServices;
+using System.Runtime.InteropServices;
+
+namespace IOSystem
+{
+	/// <summary>
+	/// Exposes a native block as a fixed-length stream. The length never grows. Memory passed in by
+	/// pointer is borrowed; memory allocated by the Length constructor is owned and freed on
+	/// Release.
+	/// </summary>
+	public class IOFileStream : Stream
+	{
+		private bool MyOwnerMemory;
+		private unsafe byte* pMemory;
+		private long MyLength;
+		private long MyPosition;
+		public unsafe IntPtr Memory
+		{
+			get
+			{
+				IntPtr t = new IntPtr((void*)this.pMemory);
+				return t;
+			}
+		}
+
+		public override bool CanRead
+		{
+			[return: MarshalAs(UnmanagedType.U1)]
+			get
+			{
+				return true;
+			}
+		}
+
+		public override bool CanSeek
+		{
+			[return: MarshalAs(UnmanagedType.U1)]
+			get
+			{
+				return true;
+			}
+		}
+
+		public override bool CanWrite
+		{
+			[return: MarshalAs(UnmanagedType.U1)]
+			get
+			{
+				return true;
+			}
+		}
+
+		public override long Length
+		{
+			get
+			{
+				return this.MyLength;
+			}
+		}
+
+		public override long Position
+		{
+			get
+			{
+				return this.MyPosition;
+			}
+			// Clamps the value into the range 0..Length. For example, -5 becomes 0, and Length +
+			// 10 becomes Length.
+			set
+			{
+                    long temp;
+                    if (value >= 0L)
+                    {
+                        temp = value;
+                    }
+                    else
+                    {
+                        temp = 0L;
+                    }
+					value = temp;
+					long length = this.MyLength;
+                     long temp1;
+                    if (value < length)
+                    {
+                        temp1 = value;
+                    }
+                    else
+                    {
+                        temp1 = length;
+                    }
+					value = temp1;
+					this.MyPosition = value;
+			}
+		}
+		/// <summary>
+		/// Borrows the caller's memory. MyOwnerMemory stays false, so Release will not free it and
+		/// the caller must keep the block alive.
+		/// </summary>
+		public unsafe IOFileStream(IntPtr Memory, long Length)
+		{
+			bool noErr = false;
+			try
+			{
+				this.pMemory = (byte*)Memory.ToPointer();
+				this.MyLength = Length;
+				noErr = true;
+			}
+			finally
+			{
+				if (!noErr)
+				{
+                    base.Dispose(true);
+				}
+			}
+		}
+		/// <summary>
+		/// Allocates Length bytes that this stream owns. The contents start uninitialised.
+		/// </summary>
+		public unsafe IOFileStream(long Length)
+		{
+			bool noErr = false;
+			try
+			{
+				this.MyOwnerMemory = true;
+				this.pMemory = (byte*)Module1.malloc((ulong)Length);
+				this.MyLength = Length;
+				noErr = true;
+			}
+			finally
+			{
+				if (!noErr)
+				{
+					base.Dispose(true);
+				}
+			}
+		}
+
+        public IOFileStream()
+        {
+
+        }
+
+		private void DisposeManaged()
+		{
+			this.DisposeUnmanaged();
+		}
+
+		private void DisposeUnmanaged()
+		{
+			this.Release();
+		}
+
+		[HandleProcessCorruptedStateExceptions]
+		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+		{
+			if (disposing)
+			{
+				try
+				{
+					this.DisposeManaged();
+				}
+				finally
+				{
+					base.Dispose(true);
+				}
+			}
+			else
+			{
+				try
+				{
+					this.DisposeUnmanaged();
+				}
+				finally
+				{
+					base.Dispose(false);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Frees the memory only when it is owned, but always clears the pointer, length and
+		/// position. Calling it twice is therefore harmless.
+		/// </summary>
+		public unsafe void Release()
+		{
+			byte* ptr = this.pMemory;
+			if (ptr != null)
+			{
+				if (this.MyOwnerMemory)
+				{
+					Module1.free((void*)ptr);
+				}
+			}
+			this.pMemory = null;
+			this.MyLength = 0L;
+			this.MyPosition = 0L;
+		}
+         /// <summary>
+         /// Unlike Position, this does not clamp: the new position is stored even when out of
+         /// range. The method then returns -1 for anything outside 0..Length-1, including exactly
+         /// Length.
+         /// </summary>
+         public override long Seek(long offset, SeekOrigin origin)
+        {
+             switch (origin)
+            {
+                case SeekOrigin.Begin:
+                    MyPosition = offset;
+                    break;
+                case SeekOrigin.Current:
+                    MyPosition += offset;
+                    break;
+                case SeekOrigin.End:
+                    MyPosition = MyLength + offset;
+                    break;
+            }
+            long num = MyPosition;
+            if (num >= 0L && num < MyLength)
+            {
+                return num;
+            }
+            return -1L;
+        }
+
+		public override void Flush()
+		{
+		}
+	}
+}

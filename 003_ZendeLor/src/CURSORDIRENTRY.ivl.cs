@@ -1,0 +1,26 @@
+namespace ZendeLor
+{
+    using System.Runtime.InteropServices;
+    using System.Runtime.CompilerServices;
+    using Microsoft.VisualC;
+    using System.CodeDom.Compiler;
+    
+    
+    /// <summary>
+    /// Opaque native cursor directory entry of 16 bytes. Keep the Size value in step with the
+    /// native definition.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, Size=16)]
+    [MiscellaneousBits(65)]
+    [NativeCppClass()]
+    [DebugInfoInPDB()]
+    [UnsafeValueType()]
+    internal struct CURSORDIRENTRY
+    {
+        
+        /// <summary>
+        /// Sets alignment only. The field carries no data.
+        /// </summary>
+        private short alignmentMember;
+    }
+}
