@@ -57,6 +57,63 @@ namespace IOSystem {
             }
 		}
 
+        /// <summary>
+        /// Opens an existing file for reading at position 0; false when it cannot be opened.
+        /// </summary>
+        public unsafe bool Open(string path) {
+            Close();
+            MyHasError = false;
+            MyPosition = 0;
+            MySize = 0;
+            // GENERIC_READ, FILE_SHARE_READ, OPEN_EXISTING, FILE_ATTRIBUTE_NORMAL.
+            void* Handle = Module1.CreateFileW(path, 0x80000000, 1, null, 3, 0x80, null);
+            if (Handle == (void*)-1) return false;
+            long Length = 0;
+            Module1.GetFileSizeEx(Handle, &Length);
+            MyHandle = Handle;
+            MySize = Length;
+            MyPath = path;
+            return true;
+        }
+
+        // Reads exactly Count bytes; a short or failed read, or an earlier error, sets MyHasError.
+        private unsafe bool ReadBytes(void* Buffer, uint Count) {
+            if (MyHasError) return false;
+            uint Done = 0;
+            if (Module1.ReadFile(MyHandle, Buffer, Count, &Done, null) == 0 || Done != Count) MyHasError = true;
+            MyPosition += Done;
+            return !MyHasError;
+        }
+
+        /// <summary>
+        /// The format IOFileWriter.WriteString writes: an Int32 count of chars, then UTF-16 chars.
+        /// </summary>
+        public unsafe string ReadString() {
+            int Length = 0;
+            if (!ReadBytes(&Length, 4)) return null;
+            if (Length < 0 || Length * 2L > MySize - MyPosition) {
+                MyHasError = true;
+                return null;
+            }
+            char[] Chars = new char[Length];
+            fixed (char* pChars = Chars) {
+                if (!ReadBytes(pChars, (uint)Length * 2)) return null;
+            }
+            return new string(Chars);
+        }
+
+        public unsafe float ReadSingle() {
+            float Value = 0;
+            ReadBytes(&Value, 4);
+            return Value;
+        }
+
+        public unsafe byte ReadUInt8() {
+            byte Value = 0;
+            ReadBytes(&Value, 1);
+            return Value;
+        }
+
         public unsafe Font ReadFont() {
             if (MyHandle == null) return null;
             if (MyHasError) return null;

@@ -226,6 +226,58 @@ namespace IOSystem
             return -1L;
         }
 
+		/// <summary>
+		/// Bytes between the position and the length; none when Seek left the position outside.
+		/// </summary>
+		private int Fit(int count)
+		{
+			if (this.MyPosition < 0L || this.MyPosition >= this.MyLength)
+			{
+				return 0;
+			}
+			return (int)Math.Min((long)count, this.MyLength - this.MyPosition);
+		}
+
+		/// <summary>
+		/// Copies from the block at the position and stops at the length.
+		/// </summary>
+		public unsafe override int Read(byte[] buffer, int offset, int count)
+		{
+			int num = this.Fit(count);
+			if (num > 0)
+			{
+				Marshal.Copy(new IntPtr((void*)(this.pMemory + this.MyPosition)), buffer, offset, num);
+				this.MyPosition += num;
+			}
+			return num;
+		}
+
+		/// <summary>
+		/// The length never grows, so a write that does not fit before it is refused whole.
+		/// </summary>
+		public unsafe override void Write(byte[] buffer, int offset, int count)
+		{
+			if (this.Fit(count) < count)
+			{
+				throw new NotSupportedException("IOFileStream cannot grow past its length.");
+			}
+			Marshal.Copy(buffer, offset, new IntPtr((void*)(this.pMemory + this.MyPosition)), count);
+			this.MyPosition += count;
+		}
+
+		/// <summary>
+		/// Only a shorter length is taken; the block keeps its memory and the position is clamped.
+		/// </summary>
+		public override void SetLength(long value)
+		{
+			if (value < 0L || value > this.MyLength)
+			{
+				throw new NotSupportedException("IOFileStream cannot grow past its length.");
+			}
+			this.MyLength = value;
+			this.Position = this.MyPosition;
+		}
+
 		public override void Flush()
 		{
 		}

@@ -61,6 +61,52 @@ namespace IOSystem {
             }
         }
 
+        /// <summary>
+        /// Creates the file, or empties one that exists, for writing at position 0; false when it
+        /// cannot be created.
+        /// </summary>
+        public unsafe bool Create(string path) {
+            Close();
+            MyHasError = false;
+            MySize = 0;
+            // GENERIC_WRITE, FILE_SHARE_READ, CREATE_ALWAYS, FILE_ATTRIBUTE_NORMAL.
+            void* Handle = Module1.CreateFileW(path, 0x40000000, 1, null, 2, 0x80, null);
+            if (Handle == (void*)-1) return false;
+            MyHandle = Handle;
+            MyPath = path;
+            return true;
+        }
+
+        // Writes Count bytes; a failed write, or an earlier error, sets MyHasError and leaves the
+        // last error for IsLastErrorDiskFull.
+        private unsafe bool WriteBytes(void* Buffer, uint Count) {
+            if (MyHasError) return false;
+            uint Done = 0;
+            if (Module1.WriteFile(MyHandle, Buffer, Count, &Done, null) == 0) MyHasError = true;
+            MySize += Done;
+            return !MyHasError;
+        }
+
+        /// <summary>
+        /// An Int32 count of chars, then the UTF-16 chars; IOFileReader.ReadString reads it back.
+        /// </summary>
+        public unsafe bool WriteString(string Value) {
+            if (Value == null) return false;
+            int Length = Value.Length;
+            if (!WriteBytes(&Length, 4)) return false;
+            fixed (char* pChars = Value) {
+                return WriteBytes(pChars, (uint)Length * 2);
+            }
+        }
+
+        public unsafe bool WriteSingle(float Value) {
+            return WriteBytes(&Value, 4);
+        }
+
+        public unsafe bool WriteUInt8(byte Value) {
+            return WriteBytes(&Value, 1);
+        }
+
         public unsafe bool FlushBuffer() {
             if (MyHandle == null) return false;
             return Module1.FlushFileBuffers(MyHandle) != 0;

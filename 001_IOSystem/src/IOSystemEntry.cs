@@ -288,6 +288,18 @@ namespace IOSystem
 		}
 
 		/// <summary>
+		/// Builds the entry from the walker's find data: attributes, the 64-bit size from its two
+		/// halves and the three file times.
+		/// </summary>
+		internal unsafe IOSystemEntry(string Name, string Directory, _WIN32_FIND_DATAW* Data)
+			: this((IOSystemAttribute)Data->dwFileAttributes, Name, ((long)Data->nFileSizeHigh << 32) | Data->nFileSizeLow, Directory,
+				IOTime.FileToDateTime(Data->ftCreationTime.dwHighDateTime, Data->ftCreationTime.dwLowDateTime),
+				IOTime.FileToDateTime(Data->ftLastAccessTime.dwHighDateTime, Data->ftLastAccessTime.dwLowDateTime),
+				IOTime.FileToDateTime(Data->ftLastWriteTime.dwHighDateTime, Data->ftLastWriteTime.dwLowDateTime))
+		{
+		}
+
+		/// <summary>
 		/// Order of the output is name, size, attributes, creation, last access, last write, each
 		/// separated by ", ".
 		/// </summary>
