@@ -127,9 +127,9 @@ namespace ZendeLor
 
         public TDAudioFormatType GetAudioFormatType()
         {
-            TDAudioFormatType af = TDAudioFormatType.TDAudioFormatTypeUnknown;
+            TDAudioFormatType af = TDAudioFormatType.Nothing;
             // A failed query always reports Unknown, even if af was written.
-            return GetAudioFormat(ref af) ? af : TDAudioFormatType.TDAudioFormatTypeUnknown;
+            return GetAudioFormat(ref af) ? af : TDAudioFormatType.Nothing;
         }
 
         private unsafe IMFPMediaPlayer* pPlayer;
