@@ -504,6 +504,7 @@ namespace ZendeLor
                 memoryGraphics.Dispose();
             }
 
+            ZendeLorGraphics.WriteBack(memoryBitmap);
             if (memoryBitmap != null)
             {
                 memoryBitmap.Dispose();
@@ -542,6 +543,7 @@ namespace ZendeLor
                 graphicsFromImage.Dispose();
             }
 
+            ZendeLorGraphics.WriteBack(thumbnail);
             if (thumbnail != null)
             {
                 thumbnail.Dispose();
@@ -577,6 +579,7 @@ namespace ZendeLor
                 graphicsFromImage.Dispose();
             }
 
+            ZendeLorGraphics.WriteBack(thumbnail);
             if (thumbnail != null)
             {
                 thumbnail.Dispose();
@@ -611,6 +614,7 @@ namespace ZendeLor
                 graphicsFromImage.Dispose();
             }
 
+            ZendeLorGraphics.WriteBack(thumbnail);
             if (thumbnail != null)
             {
                 thumbnail.Dispose();

@@ -167,6 +167,120 @@ namespace ZendeLor
             MySize = new System.Drawing.Size();
         }
 
+        //OpenSource
+        [return: MarshalAs(UnmanagedType.U1)]
+        public unsafe bool OpenSource(IntPtr Memory, Int64 MemorySize)
+        {
+            Release();
+            if (Memory.ToPointer() == null || MemorySize <= 0)
+                return false;
+            return OpenSource(new TDMemoryPointer(Memory, MemorySize));
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public unsafe bool OpenSource(string FilePath)
+        {
+            Release();
+            byte[] myFile;
+            try
+            {
+                myFile = System.IO.File.ReadAllBytes(FilePath);
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+            fixed (byte* pFile = myFile)
+            {
+                return myFile.Length > 0 && OpenSource(new TDMemoryPointer((IntPtr)pFile, myFile.Length));
+            }
+        }
+
+        /// <summary>
+        /// Fills the sequences from an .ico or .cur (one sequence a size, of one frame) or an .ani
+        /// (one sequence a size of its frames, each holding the frames in step order), takes the
+        /// frame count and rate, and selects the largest sequence. The images are decoded, so the
+        /// memory is not kept.
+        /// </summary>
+        [return: MarshalAs(UnmanagedType.U1)]
+        public unsafe bool OpenSource(TDMemoryPointer Memory)
+        {
+            Release();
+            byte* pMem = Memory.pMem;
+            if (pMem == null)
+                return false;
+            List<List<Bitmap>> myFrames = new List<List<Bitmap>>();
+            List<int> mySteps = new List<int>();
+            int myRate = 0;
+            //"RIFF" "ACON": an animated cursor
+            if (Memory.MyByteSize >= 12 && *(uint*)pMem == 0x46464952 && *(uint*)(pMem + 8) == 0x4E4F4341)
+                ReadAniChunks(pMem + 12, pMem + Memory.MyByteSize, myFrames, mySteps, ref myRate);
+            else
+                myFrames.Add(ReadIconImages(pMem, Memory.MyByteSize));
+            myFrames.RemoveAll(myImages => myImages == null || myImages.Count == 0);
+            if (myFrames.Count == 0)
+                return false;
+            if (mySteps.Count == 0)
+                for (int i = 0; i < myFrames.Count; ++i)
+                    mySteps.Add(i);
+            MySequenceArray = new List<Bitmap>[myFrames[0].Count];
+            for (int k = 0; k < MySequenceArray.Length; ++k)
+            {
+                MySequenceArray[k] = new List<Bitmap>();
+                foreach (int myStep in mySteps)
+                {
+                    List<Bitmap> myImages = myFrames[Math.Min(Math.Max(myStep, 0), myFrames.Count - 1)];
+                    MySequenceArray[k].Add(myImages[Math.Min(k, myImages.Count - 1)]);
+                }
+            }
+            MyFrameCount = mySteps.Count;
+            //Rates are in jiffies (1/60 s)
+            MyFrameRate = myRate * 1000 / 60;
+            MyHasHeader = true;
+            return SetSequenceIndex(GetSequenceIndexMaxSize());
+        }
+
+        //The images of an icon directory (ICONDIR, then 16-byte entries), or null if it is none
+        private static unsafe List<Bitmap> ReadIconImages(byte* pMem, long MemorySize)
+        {
+            if (MemorySize < 6 || *(ushort*)pMem != 0 || (pMem[2] != 1 && pMem[2] != 2))
+                return null;
+            List<Bitmap> myImages = new List<Bitmap>();
+            for (int i = 0; i < *(ushort*)(pMem + 4); ++i)
+            {
+                byte* pEntry = pMem + 6 + i * 16;
+                if (pEntry + 16 - pMem > MemorySize || (long)*(uint*)(pEntry + 12) + *(uint*)(pEntry + 8) > MemorySize)
+                    break;
+                Bitmap myImage = TDFileIcon.DecodeIconImage(pMem + *(uint*)(pEntry + 12), *(uint*)(pEntry + 8));
+                if (myImage != null)
+                    myImages.Add(myImage);
+            }
+            return myImages;
+        }
+
+        //The chunks of an .ani: "anih" (frame rate), "seq " (frame of each step), "icon" (in LIST "fram")
+        private static unsafe void ReadAniChunks(byte* pChunk, byte* pEnd, List<List<Bitmap>> Frames, List<int> Steps, ref int Rate)
+        {
+            while (pChunk + 8 <= pEnd)
+            {
+                uint myId = *(uint*)pChunk;
+                uint mySize = *(uint*)(pChunk + 4);
+                byte* p = pChunk + 8;
+                if (mySize > pEnd - p)
+                    return;
+                if (myId == 0x5453494C)
+                    ReadAniChunks(p + 4, p + mySize, Frames, Steps, ref Rate);
+                else if (myId == 0x68696E61 && mySize >= 32)
+                    Rate = *(int*)(p + 28);
+                else if (myId == 0x20716573)
+                    for (uint i = 0; i + 4 <= mySize; i += 4)
+                        Steps.Add(*(int*)(p + i));
+                else if (myId == 0x6E6F6369)
+                    Frames.Add(ReadIconImages(p, mySize));
+                pChunk = p + mySize + (mySize & 1);
+            }
+        }
+
         //GetSequenceSize
         public Size GetSequenceSize(int SequenceIndex)
         {
@@ -585,6 +699,7 @@ namespace ZendeLor
             // The Graphics is disposed before the bitmap it draws into. Disposing the wrapper does
             // not free Memory, which stays the caller's.
             myGraphics.Dispose();
+            ZendeLorGraphics.WriteBack(myBitmap1);
             myBitmap1.Dispose();
 
             return true;
@@ -638,6 +753,7 @@ namespace ZendeLor
             myGraphics.DrawImage(myMemberBitmap, 0, 0);
 
             myGraphics.Dispose();
+            ZendeLorGraphics.WriteBack(myBitmap);
             myBitmap.Dispose();
 
             return true;
@@ -691,6 +807,7 @@ namespace ZendeLor
             myGraphics.DrawImage(myBitmap2, DestRectF, SourceRectF, GraphicsUnit.Pixel);
 
             myGraphics.Dispose();
+            ZendeLorGraphics.WriteBack(myBitmap1);
             myBitmap1.Dispose();
 
             return true;
@@ -727,7 +844,8 @@ namespace ZendeLor
                 return false;
 
             //Make graphics
-            myGraphics = Graphics.FromImage(new Bitmap(MemoryWidth, MemoryHeight, MemoryWidth * 4, PixelFormat.Format32bppArgb, Memory));
+            Bitmap myTarget = new Bitmap(MemoryWidth, MemoryHeight, MemoryWidth * 4, PixelFormat.Format32bppArgb, Memory);
+            myGraphics = Graphics.FromImage(myTarget);
 
             //Clear
             myBackColor = Color.FromArgb((Int32)MyBackColor);
@@ -741,6 +859,8 @@ namespace ZendeLor
             myGraphics.DrawImage(myBitmap, DestRectF, SourceRectF, GraphicsUnit.Pixel);
 
             myGraphics.Dispose();
+            ZendeLorGraphics.WriteBack(myTarget);
+            myTarget.Dispose();
 
             return true;
         }
@@ -772,7 +892,8 @@ namespace ZendeLor
                 return false;
 
             //Make graphics
-            myGraphics = Graphics.FromImage(new Bitmap(MemoryWidth, MemoryHeight, MemoryWidth * 4, PixelFormat.Format32bppArgb, Memory));
+            Bitmap myTarget = new Bitmap(MemoryWidth, MemoryHeight, MemoryWidth * 4, PixelFormat.Format32bppArgb, Memory);
+            myGraphics = Graphics.FromImage(myTarget);
 
             //Clear
             myBackColor = Color.FromArgb((Int32)MyBackColor);
@@ -786,6 +907,8 @@ namespace ZendeLor
             myGraphics.DrawImage(myBitmap, DestRectF, SourceRectF, GraphicsUnit.Pixel);
 
             myGraphics.Dispose();
+            ZendeLorGraphics.WriteBack(myTarget);
+            myTarget.Dispose();
 
             return true;
         }

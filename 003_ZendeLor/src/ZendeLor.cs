@@ -189,6 +189,7 @@ namespace ZendeLor
                 graphics.PixelOffsetMode = PixelOffsetMode.HighQuality;
                 graphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
                 graphics.DrawImage(this.MyBitmap, imageRect);
+                ZendeLorGraphics.WriteBack(bitmap);
             }
             return true;
         }
