@@ -91,12 +91,7 @@ namespace ZendeLor
 			}
 		}
 
-		internal uint Release()
-		{
-			fixed (IMFMediaSource* p = &this)
-				Module1.free(p);
-			return 0;
-		}
+		internal uint Release() { fixed (IMFMediaSource* p = &this) Module1.free(p); return 0; }
 	}
 
 	internal unsafe struct IMFPMediaItem
@@ -109,12 +104,7 @@ namespace ZendeLor
 			return 0;
 		}
 
-		internal uint Release()
-		{
-			fixed (IMFPMediaItem* p = &this)
-				Module1.free(p);
-			return 0;
-		}
+		internal uint Release() { fixed (IMFPMediaItem* p = &this) Module1.free(p); return 0; }
 	}
 
 	internal unsafe struct IMFPMediaPlayer
@@ -158,12 +148,7 @@ namespace ZendeLor
 			return 0;
 		}
 
-		internal uint Release()
-		{
-			fixed (IMFPMediaPlayer* p = &this)
-				Module1.free(p);
-			return 0;
-		}
+		internal uint Release() { fixed (IMFPMediaPlayer* p = &this) Module1.free(p); return 0; }
 	}
 
 	internal unsafe struct IMFSourceReader
@@ -187,12 +172,7 @@ namespace ZendeLor
 			return 0;
 		}
 
-		internal uint Release()
-		{
-			fixed (IMFSourceReader* p = &this)
-				Module1.free(p);
-			return 0;
-		}
+		internal uint Release() { fixed (IMFSourceReader* p = &this) Module1.free(p); return 0; }
 	}
 
 	internal struct IMFSample
