@@ -86,10 +86,17 @@ namespace IOSystem
 	{
 		private static ulong MyUnusedPhyscialMemory;
 		private static ulong MyVariationPhyscialMemory;
-		public static long UnusedPhyscialMemory
+		public static unsafe long UnusedPhyscialMemory
 		{
 			get
 			{
+				// Asked for on each read, since free memory keeps changing.
+				_MEMORYSTATUSEX Status = default(_MEMORYSTATUSEX);
+				Status.dwLength = (uint)sizeof(_MEMORYSTATUSEX);
+				if (Module1.GlobalMemoryStatusEx(&Status) != 0)
+				{
+					IOMemory.MyUnusedPhyscialMemory = Status.ullAvailPhys;
+				}
 				return (long)IOMemory.MyUnusedPhyscialMemory;
 			}
 		}

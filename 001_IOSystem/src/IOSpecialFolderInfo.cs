@@ -1,3 +1,4 @@
+using System;
 using Microsoft.Win32;
 using System.Security.Principal;
 
@@ -28,6 +29,21 @@ namespace IOSystem
 		private static string MyProgramFilesX64;
 
 		private static string MyProgramFilesX86;
+
+		// The paths are asked for once, on first use.
+		static IOSpecialFolderInfo()
+		{
+			MyStartMenu = Environment.GetFolderPath(Environment.SpecialFolder.StartMenu);
+			MyStartMenuPrograms = Environment.GetFolderPath(Environment.SpecialFolder.Programs);
+			MyStartup = Environment.GetFolderPath(Environment.SpecialFolder.Startup);
+			MyDesktop = Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory);
+			MyCommonStartMenu = Environment.GetFolderPath(Environment.SpecialFolder.CommonStartMenu);
+			MyCommonStartMenuPrograms = Environment.GetFolderPath(Environment.SpecialFolder.CommonPrograms);
+			MyCommonStartup = Environment.GetFolderPath(Environment.SpecialFolder.CommonStartup);
+			MyCommonDesktop = Environment.GetFolderPath(Environment.SpecialFolder.CommonDesktopDirectory);
+			MyProgramFilesX64 = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles);
+			MyProgramFilesX86 = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86);
+		}
 
 		public static string ProgramFilesX86
 		{

@@ -6,9 +6,9 @@ namespace IOSystem
 {
 	public class IOTime
 	{
-		private static ulong MyFileTimeRef;
-		private static ulong MyDateTimeMax;
-		private static DateTime MyFileDateTimeMin;
+		private static ulong MyFileTimeRef = 504911232000000000ul; // ticks of 1601-01-01, the FILETIME epoch
+		private static ulong MyDateTimeMax = (ulong)DateTime.MaxValue.Ticks;
+		private static DateTime MyFileDateTimeMin = new DateTime(1601, 1, 1);
 		private static int LastRandomValue;
 
 		public static ulong FileToDateTimeReference

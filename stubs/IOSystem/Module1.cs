@@ -43,10 +43,12 @@ namespace IOSystem
 			return Value as T;
 		}
 
-		// Records the Win32 code an exception carries (0x8007xxxx), else ERROR_GEN_FAILURE.
+		// Records the Win32 code an exception carries (0x8007xxxx), else ERROR_GEN_FAILURE. Mono
+		// reports a full disk as ERROR_HANDLE_DISK_FULL (39); a write there gives ERROR_DISK_FULL.
 		private static int Fail(Exception e)
 		{
 			MyLastError = (e.HResult & 0xFFFF0000) == 0x80070000 ? (uint)(e.HResult & 0xFFFF) : 31u;
+			if (MyLastError == 39) MyLastError = 112;
 			return 0;
 		}
 
@@ -79,7 +81,9 @@ namespace IOSystem
 				if (!MyHandles.TryGetValue((long)Handle, out Value)) { MyLastError = 6; return 0; }
 				MyHandles.Remove((long)Handle);
 			}
-			(Value as IDisposable)?.Dispose();
+			// Bytes that a failed WriteFile left in the stream's buffer are dropped; the file closes.
+			try { (Value as IDisposable)?.Dispose(); }
+			catch (IOException) { }
 			return 1;
 		}
 
