@@ -156,14 +156,15 @@ namespace Tests {
 
         [Fact]
         public void RecordFieldsReadBackInOrderAndEndOfFileOnlyAtSize() {
-            Write(w => w.WriteString("Zeta \u00fc") && w.Position == 16L && w.WriteSingle(-1.25f) && w.WriteUInt8(200));
+            Write(w => w.WriteString("Zeta \u00fc") && w.Position == 16L && w.WriteSingle(-1.25f) && w.WriteUInt8(200) && w.WriteString(""));
             using (IOFileReader r = Reader()) {
-                Assert.Equal(21L, r.Size);
+                Assert.Equal(25L, r.Size);
                 Assert.Equal("Zeta \u00fc", r.ReadString());
                 Assert.Equal(16L, r.Position);
                 Assert.Equal(-1.25f, r.ReadSingle());
-                Assert.False(r.EndOfFile);
                 Assert.Equal(200, r.ReadUInt8());
+                Assert.False(r.EndOfFile);
+                Assert.Equal("", r.ReadString());
                 Assert.True(r.EndOfFile && !r.HasError);
             }
         }

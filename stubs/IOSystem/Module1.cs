@@ -119,7 +119,7 @@ namespace IOSystem
 			{
 				byte[] Bytes = new byte[NumberOfBytesToRead];
 				int Count = Stream.Read(Bytes, 0, Bytes.Length);
-				Marshal.Copy(Bytes, 0, (IntPtr)Buffer, Count);
+				if (Count > 0) Marshal.Copy(Bytes, 0, (IntPtr)Buffer, Count);
 				*NumberOfBytesRead = (uint)Count;
 				return 1;
 			}
@@ -135,7 +135,7 @@ namespace IOSystem
 			try
 			{
 				byte[] Bytes = new byte[NumberOfBytesToWrite];
-				Marshal.Copy((IntPtr)Buffer, Bytes, 0, Bytes.Length);
+				if (Bytes.Length > 0) Marshal.Copy((IntPtr)Buffer, Bytes, 0, Bytes.Length);
 				Stream.Write(Bytes, 0, Bytes.Length);
 				Stream.Flush();
 				*NumberOfBytesWritten = NumberOfBytesToWrite;
