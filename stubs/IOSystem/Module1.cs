@@ -43,10 +43,12 @@ namespace IOSystem
 			return Value as T;
 		}
 
-		// Records the Win32 code an exception carries (0x8007xxxx), else ERROR_GEN_FAILURE.
+		// Records the Win32 code an exception carries (0x8007xxxx), else ERROR_GEN_FAILURE. Mono
+		// reports a full disk as ERROR_HANDLE_DISK_FULL (39); a write there gives ERROR_DISK_FULL.
 		private static int Fail(Exception e)
 		{
 			MyLastError = (e.HResult & 0xFFFF0000) == 0x80070000 ? (uint)(e.HResult & 0xFFFF) : 31u;
+			if (MyLastError == 39) MyLastError = 112;
 			return 0;
 		}
 
@@ -79,7 +81,9 @@ namespace IOSystem
 				if (!MyHandles.TryGetValue((long)Handle, out Value)) { MyLastError = 6; return 0; }
 				MyHandles.Remove((long)Handle);
 			}
-			(Value as IDisposable)?.Dispose();
+			// Bytes that a failed WriteFile left in the stream's buffer are dropped; the file closes.
+			try { (Value as IDisposable)?.Dispose(); }
+			catch (IOException) { }
 			return 1;
 		}
 
@@ -115,7 +119,7 @@ namespace IOSystem
 			{
 				byte[] Bytes = new byte[NumberOfBytesToRead];
 				int Count = Stream.Read(Bytes, 0, Bytes.Length);
-				Marshal.Copy(Bytes, 0, (IntPtr)Buffer, Count);
+				if (Count > 0) Marshal.Copy(Bytes, 0, (IntPtr)Buffer, Count);
 				*NumberOfBytesRead = (uint)Count;
 				return 1;
 			}
@@ -131,7 +135,7 @@ namespace IOSystem
 			try
 			{
 				byte[] Bytes = new byte[NumberOfBytesToWrite];
-				Marshal.Copy((IntPtr)Buffer, Bytes, 0, Bytes.Length);
+				if (Bytes.Length > 0) Marshal.Copy((IntPtr)Buffer, Bytes, 0, Bytes.Length);
 				Stream.Write(Bytes, 0, Bytes.Length);
 				Stream.Flush();
 				*NumberOfBytesWritten = NumberOfBytesToWrite;
