@@ -3,5 +3,6 @@ static class Program
 	static void Main()
 	{
 		IOSystemExample.Run();
+		ZendeLorExample.Run();
 	}
 }
