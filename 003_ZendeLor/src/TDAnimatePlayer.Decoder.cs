@@ -67,11 +67,7 @@ namespace ZendeLor
             {
                 return OpenDecoder(new MemoryStream(File.ReadAllBytes(new string(Filename))));
             }
-            catch (IOException)
-            {
-                return false;
-            }
-            catch (UnauthorizedAccessException)
+            catch (Exception)
             {
                 return false;
             }
@@ -85,7 +81,7 @@ namespace ZendeLor
             {
                 pDecoder = IWICBitmapDecoder.Create(Image.FromStream(Stream));
             }
-            catch (ArgumentException)
+            catch (Exception)
             {
                 return false;
             }

@@ -207,6 +207,9 @@ namespace ZendeLor
             }
         }
 
+        //CompressX2 averages 2x2 samples a pixel; the direct draw and every enlargement band
+        //(StretchQuality2X-5X) interpolate one bilinear sample, which already fits each band.
+        //The tables of Position are not needed: sample points are worked out per pixel.
         //YUY2: SrcMemWidth is the row stride in bytes
         private static unsafe void DrawImageYUY2CompressX2(JalviRaPosition Position, IntPtr SrcMemory, int SrcMemWidth, int SrcWidth, int SrcHeight, RectangleF SrcRect, IntPtr DestMemory, int DestWidth, int DestHeight, RectangleF DestRect) => DrawFrame(FormatYUY2, false, 2, (byte*)SrcMemory, null, SrcMemWidth, SrcWidth, SrcHeight, SrcRect, (uint*)DestMemory, DestWidth, DestHeight, DestRect);
         private static unsafe void DrawImageYUY2(JalviRaPosition Position, IntPtr SrcMemory, int SrcMemWidth, int SrcWidth, int SrcHeight, RectangleF SrcRect, IntPtr DestMemory, int DestWidth, int DestHeight, RectangleF DestRect) => DrawFrame(FormatYUY2, false, 1, (byte*)SrcMemory, null, SrcMemWidth, SrcWidth, SrcHeight, SrcRect, (uint*)DestMemory, DestWidth, DestHeight, DestRect);

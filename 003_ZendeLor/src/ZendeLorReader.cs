@@ -134,7 +134,7 @@ namespace ZendeLor
                     return new Bitmap(image);
                 }
             }
-            catch (ArgumentException)
+            catch (Exception)
             {
                 return null;
             }
