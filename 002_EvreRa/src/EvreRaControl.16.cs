@@ -11,20 +11,6 @@ namespace EvreRa
 	/// </summary>
 	public unsafe partial class EvreRaControl : ITDMessage, IDisposable
 	{
-		private uint *pMem;
-		protected EvreRaDevice MyDevice;
-		protected Rectangle MyDisplayRect;
-		protected Point MyMouseLocation;
-		protected int MyMouseWheelXDelta;
-		protected int MyMouseWheelYDelta;
-		protected MouseEventArgs MyMouseEventArgs;
-		protected MouseButtons MyMouseButton;
-		protected List<EvreRaControl> MyChildList;
-		protected Boolean MyKeyControlDown;
-		protected Boolean MyKeyAltDown;
-		protected Boolean MyActivated;
-		protected Boolean MyEnabled;
-		protected Boolean MyUseDoubleClick;
 		/// <summary>
 		/// Messages an den Kontroll senden.
 		/// </summary>

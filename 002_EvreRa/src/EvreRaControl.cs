@@ -90,11 +90,6 @@ namespace EvreRa
             MyEnabled = true;
         }
 
-        public void Dispose()
-        {
-            Destroy();
-        }
-
         ///***********************************************
         ///* 解放時
         ///***********************************************
@@ -112,7 +107,7 @@ namespace EvreRa
             ///* ビットマップは使いまわしが効かないので毎回消す
             if (MyHBitmap != null)
             {
-                EvreRaDevice.DeleteObject((void*)MyHBitmap);
+                Module1.DeleteObject((void*)MyHBitmap);
 
                 MyHBitmap = null;
                 pBitmapMem = null;
@@ -120,7 +115,7 @@ namespace EvreRa
             if (MyHDC != null)
             {
                 ///* デバイスを消去 
-                EvreRaDevice.DeleteDC(MyHDC);
+                Module1.DeleteDC(MyHDC);
                 MyHDC = null;
             }
         }
@@ -133,7 +128,7 @@ namespace EvreRa
             ///* ビットマップは使いまわしが効かないので毎回消す
             if (MyHBitmap != null)
             {
-                EvreRaDevice.DeleteObject((void*)MyHBitmap);
+                Module1.DeleteObject((void*)MyHBitmap);
 
                 MyHBitmap = null;
                 pBitmapMem = null;
@@ -147,7 +142,7 @@ namespace EvreRa
         {
             if (MyHDC == null)
             {
-                MyHDC = EvreRaDevice.CreateCompatibleDC(null);
+                MyHDC = Module1.CreateCompatibleDC(null);
             }
         }
 
@@ -159,7 +154,7 @@ namespace EvreRa
             if (MyHDC != null)
             {
                 ///* デバイスを消去
-                EvreRaDevice.DeleteDC(MyHDC);
+                Module1.DeleteDC(MyHDC);
                 MyHDC = null;
             }
         }

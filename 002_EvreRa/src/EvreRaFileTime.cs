@@ -17,7 +17,7 @@ namespace EvreRa
 		public static UInt64 FileToDateTimeReference { get { return MyFileTimeRef; } }
 		public static UInt64 DateTimeMax { get { return MyDateTimeMax; } }
 		public static DateTime FileDateTimeMin { get { return MyFileDateTimeMin; } }
-		public static Int64 MilliTicks { get { return (Int64)NativeMethods.GetTickCount64(); } }
+		public static Int64 MilliTicks { get { return (Int64)Module1.GetTickCount64(); } }
 
 		public static DateTime FileToDateTime(UInt64 HighDateTime, UInt32 LowDateTime)
 		{

@@ -135,6 +135,31 @@ namespace EvreRa
         }
         
         
+        // ByteSize Size of the new block, Clear sets its bytes to 0
+        /// <summary>
+        /// Creates a memory block of ByteSize bytes; a size of 0 or less, or a failed allocation,
+        /// leaves the object without memory and with size 0.
+        /// </summary>
+        public unsafe EvreRaMemory(long ByteSize, [MarshalAs(UnmanagedType.U1)] bool Clear)
+        {
+            if (ByteSize > 0)
+            {
+                pMem = (uint*)Module1.malloc((uint)ByteSize);
+                if (pMem != null)
+                {
+                    MyByteSize = ByteSize;
+                    if (Clear)
+                    {
+                        byte* p = (byte*)pMem;
+                        byte* end = p + ByteSize;
+                        while (p < end)
+                            *p++ = 0;
+                    }
+                }
+            }
+        }
+        
+        
         ~EvreRaMemory()
         {
             Dispose(false);

@@ -8,5 +8,8 @@ namespace EvreRa
 		Normal = 0,
 		Transparent = 1,
 		Alpha = 2,
+		// Names the drawing code uses: RGB copies colour only, Other keeps the alpha channel.
+		RGB = Normal,
+		Other = Alpha,
 	}
 }

@@ -11,5 +11,7 @@ namespace EvreRa
 		XOR = 3,
 		DIFF = 4,
 		COPY = 5,
+		// Name EvreRaRegion uses.
+		Normal = Nothing,
 	}
 }

@@ -8,5 +8,8 @@ namespace EvreRa
 		Rect = 0,
 		RectRound = 1,
 		Elliptic = 2,
+		// Names EvreRaRegion uses.
+		Rectangle = Rect,
+		RectangleRound = RectRound,
 	}
 }

@@ -81,12 +81,12 @@ namespace EvreRa
                     MyEndY = (MyEndY + MyEndX) << 1;
                     // Each entry is a pointer and is reserved as 8 bytes, so 300 entries take 2400
                     // bytes per pointer queue.
-                    At = (uint**)malloc((uint)(MyEndY << 3));
-                    Dt = (uint**)malloc((uint)(MyEndY << 3));
-                    Mt = (uint**)malloc((uint)(MyEndY << 3));
+                    At = (uint**)Module1.malloc((uint)(MyEndY << 3));
+                    Dt = (uint**)Module1.malloc((uint)(MyEndY << 3));
+                    Mt = (uint**)Module1.malloc((uint)(MyEndY << 3));
                     // The state queue holds one byte per entry, yet it is sized at 2 bytes per
                     // entry, which leaves spare room.
-                    st = (byte*)malloc((uint)(MyEndY << 1));
+                    st = (byte*)Module1.malloc((uint)(MyEndY << 1));
 
                     // lft is the read index, c the write index and rgt the wrap point of a
                     // circular queue of spans. The seed span occupies slot 0, so c starts at 1.
@@ -120,10 +120,10 @@ namespace EvreRa
                     if (Color == accolor)
                     {
                         //already colorized
-                        free(At);
-                        free(Dt);
-                        free(Mt);
-                        free(st);
+                        Module1.free(At);
+                        Module1.free(Dt);
+                        Module1.free(Mt);
+                        Module1.free(st);
                         return (false);
                     }
 
@@ -534,10 +534,10 @@ namespace EvreRa
                     }
                     while (lft != c);
 
-                    free(At);
-                    free(Dt);
-                    free(Mt);
-                    free(st);
+                    Module1.free(At);
+                    Module1.free(Dt);
+                    Module1.free(Mt);
+                    Module1.free(st);
                     return true;
                 }
             }
@@ -597,10 +597,10 @@ namespace EvreRa
                     // Queue capacity follows the same rule as FillColor, twice the sum of width
                     // and height in entries.
                     MyEndY = (MyEndY + MyEndX) << 1;
-                    At = (byte**)malloc((uint)(MyEndY << 3));
-                    Dt = (byte**)malloc((uint)(MyEndY << 3));
-                    Mt = (byte**)malloc((uint)(MyEndY << 3));
-                    st = (byte*)malloc((uint)(MyEndY << 1));
+                    At = (byte**)Module1.malloc((uint)(MyEndY << 3));
+                    Dt = (byte**)Module1.malloc((uint)(MyEndY << 3));
+                    Mt = (byte**)Module1.malloc((uint)(MyEndY << 3));
+                    st = (byte*)Module1.malloc((uint)(MyEndY << 1));
 
                     lft = 0;
                     c = 1;
@@ -622,10 +622,10 @@ namespace EvreRa
                     if (Alpha == accolor)
                     {
                         //already colorized
-                        free(At);
-                        free(Dt);
-                        free(Mt);
-                        free(st);
+                        Module1.free(At);
+                        Module1.free(Dt);
+                        Module1.free(Mt);
+                        Module1.free(st);
                         return (false);
                     }
                     /* Newcol*/
@@ -1018,10 +1018,10 @@ namespace EvreRa
                     while (lft != c);
 
 
-                    free(At);
-                    free(Dt);
-                    free(Mt);
-                    free(st);
+                    Module1.free(At);
+                    Module1.free(Dt);
+                    Module1.free(Mt);
+                    Module1.free(st);
 
                     return true;
                 }

@@ -113,7 +113,7 @@ namespace EvreRa
       ReleaseBitmap();
       if (MyHDC != null)
       {
-        EvreRaSurface.DeleteDC(MyHDC);
+        Module1.DeleteDC(MyHDC);
         MyHDC = null;
       }
     }
@@ -123,7 +123,7 @@ namespace EvreRa
       ReleaseBitmap();
       if (MyHDC != null)
       {
-        EvreRaSurface.DeleteDC(MyHDC);
+        Module1.DeleteDC(MyHDC);
         MyHDC = null;
       }
     }
@@ -132,7 +132,7 @@ namespace EvreRa
     {
       if (MyHBitmap != null)
       {
-        EvreRaSurface.DeleteObject(MyHBitmap);
+        Module1.DeleteObject(MyHBitmap);
         pBitmapMem = null;
         MyHBitmap = null;
         MyBitmapWidth = 0;
@@ -147,7 +147,7 @@ namespace EvreRa
     {
       if (MyHDC == null)
       {
-        MyHDC = EvreRaSurface.CreateCompatibleDC(null);
+        MyHDC = Module1.CreateCompatibleDC(null);
       }
     }
 
@@ -155,7 +155,7 @@ namespace EvreRa
     {
       if (MyHDC != null)
       {
-        EvreRaSurface.DeleteDC(MyHDC);
+        Module1.DeleteDC(MyHDC);
         MyHDC = null;
       }
     }
