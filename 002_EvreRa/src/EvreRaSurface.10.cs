@@ -39,9 +39,9 @@ namespace EvreRa
                     // tHeight is reused from here on as the capacity of the circular span queue, 2
                     // * (width + height); for 10 x 5 that is 30 entries.
                     tHeight = (tHeight + tWidth) << 1;
-                    // Each queue slot is one pointer, taken as 4 bytes, with room for twice the
-                    // capacity; for 10 x 5 that is 30 * 2 * 4 = 240 bytes per array.
-                    UInt32 pMaxCount = (UInt32)(tHeight * 2 * 4);
+                    // Each queue slot is one pointer (sizeof(void*) bytes), with room for twice the
+                    // capacity; for 10 x 5 on 64-bit that is 30 * 2 * 8 = 480 bytes per array.
+                    UInt32 pMaxCount = (UInt32)(tHeight * 2 * sizeof(void*));
                     Byte** tEndPositions = (Byte**)Marshal.AllocHGlobal((int)pMaxCount).ToPointer();
                     Byte** tStartPositions = (Byte**)Marshal.AllocHGlobal((int)pMaxCount).ToPointer();
                     Byte** tLayerPositions = (Byte**)Marshal.AllocHGlobal((int)pMaxCount).ToPointer();
@@ -558,12 +558,12 @@ namespace EvreRa
                                     // The start and the row limit are computed as byte addresses
                                     // from a 32-bit pointer value. tEndY is the same column one
                                     // past the last row.
-                                    UInt32* tEndX = (UInt32*)((tOffsetY * tMyMemWidth * 4) + tOffsetX*4 + (int)pImage);
-                                    UInt32* tEndY = (UInt32*)((tOffsetH * tMyMemWidth * 4) + tOffsetX*4 + (int)pImage);
+                                    UInt32* tEndX = (UInt32*)((tOffsetY * tMyMemWidth * 4) + tOffsetX*4 + (long)pImage);
+                                    UInt32* tEndY = (UInt32*)((tOffsetH * tMyMemWidth * 4) + tOffsetX*4 + (long)pImage);
                                     // The mask start moves by the clipping already applied:
                                     // (tOffsetY - Y) rows and (tOffsetX - X) columns into the mask
                                     // window at (MaskX, MaskY).
-                                    Byte* tEntryMask = (Byte*)(((tOffsetY - Y + MaskY) *MaskWidth) -X + (int)pMask + tOffsetX + MaskX);
+                                    Byte* tEntryMask = (Byte*)(((tOffsetY - Y + MaskY) *MaskWidth) -X + (long)pMask + tOffsetX + MaskX);
 
                                     // The strides past the end of each row: the surface in pixels
                                     // and the mask in bytes.
@@ -581,7 +581,7 @@ namespace EvreRa
                                         Int32 tMaskDiff = (Int32)MaskDiff;
                                         do
                                         {
-                                            pImageX = (UInt32*)((Int32)tEndX + ie);
+                                            pImageX = (UInt32*)((long)tEndX + ie);
                                             if (tEndX < pImageX)
                                             {
                                                 do
@@ -595,8 +595,8 @@ namespace EvreRa
 
                                                 } while (tEndX < pImageX);
                                             }
-                                            tEntryMask = (Byte*)(tMaskDiff + (int)tEntryMask);
-                                            tEndX = (UInt32*)((Int32)tEndX + i);
+                                            tEntryMask = (Byte*)(tMaskDiff + (long)tEntryMask);
+                                            tEndX = (UInt32*)((long)tEndX + i);
 
                                         } while (tEndX < tEndY);
                                     }
@@ -647,12 +647,12 @@ namespace EvreRa
                             Width = (int)(tOffsetW - tOffsetX);
                             long tMyMemWidth = this.MyMemWidth;
                             UInt32* tImageX = pMem;
-                            UInt32* tImageY = (UInt32*)((tOffsetY * tMyMemWidth + tOffsetX)*4 + (int)tImageX);
-                            UInt32* tImageH = (UInt32*)((tOffsetH * tMyMemWidth + tOffsetX)*4 + (int)tImageX);
+                            UInt32* tImageY = (UInt32*)((tOffsetY * tMyMemWidth + tOffsetX)*4 + (long)tImageX);
+                            UInt32* tImageH = (UInt32*)((tOffsetH * tMyMemWidth + tOffsetX)*4 + (long)tImageX);
                             // Mask address of surface pixel (tOffsetX, tOffsetY): skip the top
                             // border row plus tOffsetY rows of stride tMaxX + 2, then tOffsetX + 1
                             // bytes for the left border. This treats tBeginX and tBeginY as 0.
-                            Byte* tEntryMask = (Byte*)((tOffsetX + ((int)Memory.pMem + (int)((tOffsetY + 1) * (tMaxX + 2)))) +1);
+                            Byte* tEntryMask = (Byte*)((tOffsetX + ((long)Memory.pMem + (int)((tOffsetY + 1) * (tMaxX + 2)))) +1);
 
                             Int64 tLength = Width;
                             Int64 Diff = tMyMemWidth - tLength;
@@ -667,20 +667,20 @@ namespace EvreRa
                                 Int32 tDiff = (Int32)Diff << 2;
                                 do
                                 {
-                                    UInt32* pImage = (UInt32*)((Int32)tImageY + tViewport);
+                                    UInt32* pImage = (UInt32*)((long)tImageY + tViewport);
                                     if (tImageY < pImage)
                                     {
                                         do
                                         {
                                             if (*tEntryMask == (Byte)HitState.IsItemHitEnd) *tImageY = Color;
 
-                                            tImageY = (UInt32*) ((Int32)tImageY + 4);
+                                            tImageY = (UInt32*) ((long)tImageY + 4);
                                             ++tEntryMask;
 
                                         } while (tImageY < pImage);
                                     }
-                                    tEntryMask = (Byte*) ((Int32)tMaskDiff + (int)tEntryMask);
-                                    tImageY = (UInt32*) ((Int32)tDiff + (int)tImageY);
+                                    tEntryMask = (Byte*) ((Int32)tMaskDiff + (long)tEntryMask);
+                                    tImageY = (UInt32*) ((Int32)tDiff + (long)tImageY);
 
                                 } while (tImageY < tImageH);
                             }
@@ -707,32 +707,32 @@ namespace EvreRa
             UInt32* tImage = pMem;
             // tImageY serves as the loop limit: the address just past the last pixel of the last
             // row.
-            UInt32* tImageY = (UInt32*)((int)((pHeight - 1) * tMyMemWidth * 4) + pWidth * 4 + (int)tImage);
+            UInt32* tImageY = (UInt32*)((int)((pHeight - 1) * tMyMemWidth * 4) + pWidth * 4 + (long)tImage);
             UInt32* tImageX = tImage;
             // The first interior mask byte: a full bordered row of width + 2 bytes, then one left
             // border byte.
-            Byte* tMask = (Byte*)(pWidth + (int)Memory.pMem + 3);
+            Byte* tMask = (Byte*)(pWidth + (long)Memory.pMem + 3);
             
             if (tImage < tImageY)
             {
                 Int32 tDiff = (int)(tMyMemWidth - pWidth) * 4;
                 do
                 {
-                    UInt32* pImage = (UInt32*)((Int32)tImageX + (pWidth << 2));
+                    UInt32* pImage = (UInt32*)((long)tImageX + (pWidth << 2));
                     if (tImageX < pImage)
                     {
                         do
                         {
                             if (*tMask == (Byte)HitState.IsItemHitEnd) *tImageX = Color;
-                            tImageX = (UInt32*)((Int32)tImageX + 4);
+                            tImageX = (UInt32*)((long)tImageX + 4);
                             ++tMask;
 
                         } while (tImageX < pImage);
                     }
                     // Skips the right border byte of this row and the left border byte of the
                     // next.
-                    tMask = (Byte*)((int)tMask + 2);
-                    tImageX = (UInt32*)((Int32)tDiff + (int)tImageX);
+                    tMask = (Byte*)((long)tMask + 2);
+                    tImageX = (UInt32*)((Int32)tDiff + (long)tImageX);
 
                 } while (tImageX < tImageY);
             }
@@ -805,8 +805,8 @@ namespace EvreRa
                                     Width = tOffsetW - tOffsetX;
                                     long tMyMemWidth = this.MyMemWidth;
                                     UInt32* pImage = pMem;
-                                    Byte* tEndY = (Byte*)((tOffsetH * tMyMemWidth * 4) + tOffsetX * 4 + (int)pImage);
-                                    Byte* tEntryMask = (Byte*)(((tOffsetY - Y + MaskY) * MaskWidth) - X + (int)pMask + tOffsetX + MaskX);
+                                    Byte* tEndY = (Byte*)((tOffsetH * tMyMemWidth * 4) + tOffsetX * 4 + (long)pImage);
+                                    Byte* tEntryMask = (Byte*)(((tOffsetY - Y + MaskY) * MaskWidth) - X + (long)pMask + tOffsetX + MaskX);
 
                                     // Diff is already in bytes here, unlike in the color variant,
                                     // because the pointer moves in bytes.
@@ -814,7 +814,7 @@ namespace EvreRa
                                     Int64 MaskDiff = MaskWidth - Width;
                                     // Offset 3 addresses the alpha byte of a little-endian ARGB
                                     // pixel, and the pointer then moves 4 bytes per pixel.
-                                    Byte* tEndX = (Byte*)((tOffsetY * tMyMemWidth * 4) + tOffsetX * 4 + (int)pImage) + 3;
+                                    Byte* tEndX = (Byte*)((tOffsetY * tMyMemWidth * 4) + tOffsetX * 4 + (long)pImage) + 3;
 
                                     if (tEndX < tEndY) // break condition invers
                                     {
@@ -825,7 +825,7 @@ namespace EvreRa
                                         Byte* pImageX;
                                         do
                                         {
-                                            pImageX = (Byte*)((Int32)tEndX + ie);
+                                            pImageX = (Byte*)((long)tEndX + ie);
                                             if (tEndX < pImageX)
                                             {
                                                 do
@@ -833,12 +833,12 @@ namespace EvreRa
                                                     if (*tEntryMask == (Byte)HitState.IsItemHitEnd) *tEndX = Alpha;
 
                                                     ++tEntryMask;
-                                                    tEndX = (Byte*)((Int32)tEndX + 4);
+                                                    tEndX = (Byte*)((long)tEndX + 4);
 
                                                 } while (tEndX < pImageX);
                                             }
-                                            tEntryMask = (Byte*)(i + (int)tEntryMask);
-                                            tEndX = (Byte*)((Int32)elg + (int)tEndX);
+                                            tEntryMask = (Byte*)(i + (long)tEntryMask);
+                                            tEndX = (Byte*)((Int32)elg + (long)tEndX);
 
                                         } while (tEndX < tEndY);
                                     }
@@ -885,13 +885,13 @@ namespace EvreRa
                             if (tOffsetH > tMaxY) tOffsetH = tMaxY;
                             Width = (int)(tOffsetW - tOffsetX);
                             long tMyMemWidth = this.MyMemWidth;
-                            Byte* tImageH = (Byte*)((tOffsetH * tMyMemWidth + tOffsetX) * 4 + (int)pMem);
-                            Byte* tEntryMask = (Byte*)((tOffsetX + ((int)Memory.pMem + (int)((tOffsetY + 1) * (tMaxX + 2)))) + 1);
+                            Byte* tImageH = (Byte*)((tOffsetH * tMyMemWidth + tOffsetX) * 4 + (long)pMem);
+                            Byte* tEntryMask = (Byte*)((tOffsetX + ((long)Memory.pMem + (int)((tOffsetY + 1) * (tMaxX + 2)))) + 1);
 
                             Int64 tLength = Width;
                             Int64 Diff = (tMyMemWidth - tLength) * 4;
                             Int64 MaskDiff = tMaxX + 2 - tLength;
-                            Byte* tImageY = (byte*) ((tOffsetY * tMyMemWidth + tOffsetX) * 4 + (int) pMem) + 3;
+                            Byte* tImageY = (byte*) ((tOffsetY * tMyMemWidth + tOffsetX) * 4 + (long)pMem) + 3;
                             // The strides are carried as pointer values only so they can be added
                             // as 32-bit integers below; they are not addresses.
                             Byte* pImage, pMaskDiff = (Byte*)MaskDiff, iDiff = (Byte*)Diff;
@@ -901,20 +901,20 @@ namespace EvreRa
                                 Int32 tViewport = Width << 2;
                                 do
                                 {
-                                    pImage = (Byte*) ((Int32)tImageY + tViewport);
+                                    pImage = (Byte*) ((long)tImageY + tViewport);
                                     if (tImageY < pImage)
                                     {
                                         do
                                         {
                                             if (*tEntryMask == (Byte)HitState.IsItemHitEnd) *tImageY = Alpha;
 
-                                            tImageY = (Byte*)((Int32)tImageY + 4);
+                                            tImageY = (Byte*)((long)tImageY + 4);
                                             ++tEntryMask;
 
                                         } while (tImageY < pImage);
                                     }
-                                    tEntryMask = (Byte*) ((Int32)pMaskDiff + (int)tEntryMask);
-                                    tImageY = (Byte*)((Int32)iDiff + (int)tImageY);
+                                    tEntryMask = (Byte*) ((Int32)pMaskDiff + (long)tEntryMask);
+                                    tImageY = (Byte*)((Int32)iDiff + (long)tImageY);
 
                                 } while (tImageY < tImageH);
                             }
@@ -951,7 +951,7 @@ namespace EvreRa
 
             for (Int32 j = 0; j < tHeight; ++j)
             {
-                Int32* tEnd = (Int32*)((int)pImage + (int)(tLength << 2));
+                Int32* tEnd = (Int32*)((long)pImage + (int)(tLength << 2));
                 if (pImage < tEnd)
                 {
                     do
@@ -959,12 +959,12 @@ namespace EvreRa
                         // Only matching pixels write Value. Other mask bytes keep what they held,
                         // so callers must clear the mask first to get a pure result.
                         if (*(Int32*)pImage == (Int32)Color) *tMask = Value;
-                        pImage = (UInt32*)((int)pImage + 4);
-                        tMask = (Byte*)((int)tMask + 1);
+                        pImage = (UInt32*)((long)pImage + 4);
+                        tMask = (Byte*)((long)tMask + 1);
 
                     } while (pImage < tEnd);
                 }
-                pImage = (UInt32*)((int)(tDiff * 4) + (int)pImage);
+                pImage = (UInt32*)((int)(tDiff * 4) + (long)pImage);
             }
         }
 
@@ -998,20 +998,20 @@ namespace EvreRa
 
             for (Int32 j = 0; j < tHeight; ++j)
             {
-                Int32* tEnd = (Int32*)((int)pImage + (int)(tLength << 2));
+                Int32* tEnd = (Int32*)((long)pImage + (int)(tLength << 2));
                 if (pImage < tEnd)
                 {
                     do
                     {
                         // The whole 32-bit pixel is copied, alpha included.
                         if (*tMask == Value) *(Int32*)pImage = *(Int32*)pOutput;
-                        pImage = (UInt32*)((int)pImage + 4);
-                        pOutput = (UInt32*)((int)pOutput + 4);
-                        tMask = (Byte*)((int)tMask + 1);
+                        pImage = (UInt32*)((long)pImage + 4);
+                        pOutput = (UInt32*)((long)pOutput + 4);
+                        tMask = (Byte*)((long)tMask + 1);
 
                     } while (pImage < tEnd);
                 }
-                pImage = (UInt32*)((int)(tDiff * 4) + (int)pImage);
+                pImage = (UInt32*)((int)(tDiff * 4) + (long)pImage);
             }
         }
 
@@ -1049,9 +1049,9 @@ namespace EvreRa
                     do
                     {
                         if (*tMask == Value) *pImage = *pOutput;
-                        pImage = (Byte*)((int)pImage + 4);
-                        pOutput = (Byte*)((int)pOutput + 4);
-                        tMask = (Byte*)((int)tMask + 1);
+                        pImage = (Byte*)((long)pImage + 4);
+                        pOutput = (Byte*)((long)pOutput + 4);
+                        tMask = (Byte*)((long)tMask + 1);
 
                     } while (pImage < (Byte*)tEndX);
                 }

@@ -61,8 +61,8 @@ namespace EvreRa
                             pL = pLeft + j;
                             // l is the byte distance from the left array to the right array.
                             // Adding it to a left pointer reads the matching right entry.
-                            l = (Int32)pRight - (Int32)pLeft;
-                            k = (Int32)pRightEllipse - (Int32)pLeftEllipse;
+                            l = (Int32)((Byte*)pRight - (Byte*)pLeft);
+                            k = (Int32)((Byte*)pRightEllipse - (Byte*)pLeftEllipse);
                             for (j = 0; j <= Size; j++)
                             {
                                 // The ellipse row limits are shifted right by the current centre
@@ -97,8 +97,8 @@ namespace EvreRa
                         {
                             pR = pLeftEllipse;
                             pI = pL;
-                            l = (Int32)pRight - (Int32)pLeft;
-                            k = (Int32)pRightEllipse - (Int32)pLeftEllipse;
+                            l = (Int32)((Byte*)pRight - (Byte*)pLeft);
+                            k = (Int32)((Byte*)pRightEllipse - (Byte*)pLeftEllipse);
                             for (n = 0; n <= Size; n++)
                             {
                                 RightValue = *(Int32*)((Byte*)pR + k) + j;
