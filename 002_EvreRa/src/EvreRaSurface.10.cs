@@ -913,8 +913,8 @@ namespace EvreRa
 
                                         } while (tImageY < pImage);
                                     }
-                                    tEntryMask = (Byte*) ((Int32)pMaskDiff + (long)tEntryMask);
-                                    tImageY = (Byte*)((Int32)iDiff + (long)tImageY);
+                                    tEntryMask = (Byte*) ((long)pMaskDiff + (long)tEntryMask);
+                                    tImageY = (Byte*)((long)iDiff + (long)tImageY);
 
                                 } while (tImageY < tImageH);
                             }
