@@ -67,7 +67,7 @@ namespace EvreRa {
     public unsafe void DrawXorMask(EvreRaImage Image) {
       if (pMem != null && Image != null && Image.pMem != null && !object.ReferenceEquals(Image, this) && Image.MyWidth == MyWidth && Image.MyHeight == MyHeight) {
         int Y;
-        uint* PS = (uint*)Image.Memory.ToPointer();
+        uint* PS = (uint*)Image.Memory;
         int SL = Image.MyMemWidth;
         for (Y = 0; Y < MyHeight; Y++) {
           int MyW = MyWidth;

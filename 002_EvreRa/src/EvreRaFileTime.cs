@@ -14,6 +14,14 @@ namespace EvreRa
 		static UInt64 MyDateTimeMax;
 		static DateTime MyFileDateTimeMin;
 
+		static EvreRaFileTime()
+		{
+			// DateTime ticks of the FILETIME epoch, 1601-01-01.
+			MyFileTimeRef = 504911232000000000;
+			MyDateTimeMax = (UInt64)DateTime.MaxValue.Ticks;
+			MyFileDateTimeMin = new DateTime(1601, 1, 1);
+		}
+
 		public static UInt64 FileToDateTimeReference { get { return MyFileTimeRef; } }
 		public static UInt64 DateTimeMax { get { return MyDateTimeMax; } }
 		public static DateTime FileDateTimeMin { get { return MyFileDateTimeMin; } }
