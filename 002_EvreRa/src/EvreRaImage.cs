@@ -76,7 +76,7 @@ namespace EvreRa
                 return null;
             try
             {
-                using (var Bitmap = new Bitmap(Stream))
+                using (var Bitmap = new Bitmap(EvreRaStreamReader.ToLocalStream(Stream)))
                     return new EvreRaImage(Bitmap);
             }
             catch (ArgumentException)

@@ -23,6 +23,7 @@ namespace EvreRa
         {
             if (Stream == null || !Stream.CanRead || !Stream.CanSeek)
                 return false;
+            Stream = ToLocalStream(Stream);
             MyStream = Stream;
             MyBuffer = new byte[BufferSize < 1 ? 1 : BufferSize];
             MySize = Stream.Length;
@@ -30,6 +31,22 @@ namespace EvreRa
             MyReadSize = 0;
             MyDescription = Description;
             return true;
+        }
+
+        /// <summary>
+        /// A stream from another AppDomain is a proxy whose Read under Mono fills only a copy of
+        /// the buffer: its bytes are copied once into a local stream at the same position.
+        /// </summary>
+        internal static Stream ToLocalStream(Stream Stream)
+        {
+            if (!System.Runtime.Remoting.RemotingServices.IsTransparentProxy(Stream))
+                return Stream;
+            var Copy = new MemoryStream();
+            long Position = Stream.Position;
+            Stream.Position = 0;
+            Stream.CopyTo(Copy);
+            Copy.Position = Position;
+            return Copy;
         }
 
         public override bool SetPosition(long Offset)
