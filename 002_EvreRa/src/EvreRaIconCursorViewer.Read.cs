@@ -40,7 +40,8 @@ namespace EvreRa
 		private Boolean ReadIconCursorMemory(Int64 Offset, Int32 ResourceSize, Int32 HotspotX, Int32 HotspotY)
 		{
 			byte[] Header = this.MyReader.ToByteArray(false, Offset, 40);
-			if(Header == null || BitConverter.ToUInt32(Header, 0) < 40 || BitConverter.ToUInt32(Header, 16) != 0)
+			// a PNG entry starts with 0x89 "PNG", read here as a header size far above 124
+			if(Header == null || BitConverter.ToUInt32(Header, 0) < 40 || BitConverter.ToUInt32(Header, 0) > 124 || BitConverter.ToUInt32(Header, 16) != 0)
 				return false;
 
 			var Item = new EvreRaIconCursorItem();
