@@ -146,8 +146,8 @@ namespace EvreRa
                                                             // that matches the destination pixel. It is
                                                             // recomputed on each row because the two strides can
                                                             // differ.
-                                                            int MaskDiff = (int)(pSourLine - pMaskLine);
-                                                            int DUD = (int)(pSourLine - pDestMem);
+                                                            long MaskDiff = pSourLine - pMaskLine;
+                                                            long DUD = pSourLine - pDestMem;
                                                             do
                                                             {
                                                                 uint cSour = *(uint*)(pMask - 3);
@@ -359,8 +359,8 @@ namespace EvreRa
                                                         if (pDestMem < pLineEnd)
                                                         {
                                                             byte* pMask = (byte*)(pMaskLine + 3);
-                                                            int MaskDiff = (int)(pSourLine - pMaskLine);
-                                                            int DUD = (int)(pSourLine - pDestMem);
+                                                            long MaskDiff = pSourLine - pMaskLine;
+                                                            long DUD = pSourLine - pDestMem;
                                                             do
                                                             {
                                                                 uint cSour = *(uint*)(pMask - 3);
