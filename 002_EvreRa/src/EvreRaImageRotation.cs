@@ -225,5 +225,106 @@ namespace EvreRa {
         }
       }
     }
+    public static unsafe void DrawImageOver(EvreRaClip Clip, float RotX, float RotY, int PosX, int PosY, int Width, int Height, EvreRaImage Image, float ImageRotX, float ImageRotY, int ImageWidth, int ImageHeight, float Angle) {
+      if (Image != null && Image.pMem != null && Clip.pMem != null)
+        DrawRotation(Clip, RotX, RotY, PosX, PosY, Width, Height, Image.pMem, Image.MyMemWidth, Image.MyWidth, Image.MyHeight, ImageRotX, ImageRotY, ImageWidth, ImageHeight, Angle, true, 0, 0);
+    }
+    public static unsafe void DrawImageInside(EvreRaClip Clip, float RotX, float RotY, int PosX, int PosY, int Width, int Height, EvreRaImage Image, float ImageRotX, float ImageRotY, int ImageWidth, int ImageHeight, float Angle) {
+      if (Image != null && Image.pMem != null && Clip.pMem != null)
+        DrawRotation(Clip, RotX, RotY, PosX, PosY, Width, Height, Image.pMem, Image.MyMemWidth, Image.MyWidth, Image.MyHeight, ImageRotX, ImageRotY, ImageWidth, ImageHeight, Angle, true, 1, 0);
+    }
+    public static unsafe void DrawImageFastOver(EvreRaClip Clip, float RotX, float RotY, int PosX, int PosY, int Width, int Height, EvreRaImage Image, float ImageRotX, float ImageRotY, int ImageWidth, int ImageHeight, float Angle) {
+      if (Image != null && Image.pMem != null && Clip.pMem != null)
+        DrawRotation(Clip, RotX, RotY, PosX, PosY, Width, Height, Image.pMem, Image.MyMemWidth, Image.MyWidth, Image.MyHeight, ImageRotX, ImageRotY, ImageWidth, ImageHeight, Angle, false, 0, 0);
+    }
+    public static unsafe void DrawImageTransparent(EvreRaClip Clip, float RotX, float RotY, int PosX, int PosY, int Width, int Height, EvreRaImage Image, float ImageRotX, float ImageRotY, int ImageWidth, int ImageHeight, float Angle, uint TransparentColor) {
+      if (Image != null && Image.pMem != null && Clip.pMem != null)
+        DrawRotation(Clip, RotX, RotY, PosX, PosY, Width, Height, Image.pMem, Image.MyMemWidth, Image.MyWidth, Image.MyHeight, ImageRotX, ImageRotY, ImageWidth, ImageHeight, Angle, true, 1, TransparentColor);
+    }
+    /// <summary>
+    /// The one rotation worker behind the Over, Inside and Transparent draws and EvreRaMemoryRotation:
+    /// each clip pixel is mapped back into the source as DrawImageFastInside does, then sampled by
+    /// the nearest pixel or, with Quality, bilinear between the four around it. Mode 0 (Over) writes
+    /// every sample that lands on the source, edge pixels repeated. Mode 1 leaves out source pixels
+    /// equal to Color (Inside: 0) and, with Quality, blends the covered share over the destination
+    /// so edges are smooth. Modes 2-4 take an 8-bit source as the alpha of Color (scaled by Color's
+    /// alpha): 2 blends it over bytes 0-2, 3 composes it over the destination alpha too, 4 weights
+    /// it by the destination alpha (draws only inside what is there).
+    /// </summary>
+    internal static unsafe void DrawRotation(EvreRaClip Clip, float RotX, float RotY, int PosX, int PosY, int Width, int Height, void* pSource, long SourceMemWidth, int SW, int SH, float ImageRotX, float ImageRotY, int ImageWidth, int ImageHeight, float Angle, bool Quality, int Mode, uint Color) {
+      Matrix TransV = new Matrix();
+      TransV.Rotate(Angle);
+      float[] El = TransV.Elements;
+      double HRX = (double)PosX + RotX;
+      double HRY = (double)PosY + RotY;
+      double ScaleX = (double)ImageWidth / Width;
+      double ScaleY = (double)ImageHeight / Height;
+      long DSL = Clip.MyMemWidth;
+      uint* PS = (uint*)pSource;
+      byte* PB = (byte*)pSource;
+      double[] Sum = new double[4];
+      for (int Y = Clip.MyYb; Y < Clip.MyYe; Y++) {
+        byte* PDY = (byte*)(Clip.pMem + Y * DSL);
+        double YI = (Y - HRY) * ScaleY;
+        for (int X = Clip.MyXb; X < Clip.MyXe; X++) {
+          double XI = (X - HRX) * ScaleX;
+          double SX = ImageRotX + El[0] * XI + El[1] * YI;
+          double SY = ImageRotY + El[2] * XI + El[3] * YI;
+          // Nearest: the pixel whose centre is closest; Quality: the four around the point.
+          long NX = (long)Math.Floor(SX + 0.5), NY = (long)Math.Floor(SY + 0.5);
+          long X0 = Quality ? (long)Math.Floor(SX) : NX, Y0 = Quality ? (long)Math.Floor(SY) : NY;
+          double AX = Quality ? SX - X0 : 0, AY = Quality ? SY - Y0 : 0;
+          bool OnSource = NX >= 0 && NY >= 0 && NX < SW && NY < SH;
+          if (Mode == 0 && !OnSource)
+            continue;
+          double Cover = 0;
+          Sum[0] = Sum[1] = Sum[2] = Sum[3] = 0;
+          for (int N = 0; N < 4; N++) {
+            double W = ((N & 1) != 0 ? AX : 1 - AX) * ((N & 2) != 0 ? AY : 1 - AY);
+            if (W <= 0)
+              continue;
+            long IX = X0 + (N & 1), IY = Y0 + (N >> 1);
+            if (Mode == 0) {
+              IX = IX < 0 ? 0 : (IX >= SW ? SW - 1 : IX);
+              IY = IY < 0 ? 0 : (IY >= SH ? SH - 1 : IY);
+            } else if (IX < 0 || IY < 0 || IX >= SW || IY >= SH)
+              continue;
+            if (Mode >= 2) {
+              Sum[3] += W * PB[IY * SourceMemWidth + IX];
+              continue;
+            }
+            uint C = PS[IY * SourceMemWidth + IX];
+            if (Mode == 1 && C == Color)
+              continue;
+            Cover += W;
+            for (int B = 0; B < 4; B++)
+              Sum[B] += W * ((C >> (B * 8)) & 0xff);
+          }
+          byte* PD = PDY + X * 4;
+          if (Mode < 2) {
+            if (Cover <= 0)
+              continue;
+            // The covered share is laid over the destination; a full cover replaces it.
+            double K = Cover >= 1 ? 1 : Cover;
+            for (int B = 0; B < 4; B++)
+              PD[B] = (byte)(Sum[B] / Cover * K + PD[B] * (1 - K) + 0.5);
+            continue;
+          }
+          double A = Sum[3] * (Color >> 24) / 255.0;
+          double DA = PD[3];
+          if (Mode == 4)
+            A = A * DA / 255.0;
+          if (A <= 0)
+            continue;
+          // Mode 3 weights as DrawImageAlpha: Color by A*255, the destination by DA*(255-A).
+          double WD = Mode == 3 ? DA * (255 - A) : 255 * (255 - A);
+          double WC = Mode == 3 ? A * 255 : 255 * A;
+          for (int B = 0; B < 3; B++)
+            PD[B] = (byte)((((Color >> (B * 8)) & 0xff) * WC + PD[B] * WD) / (WC + WD) + 0.5);
+          if (Mode == 3)
+            PD[3] = (byte)(A + DA - A * DA / 255 + 0.5);
+        }
+      }
+    }
   }
 }

@@ -55,5 +55,32 @@ namespace EvreRa {
       ImPosX = Width * 0.5f;
       return GetRotationRect(ImPosX, ImPosY, 0, 0, Width, Height, ImPosX, ImPosY, Width, Height, Angle);
     }
+    // Memory holds one byte a pixel, the alpha with which Color is drawn; all six share
+    // EvreRaImageRotation.DrawRotation (plain blend, Over composes the destination alpha, Inside
+    // weights by it), quality bilinear or Fast nearest.
+    public static unsafe void DrawMemory(EvreRaClip Clip, float RotX, float RotY, int PosX, int PosY, int Width, int Height, EvreRaMemory Memory, int MemoryWidth, int MemoryHeight, float MemoryRotX, float MemoryRotY, int ImageWidth, int ImageHeight, float Angle, uint Color) {
+      if (Memory != null && Memory.pMem != null && Clip.pMem != null)
+        EvreRaImageRotation.DrawRotation(Clip, RotX, RotY, PosX, PosY, Width, Height, Memory.pMem, MemoryWidth, MemoryWidth, MemoryHeight, MemoryRotX, MemoryRotY, ImageWidth, ImageHeight, Angle, true, 2, Color);
+    }
+    public static unsafe void DrawMemoryOver(EvreRaClip Clip, float RotX, float RotY, int PosX, int PosY, int Width, int Height, EvreRaMemory Memory, int MemoryWidth, int MemoryHeight, float MemoryRotX, float MemoryRotY, int ImageWidth, int ImageHeight, float Angle, uint Color) {
+      if (Memory != null && Memory.pMem != null && Clip.pMem != null)
+        EvreRaImageRotation.DrawRotation(Clip, RotX, RotY, PosX, PosY, Width, Height, Memory.pMem, MemoryWidth, MemoryWidth, MemoryHeight, MemoryRotX, MemoryRotY, ImageWidth, ImageHeight, Angle, true, 3, Color);
+    }
+    public static unsafe void DrawMemoryInside(EvreRaClip Clip, float RotX, float RotY, int PosX, int PosY, int Width, int Height, EvreRaMemory Memory, int MemoryWidth, int MemoryHeight, float MemoryRotX, float MemoryRotY, int ImageWidth, int ImageHeight, float Angle, uint Color) {
+      if (Memory != null && Memory.pMem != null && Clip.pMem != null)
+        EvreRaImageRotation.DrawRotation(Clip, RotX, RotY, PosX, PosY, Width, Height, Memory.pMem, MemoryWidth, MemoryWidth, MemoryHeight, MemoryRotX, MemoryRotY, ImageWidth, ImageHeight, Angle, true, 4, Color);
+    }
+    public static unsafe void DrawMemoryFast(EvreRaClip Clip, float RotX, float RotY, int PosX, int PosY, int Width, int Height, EvreRaMemory Memory, int MemoryWidth, int MemoryHeight, float MemoryRotX, float MemoryRotY, int ImageWidth, int ImageHeight, float Angle, uint Color) {
+      if (Memory != null && Memory.pMem != null && Clip.pMem != null)
+        EvreRaImageRotation.DrawRotation(Clip, RotX, RotY, PosX, PosY, Width, Height, Memory.pMem, MemoryWidth, MemoryWidth, MemoryHeight, MemoryRotX, MemoryRotY, ImageWidth, ImageHeight, Angle, false, 2, Color);
+    }
+    public static unsafe void DrawMemoryFastOver(EvreRaClip Clip, float RotX, float RotY, int PosX, int PosY, int Width, int Height, EvreRaMemory Memory, int MemoryWidth, int MemoryHeight, float MemoryRotX, float MemoryRotY, int ImageWidth, int ImageHeight, float Angle, uint Color) {
+      if (Memory != null && Memory.pMem != null && Clip.pMem != null)
+        EvreRaImageRotation.DrawRotation(Clip, RotX, RotY, PosX, PosY, Width, Height, Memory.pMem, MemoryWidth, MemoryWidth, MemoryHeight, MemoryRotX, MemoryRotY, ImageWidth, ImageHeight, Angle, false, 3, Color);
+    }
+    public static unsafe void DrawMemoryFastInside(EvreRaClip Clip, float RotX, float RotY, int PosX, int PosY, int Width, int Height, EvreRaMemory Memory, int MemoryWidth, int MemoryHeight, float MemoryRotX, float MemoryRotY, int ImageWidth, int ImageHeight, float Angle, uint Color) {
+      if (Memory != null && Memory.pMem != null && Clip.pMem != null)
+        EvreRaImageRotation.DrawRotation(Clip, RotX, RotY, PosX, PosY, Width, Height, Memory.pMem, MemoryWidth, MemoryWidth, MemoryHeight, MemoryRotX, MemoryRotY, ImageWidth, ImageHeight, Angle, false, 4, Color);
+    }
   }
 }
