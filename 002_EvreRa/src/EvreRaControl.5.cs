@@ -652,7 +652,7 @@ namespace EvreRa
 
             for (Y = MyBeginY; Y < MyMaxY; Y++)
             {
-                pM = (uint*)((MyMemWidth * Y) * 4 + (int)pMem);
+                pM = (uint*)((MyMemWidth * Y) * 4 + (long)pMem);
 
                 for (X = MyBeginX; X < MyMaxX; X++)
                 {
@@ -727,11 +727,9 @@ namespace EvreRa
 
             for (f = Yb, Ff = Ye; f < Ff; f++)
             {
-                // Byte address of pixel (Xb, f): the row start is f * width * 4, plus Xb * 4. The
-                // pointer is cast through int, so the buffer is assumed to lie in 32-bit address
-                // space.
-                pM = (uint*)((f * MWidth) * 4 + b + (int)hMem);
-                pF = (uint*)(tWidth + (int)pM);
+                // Byte address of pixel (Xb, f): the row start is f * width * 4, plus Xb * 4.
+                pM = (uint*)((f * MWidth) * 4 + b + (long)hMem);
+                pF = (uint*)(tWidth + (long)pM);
 
                 while (pM < pF)
                 {
@@ -804,8 +802,8 @@ namespace EvreRa
 
             for (f = Yb, Ff = Ye; f < Ff; f++)
             {
-                pM = (uint*)((f * MWidth) * 4 + b + (int)hMem);
-                pF = (uint*)(tWidth + (int)pM);
+                pM = (uint*)((f * MWidth) * 4 + b + (long)hMem);
+                pF = (uint*)(tWidth + (long)pM);
 
                 while (pM < pF)
                 {
@@ -836,7 +834,7 @@ namespace EvreRa
         {
             // Each info record is 5 bytes wide, so the first record to draw is found at Ib * 5
             // from pInfo. The step at the end of the loop must stay at 5 to match this.
-            _TDINFOHEADER* pI = (_TDINFOHEADER*)(Ib * 5 + (int)Letter.pInfo);
+            _TDINFOHEADER* pI = (_TDINFOHEADER*)(Ib * sizeof(_TDINFOHEADER) + (long)Letter.pInfo);
             _TDLETTERHEADER* pL;
             _TDFONTHEADER* pFl;
             _TDFONTHEADER* pF = Letter.pFont;
@@ -891,7 +889,7 @@ namespace EvreRa
                 if (Ib == 0 && CaretIndex == -1)
                 {
                     DrawTextLetterRectangle(CaretX, CaretY, Letter.MyCaretWidth, Letter.MyCaretHeight,
-                        Xb, Xe, Yb, Ye, *(uint*)((int)pC + Letter.MyCaretColorID * 9 + 1));
+                        Xb, Xe, Yb, Ye, (pC + Letter.MyCaretColorID)->Color);
                 }
             }
 
@@ -906,7 +904,7 @@ namespace EvreRa
                             pFl = pF + pI->Code;
                             // Colour records are 9 bytes each, and the 32-bit ARGB value starts 1
                             // byte into the record.
-                            TextColor = *(uint*)((int)pC + pI->ColorID * 9 + 1);
+                            TextColor = (pC + pI->ColorID)->Color;
 
                             Width = (int)pFl->DescentWidth;
                             Height = (int)(dLineAscent - pFl->AscentHeight) + TextY;
@@ -965,7 +963,7 @@ namespace EvreRa
                     default:
                         pFl = pF + pI->Code;
                         pL = pFl->pLetter + pI->LetterID;
-                        TextColor = *(uint*)((int)pC + pI->ColorID * 9 + 1);
+                        TextColor = (pC + pI->ColorID)->Color;
 
                         dOffset = dFactor * dLeft;
                         // The pen position dLeft is kept unscaled in font units and is scaled by
@@ -979,7 +977,7 @@ namespace EvreRa
                         // glyphs keep their positions.
                         if (Left + Width > Xb && Left < Xe)
                         {
-                            DrawTextLetterImage(pL->ID, Left,
+                            DrawTextLetterImage(pL, Left,
                                 (int)(pL->TopY + dLineAscent) + TextY,
                                 Width,
                                 pL->Height,
@@ -995,7 +993,7 @@ namespace EvreRa
                         // placed just after its own advance.
                         if (pI->Type == 1 && Ib == Index_B)
                         {
-                            DrawTextLetterImage(pFl->BreakLetter.ID,
+                            DrawTextLetterImage(&pFl->BreakLetter,
                                 (int)(dFactor * dLeft + pFl->BreakLetter.LeftX) + TextX,
                                 (int)(pFl->BreakLetter.TopY + dLineAscent) + TextY,
                                 pFl->BreakLetter.Width,
@@ -1056,12 +1054,12 @@ namespace EvreRa
                 if (ShowCaret && CaretIndex == Ib)
                 {
                     DrawTextLetterRectangle(CaretX, CaretY, Letter.MyCaretWidth, Letter.MyCaretHeight,
-                        Xb, Xe, Yb, Ye, *(uint*)((int)pC + Letter.MyCaretColorID * 9 + 1));
+                        Xb, Xe, Yb, Ye, (pC + Letter.MyCaretColorID)->Color);
                 }
 
                 Ib++;
                 // Step to the next 5-byte info record, in step with Ib.
-                pI = (_TDINFOHEADER*)((int)pI + 5);
+                pI = (_TDINFOHEADER*)((long)pI + sizeof(_TDINFOHEADER));
 
             }
 
@@ -1076,7 +1074,7 @@ namespace EvreRa
         unsafe void DrawTextLetterCenterLine(EvreRaTextLetter Letter, int CaretX, int CaretY, int TextX, int TextY, int Ib, int Ie,
             double dLineAscent, int LineWidth, int LineHeight, int Xb, int Xe, int Yb, int Ye)
         {
-            _TDINFOHEADER* pI = (_TDINFOHEADER*)(Ib * 5 + (int)Letter.pInfo);
+            _TDINFOHEADER* pI = (_TDINFOHEADER*)(Ib * sizeof(_TDINFOHEADER) + (long)Letter.pInfo);
             _TDLETTERHEADER* pL;
             _TDFONTHEADER* pFl;
             _TDFONTHEADER* pF = Letter.pFont;
@@ -1132,7 +1130,7 @@ namespace EvreRa
                 if (Ib == 0 && CaretIndex == -1)
                 {
                     DrawTextLetterRectangle(CaretX, CaretY, Letter.MyCaretWidth, Letter.MyCaretHeight,
-                        Xb, Xe, Yb, Ye, *(uint*)((int)pC + Letter.MyCaretColorID * 9 + 1));
+                        Xb, Xe, Yb, Ye, (pC + Letter.MyCaretColorID)->Color);
                 }
             }
 
@@ -1146,7 +1144,7 @@ namespace EvreRa
                         if (ShowNewLine)
                         {
                             pFl = pF + pI->Code;
-                            TextColor = *(uint*)((int)pC + pI->ColorID * 9 + 1);
+                            TextColor = (pC + pI->ColorID)->Color;
 
                             Width = (int)pFl->DescentWidth;
                             Height = (int)(dLineAscent - pFl->AscentHeight) + TextY;
@@ -1194,7 +1192,7 @@ namespace EvreRa
                     default:
                         pFl = pF + pI->Code;
                         pL = pFl->pLetter + pI->LetterID;
-                        TextColor = *(uint*)((int)pC + pI->ColorID * 9 + 1);
+                        TextColor = (pC + pI->ColorID)->Color;
 
                         dOffset = dFactor * dLeft;
                         Left = (int)(pL->LeftX + dOffset) + TextX;
@@ -1202,7 +1200,7 @@ namespace EvreRa
 
                         if (Left + Width > Xb && Left < Xe)
                         {
-                            DrawTextLetterImage(pL->ID, Left,
+                            DrawTextLetterImage(pL, Left,
                                 (int)(pL->TopY + dLineAscent) + TextY,
                                 Width,
                                 pL->Height,
@@ -1214,7 +1212,7 @@ namespace EvreRa
 
                         if (pI->Type == 1 && Ib == Index_B)
                         {
-                            DrawTextLetterImage(pFl->BreakLetter.ID,
+                            DrawTextLetterImage(&pFl->BreakLetter,
                                 (int)(dFactor * dLeft + pFl->BreakLetter.LeftX) + TextX,
                                 (int)(pFl->BreakLetter.TopY + dLineAscent) + TextY,
                                 pFl->BreakLetter.Width,
@@ -1273,11 +1271,11 @@ namespace EvreRa
                 if (ShowCaret && CaretIndex == Ib)
                 {
                     DrawTextLetterRectangle(CaretX, CaretY, Letter.MyCaretWidth, Letter.MyCaretHeight,
-                        Xb, Xe, Yb, Ye, *(uint*)((int)pC + Letter.MyCaretColorID * 9 + 1));
+                        Xb, Xe, Yb, Ye, (pC + Letter.MyCaretColorID)->Color);
                 }
 
                 Ib++;
-                pI = (_TDINFOHEADER*)((int)pI + 5);
+                pI = (_TDINFOHEADER*)((long)pI + sizeof(_TDINFOHEADER));
             }
 
         }

@@ -23,7 +23,7 @@ namespace EvreRa
             // Info records are packed 5 bytes apart: a type byte, then the font byte, the color
             // byte and a 16-bit glyph index. Record Ib starts at Ib * 5 past the start of the info
             // block.
-            _TDINFOHEADER* pInfo = (_TDINFOHEADER*)(Ib * 5 + (int)Letter.pInfo);
+            _TDINFOHEADER* pInfo = (_TDINFOHEADER*)(Ib * sizeof(_TDINFOHEADER) + (long)Letter.pInfo);
             int W;
             uint Color;
             double d;
@@ -76,7 +76,7 @@ namespace EvreRa
             // only once, by the row that starts at index 0.
             if (ShowCaret && Ib == 0 && CaretIndex == -1)
             {
-                DrawTextLetterRectangle(CaretX, CaretY, Letter.MyCaretWidth, Letter.MyCaretHeight, Xb, Xe, Yb, Ye, (uint)(*(int*)((int)pColorArray + Letter.MyCaretColorID * 9 + 1)));
+                DrawTextLetterRectangle(CaretX, CaretY, Letter.MyCaretWidth, Letter.MyCaretHeight, Xb, Xe, Yb, Ye, (pColorArray + Letter.MyCaretColorID)->Color);
             }
             // d accumulates unzoomed advances. The zoom is applied to the running sum for each
             // glyph rather than adding zoomed, truncated widths, so rounding errors do not build
@@ -85,41 +85,38 @@ namespace EvreRa
             ZoomFactor = Letter.MyZoomFactor;
             if (Ib < Ie)
             {
-                // pInfo is moved to the font byte, so the type byte is read at -1 and the color
-                // and glyph fields at +1 and +2 from here.
-                pInfo = (_TDINFOHEADER*)((int)pInfo + 1);
                 do
                 {
-                    Type = *(byte*)((int)pInfo - 1);
+                    Type = pInfo->Type;
                     // Type 3 is a line-end record: it has no glyph image, and only the
                     // pilcrow-like mark is drawn, and only when ShowNewLine is set. Type 1 gets a
                     // separator mark and type 2 a space mark.
                     if (Type != 3)
                     {
-                        // Fonts are 119-byte records indexed by the info font byte. Each font
-                        // holds a pointer, at +109, to its own table of 48-byte glyph records.
-                        pFont = (_TDFONTHEADER*)(*(byte*)pInfo * 119 + (int)pFontBase);
-                        pLetter = (_TDLETTERHEADER*)(*(ushort*)((int)pInfo + 2) * 48 + *(int*)((int)pFont + 109));
+                        // Fonts are records indexed by the info font byte. Each font holds a
+                        // pointer to its own table of glyph records.
+                        pFont = (_TDFONTHEADER*)(pInfo->Font * sizeof(_TDFONTHEADER) + (long)pFontBase);
+                        pLetter = (_TDLETTERHEADER*)(pInfo->Letter * sizeof(_TDLETTERHEADER) + (long)pFont->pLetter);
                         // Colors are 9-byte records with the 32-bit color value at offset 1. The
                         // same lookup is used for the caret color.
-                        Color = (uint)(*(int*)((int)pColorArray + *(byte*)((int)pInfo + 1) * 9 + 1));
+                        Color = (pColorArray + pInfo->Color)->Color;
                         OffsetX = ZoomFactor * d;
-                        X = (int)(*(double*)((int)pLetter + 22) + OffsetX) + TextX;
-                        CodeMetricsWidth = *(int*)((int)pLetter + 6);
+                        X = (int)(pLetter->LeftX + OffsetX) + TextX;
+                        CodeMetricsWidth = pLetter->Width;
                         // The glyph image is blitted only if its horizontal span overlaps the clip
                         // range [Xb, Xe). The vertical clip is left to the callee.
                         if (CodeMetricsWidth + X > Xb && X < Xe)
                         {
-                            DrawTextLetterImage(*(int*)((int)pLetter + 2), X, (int)(*(int*)((int)pLetter + 18) + dLineAscent) + TextY, CodeMetricsWidth, *(int*)((int)pLetter + 10), Xb, Xe, Yb, Ye, Color);
+                            DrawTextLetterImage(pLetter, X, (int)(pLetter->TopY + dLineAscent) + TextY, CodeMetricsWidth, pLetter->Height, Xb, Xe, Yb, Ye, Color);
                         }
                         LetterX = (int)OffsetX + TextX;
-                        d = *(double*)((int)pLetter + 38) + d;
+                        d = pLetter->BodyWidth + d;
                         // On the row's last record, a type-1 character also draws the font's own
                         // extra image after the advance. This shows the break at a wrapped
                         // separator.
                         if (Type == 1 && Ib == LastIndex)
                         {
-                            DrawTextLetterImage(*(int*)((int)pFont + 63), (int)(ZoomFactor * d + *(double*)((int)pFont + 83)) + TextX, (int)(*(int*)((int)pFont + 79) + dLineAscent) + TextY, *(int*)((int)pFont + 67), *(int*)((int)pFont + 71), Xb, Xe, Yb, Ye, Color);
+                            DrawTextLetterImage(&pFont->BreakLetter, (int)(ZoomFactor * d + pFont->BreakLetter.LeftX) + TextX, (int)(pFont->BreakLetter.TopY + dLineAscent) + TextY, pFont->BreakLetter.Width, pFont->BreakLetter.Height, Xb, Xe, Yb, Ye, Color);
                         }
                         // The cell width is the difference of two truncated zoomed positions, so
                         // adjacent cells tile without gaps or overlap; e.g. positions 12.7 and
@@ -127,18 +124,18 @@ namespace EvreRa
                         AdvanceWidth = (int)(ZoomFactor * d) - LetterX + TextX;
                         if (LetterX + AdvanceWidth > Xb && LetterX < Xe)
                         {
-                            BaseY = (int)(dLineAscent - *(double*)((int)pFont + 1)) + TextY;
+                            BaseY = (int)(dLineAscent - pFont->AscentHeight) + TextY;
                             if (LetterX + AdvanceWidth <= RightEdge)
                             {
-                                W = *(int*)((int)pFont + 49);
+                                W = pFont->UpperLineTop;
                                 if (W > 0)
                                 {
-                                    DrawTextLetterRectangle(LetterX, (int)(dLineAscent - *(double*)((int)pFont + 17)) + TextY, AdvanceWidth, W, Xb, Xe, Yb, Ye, Color);
+                                    DrawTextLetterRectangle(LetterX, (int)(dLineAscent - pFont->UpperLineBottom) + TextY, AdvanceWidth, W, Xb, Xe, Yb, Ye, Color);
                                 }
-                                StrikeoutSize = *(int*)((int)pFont + 53);
+                                StrikeoutSize = pFont->MiddleLineTop;
                                 if (StrikeoutSize > 0)
                                 {
-                                    DrawTextLetterRectangle(LetterX, (int)(dLineAscent - *(double*)((int)pFont + 25)) + TextY, AdvanceWidth, StrikeoutSize, Xb, Xe, Yb, Ye, Color);
+                                    DrawTextLetterRectangle(LetterX, (int)(dLineAscent - pFont->MiddleLineBottom) + TextY, AdvanceWidth, StrikeoutSize, Xb, Xe, Yb, Ye, Color);
                                 }
                                 if (ShowSeparator && Type == 1)
                                 {
@@ -148,7 +145,7 @@ namespace EvreRa
                                     // cell, plus a vertical stroke of font height at the cell's
                                     // right end, pulled in by LineSize so it stays inside the
                                     // cell.
-                                    DrawTextLetterRectangle(LetterX + AdvanceWidth - LineSize, BaseY, LineSize, (int)(*(double*)((int)pFont + 9)), Xb, Xe, Yb, Ye, Color);
+                                    DrawTextLetterRectangle(LetterX + AdvanceWidth - LineSize, BaseY, LineSize, (int)(pFont->DescentWidth), Xb, Xe, Yb, Ye, Color);
                                 }
                             }
                             if (ShowSpace && Type == 2)
@@ -159,15 +156,15 @@ namespace EvreRa
                     }
                     else if (ShowNewLine)
                     {
-                        pFontArray = (_TDFONTHEADER*)(*(byte*)pInfo * 119 + (int)pFontBase);
-                        Color = (uint)(*(int*)((int)pColorArray + *(byte*)((int)pInfo + 1) * 9 + 1));
-                        W = (int)*(double*)((int)pFontArray + 9);
-                        MarkTop = (int)(dLineAscent - *(double*)((int)pFontArray + 1)) + TextY;
+                        pFontArray = (_TDFONTHEADER*)(pInfo->Font * sizeof(_TDFONTHEADER) + (long)pFontBase);
+                        Color = (pColorArray + pInfo->Color)->Color;
+                        W = (int)pFontArray->DescentWidth;
+                        MarkTop = (int)(dLineAscent - pFontArray->AscentHeight) + TextY;
                         MarkLineSize = Letter.MyLineSize;
                         // The value here is the mark's lower Y, not a width: the font height plus
                         // the ascent, rounded, less one line thickness, measured from MarkTop. The
                         // four rectangles form a bracket between MarkTop and this bottom.
-                        CodeMetricsWidth = (int)(*(double*)((int)pFontArray + 9) + *(double*)((int)pFontArray + 1) + 0.5) - MarkLineSize + MarkTop;
+                        CodeMetricsWidth = (int)(pFontArray->DescentWidth + pFontArray->AscentHeight + 0.5) - MarkLineSize + MarkTop;
                         // On the last record the line-end mark is drawn rightward from the pen
                         // position. On other records it is drawn leftward, ending at the pen, so
                         // it does not cross into following glyphs.
@@ -197,10 +194,10 @@ namespace EvreRa
                     // glyph and its decorations.
                     if (ShowCaret && CaretIndex == Ib)
                     {
-                        DrawTextLetterRectangle(CaretX, CaretY, Letter.MyCaretWidth, Letter.MyCaretHeight, Xb, Xe, Yb, Ye, (uint)(*(int*)((int)pColorArray + Letter.MyCaretColorID * 9 + 1)));
+                        DrawTextLetterRectangle(CaretX, CaretY, Letter.MyCaretWidth, Letter.MyCaretHeight, Xb, Xe, Yb, Ye, (pColorArray + Letter.MyCaretColorID)->Color);
                     }
                     Ib = Ib + 1;
-                    pInfo = (_TDINFOHEADER*)((int)pInfo + 5);
+                    pInfo = (_TDINFOHEADER*)((long)pInfo + sizeof(_TDINFOHEADER));
                 } while (Ib < Ie);
             }
         }
@@ -217,7 +214,7 @@ namespace EvreRa
             int OffsetWidth;
             double OffsetY;
             int ZoomSpaceWidth;
-            _TDINFOHEADER* pInfo = (_TDINFOHEADER*)(Ib * 5 + (int)Letter.pInfo);
+            _TDINFOHEADER* pInfo = (_TDINFOHEADER*)(Ib * sizeof(_TDINFOHEADER) + (long)Letter.pInfo);
             uint Color;
             _TDLETTERHEADER* pLetter;
             int DisplayWidth, DecorationSize, MarkTop;
@@ -261,26 +258,25 @@ namespace EvreRa
             }
             if (ShowCaret && Ib == 0 && CaretIndex == -1)
             {
-                DrawTextLetterRectangle(CaretX, CaretY, Letter.MyCaretWidth, Letter.MyCaretHeight, Xb, Xe, Yb, Ye, (uint)(*(int*)((int)pColorArray + Letter.MyCaretColorID * 9 + 1)));
+                DrawTextLetterRectangle(CaretX, CaretY, Letter.MyCaretWidth, Letter.MyCaretHeight, Xb, Xe, Yb, Ye, (pColorArray + Letter.MyCaretColorID)->Color);
             }
             x = 0;
             if (Ib < Ie)
             {
-                pInfo = (_TDINFOHEADER*)((int)pInfo + 1);
                 do
                 {
-                    Type = *(byte*)((int)pInfo - 1);
+                    Type = pInfo->Type;
                     if (Type != 3)
                     {
-                        pFont = (_TDFONTHEADER*)(*(byte*)pInfo * 119 + (int)pFontBase);
-                        pLetter = (_TDLETTERHEADER*)(*(ushort*)((int)pInfo + 2) * 48 + *(int*)((int)pFont + 109));
-                        Color = (uint)(*(int*)((int)pColorArray + *(byte*)((int)pInfo + 1) * 9 + 1));
+                        pFont = (_TDFONTHEADER*)(pInfo->Font * sizeof(_TDFONTHEADER) + (long)pFontBase);
+                        pLetter = (_TDLETTERHEADER*)(pInfo->Letter * sizeof(_TDLETTERHEADER) + (long)pFont->pLetter);
+                        Color = (pColorArray + pInfo->Color)->Color;
                         OffsetY = x * ZoomFactor;
-                        Width = (int)(*(double*)((int)pLetter + 22) + OffsetY) + TextX;
-                        Height = *(int*)((int)pLetter + 6);
+                        Width = (int)(pLetter->LeftX + OffsetY) + TextX;
+                        Height = pLetter->Width;
                         if (Height + Width > Xb && Width < Xe)
                         {
-                            DrawTextLetterImage(*(int*)((int)pLetter + 2), Width, (int)(*(int*)((int)pLetter + 18) + dLineAscent) + TextY, Height, *(int*)((int)pLetter + 10), Xb, Xe, Yb, Ye, Color);
+                            DrawTextLetterImage(pLetter, Width, (int)(pLetter->TopY + dLineAscent) + TextY, Height, pLetter->Height, Xb, Xe, Yb, Ye, Color);
                         }
                         OffsetX = (int)OffsetY + TextX;
                         // Only inner spaces are stretched. A space that ends the row keeps its
@@ -292,33 +288,33 @@ namespace EvreRa
                         }
                         else
                         {
-                            x = *(double*)((int)pLetter + 38) + x;
+                            x = pLetter->BodyWidth + x;
                             if (Type == 1 && Ib == LastIndex)
                             {
-                                DrawTextLetterImage(*(int*)((int)pFont + 63), (int)(x * ZoomFactor + *(double*)((int)pFont + 83)) + TextX, (int)(*(int*)((int)pFont + 79) + dLineAscent) + TextY, *(int*)((int)pFont + 67), *(int*)((int)pFont + 71), Xb, Xe, Yb, Ye, Color);
+                                DrawTextLetterImage(&pFont->BreakLetter, (int)(x * ZoomFactor + pFont->BreakLetter.LeftX) + TextX, (int)(pFont->BreakLetter.TopY + dLineAscent) + TextY, pFont->BreakLetter.Width, pFont->BreakLetter.Height, Xb, Xe, Yb, Ye, Color);
                             }
                         }
                         ZoomSpaceWidth = (int)(x * ZoomFactor) - OffsetX + TextX;
                         if (OffsetX + ZoomSpaceWidth > Xb && OffsetX < Xe)
                         {
-                            OffsetWidth = (int)(dLineAscent - *(double*)((int)pFont + 1)) + TextY;
+                            OffsetWidth = (int)(dLineAscent - pFont->AscentHeight) + TextY;
                             if (OffsetX + ZoomSpaceWidth <= RightEdge)
                             {
-                                DecorationSize = *(int*)((int)pFont + 49);
+                                DecorationSize = pFont->UpperLineTop;
                                 if (DecorationSize > 0)
                                 {
-                                    DrawTextLetterRectangle(OffsetX, (int)(dLineAscent - *(double*)((int)pFont + 17)) + TextY, ZoomSpaceWidth, DecorationSize, Xb, Xe, Yb, Ye, Color);
+                                    DrawTextLetterRectangle(OffsetX, (int)(dLineAscent - pFont->UpperLineBottom) + TextY, ZoomSpaceWidth, DecorationSize, Xb, Xe, Yb, Ye, Color);
                                 }
-                                DecorationSize = *(int*)((int)pFont + 53);
+                                DecorationSize = pFont->MiddleLineTop;
                                 if (DecorationSize > 0)
                                 {
-                                    DrawTextLetterRectangle(OffsetX, (int)(dLineAscent - *(double*)((int)pFont + 25)) + TextY, ZoomSpaceWidth, DecorationSize, Xb, Xe, Yb, Ye, Color);
+                                    DrawTextLetterRectangle(OffsetX, (int)(dLineAscent - pFont->MiddleLineBottom) + TextY, ZoomSpaceWidth, DecorationSize, Xb, Xe, Yb, Ye, Color);
                                 }
                                 if (ShowSeparator && Type == 1)
                                 {
                                     DrawTextLetterRectangle(OffsetX, OffsetWidth, ZoomSpaceWidth, Letter.MyLineSize, Xb, Xe, Yb, Ye, Color);
                                     LineSize = (int)Letter.MyLineSize;
-                                    DrawTextLetterRectangle(OffsetX + ZoomSpaceWidth - LineSize, OffsetWidth, LineSize, (int)(*(double*)((int)pFont + 9)), Xb, Xe, Yb, Ye, Color);
+                                    DrawTextLetterRectangle(OffsetX + ZoomSpaceWidth - LineSize, OffsetWidth, LineSize, (int)(pFont->DescentWidth), Xb, Xe, Yb, Ye, Color);
                                 }
                             }
                             if (ShowSpace && Type == 2)
@@ -329,12 +325,12 @@ namespace EvreRa
                     }
                     else if (ShowNewLine)
                     {
-                        pFontArray = (_TDFONTHEADER*)(*(byte*)pInfo * 119 + (int)pFontBase);
-                        Color = (uint)(*(int*)((int)pColorArray + *(byte*)((int)pInfo + 1) * 9 + 1));
-                        W = (int)*(double*)((int)pFontArray + 9);
-                        MarkTop = (int)(dLineAscent - *(double*)((int)pFontArray + 1)) + TextY;
+                        pFontArray = (_TDFONTHEADER*)(pInfo->Font * sizeof(_TDFONTHEADER) + (long)pFontBase);
+                        Color = (pColorArray + pInfo->Color)->Color;
+                        W = (int)pFontArray->DescentWidth;
+                        MarkTop = (int)(dLineAscent - pFontArray->AscentHeight) + TextY;
                         MarkLineSize = Letter.MyLineSize;
-                        MarkBottom = (int)(*(double*)((int)pFontArray + 9) + *(double*)((int)pFontArray + 1) + 0.5) - MarkLineSize + MarkTop;
+                        MarkBottom = (int)(pFontArray->DescentWidth + pFontArray->AscentHeight + 0.5) - MarkLineSize + MarkTop;
                         if (Ib == LastIndex)
                         {
                             MarkX = (int)(x * ZoomFactor) + TextX;
@@ -359,10 +355,10 @@ namespace EvreRa
                     }
                     if (ShowCaret && CaretIndex == Ib)
                     {
-                        DrawTextLetterRectangle(CaretX, CaretY, Letter.MyCaretWidth, Letter.MyCaretHeight, Xb, Xe, Yb, Ye, (uint)(*(int*)((int)pColorArray + Letter.MyCaretColorID * 9 + 1)));
+                        DrawTextLetterRectangle(CaretX, CaretY, Letter.MyCaretWidth, Letter.MyCaretHeight, Xb, Xe, Yb, Ye, (pColorArray + Letter.MyCaretColorID)->Color);
                     }
                     Ib = Ib + 1;
-                    pInfo = (_TDINFOHEADER*)((int)pInfo + 5);
+                    pInfo = (_TDINFOHEADER*)((long)pInfo + sizeof(_TDINFOHEADER));
                 } while (Ib < Ie);
             }
         }
@@ -393,8 +389,8 @@ namespace EvreRa
             double dyb;
             double dye;
 
-            Row1 = (_TDROWHEADER*)((int)pRow + 40);
-            pEnd = (_TDROWHEADER*)(Letter.MyRowCount * 40 + (int)pRow);
+            Row1 = (_TDROWHEADER*)((long)pRow + sizeof(_TDROWHEADER));
+            pEnd = (_TDROWHEADER*)(Letter.MyRowCount * sizeof(_TDROWHEADER) + (long)pRow);
             SelectCount = Letter.MySelectCount;
             HasSelection = SelectCount > 0;
             SelectBegin = Letter.MySelectIndex;
@@ -406,36 +402,36 @@ namespace EvreRa
             dye = (Ye - TextY) / ZoomFactor;
             if (Row1 < pEnd)
             {
-                Row = (_TDROWHEADER*)((int)Row1 - 32);
+                Row = (_TDROWHEADER*)((long)Row1 - sizeof(_TDROWHEADER));
                 do
                 {
                     // Rows whose bottom is at or above the clip top are skipped. Once a drawn
                     // row's bottom passes the clip bottom, no later row can be visible, so the
                     // loop stops.
-                    if (*(double*)((int)Row + 48) > dyb)
+                    if (Row1->Y > dyb)
                     {
-                        OffsetY = (int)(*(double*)((int)Row + 8) * ZoomFactor);
-                        Height = (int)((*(double*)((int)Row + 16) + *(double*)((int)Row + 24)) * ZoomFactor);
-                        Width = (int)(*(double*)((int)Row + 48) * ZoomFactor) - OffsetY;
+                        OffsetY = (int)(Row->Y * ZoomFactor);
+                        Height = (int)((Row->Speed + Row->Width) * ZoomFactor);
+                        Width = (int)(Row1->Y * ZoomFactor) - OffsetY;
                         Drawn = false;
                         // A row is routed to a selection drawer only if it overlaps [SelectBegin,
                         // SelectEnd), that is its end index > SelectBegin and its start <
                         // SelectEnd. Every other row goes through the plain line drawer.
                         if (HasSelection)
                         {
-                            LastIndex = *(int*)Row1;
+                            LastIndex = Row1->Ib;
                             if (LastIndex > SelectBegin)
                             {
-                                FirstIndex = *(int*)((int)Row - 8);
+                                FirstIndex = Row->Ib;
                                 if (FirstIndex < SelectEnd)
                                 {
                                     if (Letter.MyUseSelectHighlight)
                                     {
-                                        DrawTextLetterSelectHighlightLeftLine(Letter, CaretX, CaretY, TextX, OffsetY + TextY, FirstIndex, LastIndex, *(double*)Row * ZoomFactor, Height, Width, Xb, Xe, Yb, Ye);
+                                        DrawTextLetterSelectHighlightLeftLine(Letter, CaretX, CaretY, TextX, OffsetY + TextY, FirstIndex, LastIndex, Row->Ascent * ZoomFactor, Height, Width, Xb, Xe, Yb, Ye);
                                     }
                                     else
                                     {
-                                        DrawTextLetterSelectLeftLine(Letter, CaretX, CaretY, TextX, OffsetY + TextY, FirstIndex, LastIndex, *(double*)Row * ZoomFactor, Height, Width, Xb, Xe, Yb, Ye);
+                                        DrawTextLetterSelectLeftLine(Letter, CaretX, CaretY, TextX, OffsetY + TextY, FirstIndex, LastIndex, Row->Ascent * ZoomFactor, Height, Width, Xb, Xe, Yb, Ye);
                                     }
                                     Drawn = true;
                                 }
@@ -443,15 +439,15 @@ namespace EvreRa
                         }
                         if (!Drawn)
                         {
-                            DrawTextLetterLeftLine(Letter, CaretX, CaretY, TextX, OffsetY + TextY, *(int*)((int)Row - 8), *(int*)Row1, *(double*)Row * ZoomFactor, Height, Width, Xb, Xe, Yb, Ye);
+                            DrawTextLetterLeftLine(Letter, CaretX, CaretY, TextX, OffsetY + TextY, Row->Ib, Row1->Ib, Row->Ascent * ZoomFactor, Height, Width, Xb, Xe, Yb, Ye);
                         }
-                        if (*(double*)((int)Row + 48) > dye)
+                        if (Row1->Y > dye)
                         {
                             break;
                         }
                     }
-                    Row1 = (_TDROWHEADER*)((int)Row1 + 40);
-                    Row = (_TDROWHEADER*)((int)Row + 40);
+                    Row1 = (_TDROWHEADER*)((long)Row1 + sizeof(_TDROWHEADER));
+                    Row = (_TDROWHEADER*)((long)Row + sizeof(_TDROWHEADER));
                 } while (Row1 < pEnd);
             }
         }
@@ -479,8 +475,8 @@ namespace EvreRa
             double dyb;
             double dye;
 
-            Row1 = (_TDROWHEADER*)((int)pRow + 40);
-            pEnd = (_TDROWHEADER*)(Letter.MyRowCount * 40 + (int)pRow);
+            Row1 = (_TDROWHEADER*)((long)pRow + sizeof(_TDROWHEADER));
+            pEnd = (_TDROWHEADER*)(Letter.MyRowCount * sizeof(_TDROWHEADER) + (long)pRow);
             SelectCount = Letter.MySelectCount;
             HasSelection = SelectCount > 0;
             SelectBegin = Letter.MySelectIndex;
@@ -490,30 +486,30 @@ namespace EvreRa
             dye = (Ye - TextY) / ZoomFactor;
             if (Row1 < pEnd)
             {
-                Row = (_TDROWHEADER*)((int)Row1 - 32);
+                Row = (_TDROWHEADER*)((long)Row1 - sizeof(_TDROWHEADER));
                 do
                 {
-                    if (*(double*)((int)Row + 48) > dyb)
+                    if (Row1->Y > dyb)
                     {
-                        OffsetY = (int)(*(double*)((int)Row + 8) * ZoomFactor);
-                        Height = (int)((*(double*)((int)Row + 16) + *(double*)((int)Row + 24)) * ZoomFactor);
-                        Width = (int)(*(double*)((int)Row + 48) * ZoomFactor) - OffsetY;
+                        OffsetY = (int)(Row->Y * ZoomFactor);
+                        Height = (int)((Row->Speed + Row->Width) * ZoomFactor);
+                        Width = (int)(Row1->Y * ZoomFactor) - OffsetY;
                         Drawn = false;
                         if (HasSelection)
                         {
-                            LastIndex = *(int*)Row1;
+                            LastIndex = Row1->Ib;
                             if (LastIndex > SelectBegin)
                             {
-                                FirstIndex = *(int*)((int)Row - 8);
+                                FirstIndex = Row->Ib;
                                 if (FirstIndex < SelectEnd)
                                 {
                                     if (Letter.MyUseSelectHighlight)
                                     {
-                                        DrawTextLetterSelectHighlightCenterLine(Letter, CaretX, CaretY, TextX, OffsetY + TextY, FirstIndex, LastIndex, *(double*)Row * ZoomFactor, Height, Width, Xb, Xe, Yb, Ye);
+                                        DrawTextLetterSelectHighlightCenterLine(Letter, CaretX, CaretY, TextX, OffsetY + TextY, FirstIndex, LastIndex, Row->Ascent * ZoomFactor, Height, Width, Xb, Xe, Yb, Ye);
                                     }
                                     else
                                     {
-                                        DrawTextLetterSelectCenterLine(Letter, CaretX, CaretY, TextX, OffsetY + TextY, FirstIndex, LastIndex, *(double*)Row * ZoomFactor, Height, Width, Xb, Xe, Yb, Ye);
+                                        DrawTextLetterSelectCenterLine(Letter, CaretX, CaretY, TextX, OffsetY + TextY, FirstIndex, LastIndex, Row->Ascent * ZoomFactor, Height, Width, Xb, Xe, Yb, Ye);
                                     }
                                     Drawn = true;
                                 }
@@ -521,15 +517,15 @@ namespace EvreRa
                         }
                         if (!Drawn)
                         {
-                            DrawTextLetterCenterLine(Letter, CaretX, CaretY, TextX, OffsetY + TextY, *(int*)((int)Row - 8), *(int*)Row1, *(double*)Row * ZoomFactor, Height, Width, Xb, Xe, Yb, Ye);
+                            DrawTextLetterCenterLine(Letter, CaretX, CaretY, TextX, OffsetY + TextY, Row->Ib, Row1->Ib, Row->Ascent * ZoomFactor, Height, Width, Xb, Xe, Yb, Ye);
                         }
-                        if (*(double*)((int)Row + 48) > dye)
+                        if (Row1->Y > dye)
                         {
                             break;
                         }
                     }
-                    Row1 = (_TDROWHEADER*)((int)Row1 + 40);
-                    Row = (_TDROWHEADER*)((int)Row + 40);
+                    Row1 = (_TDROWHEADER*)((long)Row1 + sizeof(_TDROWHEADER));
+                    Row = (_TDROWHEADER*)((long)Row + sizeof(_TDROWHEADER));
                 } while (Row1 < pEnd);
             }
         }
@@ -558,8 +554,8 @@ namespace EvreRa
             double dyb;
             double dye;
 
-            Row1 = (_TDROWHEADER*)((int)pRow + 40);
-            pEnd = (_TDROWHEADER*)(Letter.MyRowCount * 40 + (int)pRow);
+            Row1 = (_TDROWHEADER*)((long)pRow + sizeof(_TDROWHEADER));
+            pEnd = (_TDROWHEADER*)(Letter.MyRowCount * sizeof(_TDROWHEADER) + (long)pRow);
             SelectCount = Letter.MySelectCount;
             HasSelection = SelectCount > 0;
             SelectBegin = Letter.MySelectIndex;
@@ -569,30 +565,30 @@ namespace EvreRa
             dye = (Ye - TextY) / ZoomFactor;
             if (Row1 < pEnd)
             {
-                Row = (_TDROWHEADER*)((int)Row1 - 32);
+                Row = (_TDROWHEADER*)((long)Row1 - sizeof(_TDROWHEADER));
                 do
                 {
-                    if (*(double*)((int)Row + 48) > dyb)
+                    if (Row1->Y > dyb)
                     {
-                        OffsetY = (int)(*(double*)((int)Row + 8) * ZoomFactor);
-                        Height = (int)((*(double*)((int)Row + 16) + *(double*)((int)Row + 24)) * ZoomFactor);
-                        Width = (int)(*(double*)((int)Row + 48) * ZoomFactor) - OffsetY;
+                        OffsetY = (int)(Row->Y * ZoomFactor);
+                        Height = (int)((Row->Speed + Row->Width) * ZoomFactor);
+                        Width = (int)(Row1->Y * ZoomFactor) - OffsetY;
                         Drawn = false;
                         if (HasSelection)
                         {
-                            LastIndex = *(int*)Row1;
+                            LastIndex = Row1->Ib;
                             if (LastIndex > SelectBegin)
                             {
-                                FirstIndex = *(int*)((int)Row - 8);
+                                FirstIndex = Row->Ib;
                                 if (FirstIndex < SelectEnd)
                                 {
                                     if (Letter.MyUseSelectHighlight)
                                     {
-                                        DrawTextLetterSelectHighlightRightLine(Letter, CaretX, CaretY, TextX, OffsetY + TextY, FirstIndex, LastIndex, *(double*)Row * ZoomFactor, Height, Width, Xb, Xe, Yb, Ye);
+                                        DrawTextLetterSelectHighlightRightLine(Letter, CaretX, CaretY, TextX, OffsetY + TextY, FirstIndex, LastIndex, Row->Ascent * ZoomFactor, Height, Width, Xb, Xe, Yb, Ye);
                                     }
                                     else
                                     {
-                                        DrawTextLetterSelectRightLine(Letter, CaretX, CaretY, TextX, OffsetY + TextY, FirstIndex, LastIndex, *(double*)Row * ZoomFactor, Height, Width, Xb, Xe, Yb, Ye);
+                                        DrawTextLetterSelectRightLine(Letter, CaretX, CaretY, TextX, OffsetY + TextY, FirstIndex, LastIndex, Row->Ascent * ZoomFactor, Height, Width, Xb, Xe, Yb, Ye);
                                     }
                                     Drawn = true;
                                 }
@@ -600,22 +596,21 @@ namespace EvreRa
                         }
                         if (!Drawn)
                         {
-                            DrawTextLetterRightLine(Letter, CaretX, CaretY, TextX, OffsetY + TextY, *(int*)((int)Row - 8), *(int*)Row1, *(double*)Row * ZoomFactor, Height, Width, Xb, Xe, Yb, Ye);
+                            DrawTextLetterRightLine(Letter, CaretX, CaretY, TextX, OffsetY + TextY, Row->Ib, Row1->Ib, Row->Ascent * ZoomFactor, Height, Width, Xb, Xe, Yb, Ye);
                         }
-                        if (*(double*)((int)Row + 48) > dye)
+                        if (Row1->Y > dye)
                         {
                             break;
                         }
                     }
-                    Row1 = (_TDROWHEADER*)((int)Row1 + 40);
-                    Row = (_TDROWHEADER*)((int)Row + 40);
+                    Row1 = (_TDROWHEADER*)((long)Row1 + sizeof(_TDROWHEADER));
+                    Row = (_TDROWHEADER*)((long)Row + sizeof(_TDROWHEADER));
                 } while (Row1 < pEnd);
             }
         }
 
         /// <summary>
-        /// Same row walk as the other alignments, but Row is based 16 bytes into the record, so
-        /// every field offset is 16 less. A row with a space count of 0 has no gap to stretch. Such
+        /// Same row walk as the other alignments. A row with a space count of 0 has no gap to stretch. Such
         /// a row, for example a single word or a paragraph end, is drawn left-aligned.
         /// </summary>
         private unsafe void DrawTextLetterJustified(EvreRaTextLetter Letter, int CaretX, int CaretY, int TextX, int TextY, int Xb, int Xe, int Yb, int Ye)
@@ -639,8 +634,8 @@ namespace EvreRa
             double dyb;
             double dye;
 
-            Row1 = (_TDROWHEADER*)((int)pRow + 40);
-            pEnd = (_TDROWHEADER*)(Letter.MyRowCount * 40 + (int)pRow);
+            Row1 = (_TDROWHEADER*)((long)pRow + sizeof(_TDROWHEADER));
+            pEnd = (_TDROWHEADER*)(Letter.MyRowCount * sizeof(_TDROWHEADER) + (long)pRow);
             SelectCount = Letter.MySelectCount;
             HasSelection = SelectCount > 0;
             SelectBegin = Letter.MySelectIndex;
@@ -650,36 +645,36 @@ namespace EvreRa
             dye = (Ye - TextY) / ZoomFactor;
             if (Row1 < pEnd)
             {
-                Row = (_TDROWHEADER*)((int)Row1 - 16);
+                Row = (_TDROWHEADER*)((long)Row1 - sizeof(_TDROWHEADER));
                 do
                 {
-                    if (*(double*)((int)Row + 32) > dyb)
+                    if (Row1->Y > dyb)
                     {
-                        OffsetY = (int)(*(double*)((int)Row - 8) * ZoomFactor);
+                        OffsetY = (int)(Row->Y * ZoomFactor);
                         // The natural width plus the extra width are summed for the left-aligned
                         // fallback. The justified drawers get only the natural word width, the
-                        // field at Row, and stretch the spaces to fill the rest.
-                        LineWidth = (int)((*(double*)((int)Row + 8) + *(double*)Row) * ZoomFactor);
-                        LineHeight = (int)(*(double*)((int)Row + 32) * ZoomFactor) - OffsetY;
-                        SpaceCount = *(int*)((int)Row - 20);
+                        // field Speed, and stretch the spaces to fill the rest.
+                        LineWidth = (int)((Row->Width + Row->Speed) * ZoomFactor);
+                        LineHeight = (int)(Row1->Y * ZoomFactor) - OffsetY;
+                        SpaceCount = Row->CenterSpaceCount;
                         Drawn = false;
                         if (SpaceCount == 0)
                         {
                             if (HasSelection)
                             {
-                                LastIndex = *(int*)Row1;
+                                LastIndex = Row1->Ib;
                                 if (LastIndex > SelectBegin)
                                 {
-                                    FirstIndex = *(int*)((int)Row - 24);
+                                    FirstIndex = Row->Ib;
                                     if (FirstIndex < SelectEnd)
                                     {
                                         if (Letter.MyUseSelectHighlight)
                                         {
-                                            DrawTextLetterSelectHighlightLeftLine(Letter, CaretX, CaretY, TextX, OffsetY + TextY, FirstIndex, LastIndex, *(double*)((int)Row - 16) * ZoomFactor, LineWidth, LineHeight, Xb, Xe, Yb, Ye);
+                                            DrawTextLetterSelectHighlightLeftLine(Letter, CaretX, CaretY, TextX, OffsetY + TextY, FirstIndex, LastIndex, Row->Ascent * ZoomFactor, LineWidth, LineHeight, Xb, Xe, Yb, Ye);
                                         }
                                         else
                                         {
-                                            DrawTextLetterSelectLeftLine(Letter, CaretX, CaretY, TextX, OffsetY + TextY, FirstIndex, LastIndex, *(double*)((int)Row - 16) * ZoomFactor, LineWidth, LineHeight, Xb, Xe, Yb, Ye);
+                                            DrawTextLetterSelectLeftLine(Letter, CaretX, CaretY, TextX, OffsetY + TextY, FirstIndex, LastIndex, Row->Ascent * ZoomFactor, LineWidth, LineHeight, Xb, Xe, Yb, Ye);
                                         }
                                         Drawn = true;
                                     }
@@ -687,26 +682,26 @@ namespace EvreRa
                             }
                             if (!Drawn)
                             {
-                                DrawTextLetterLeftLine(Letter, CaretX, CaretY, TextX, OffsetY + TextY, *(int*)((int)Row - 24), *(int*)Row1, *(double*)((int)Row - 16) * ZoomFactor, LineWidth, LineHeight, Xb, Xe, Yb, Ye);
+                                DrawTextLetterLeftLine(Letter, CaretX, CaretY, TextX, OffsetY + TextY, Row->Ib, Row1->Ib, Row->Ascent * ZoomFactor, LineWidth, LineHeight, Xb, Xe, Yb, Ye);
                             }
                         }
                         else
                         {
                             if (HasSelection)
                             {
-                                LastIndex = *(int*)Row1;
+                                LastIndex = Row1->Ib;
                                 if (LastIndex > SelectBegin)
                                 {
-                                    FirstIndex = *(int*)((int)Row - 24);
+                                    FirstIndex = Row->Ib;
                                     if (FirstIndex < SelectEnd)
                                     {
                                         if (Letter.MyUseSelectHighlight)
                                         {
-                                            DrawTextLetterSelectHighlightJustifiedLine(Letter, CaretX, CaretY, TextX, OffsetY + TextY, FirstIndex, LastIndex, *(double*)((int)Row - 16) * ZoomFactor, SpaceCount, (int)(*(double*)Row * ZoomFactor), LineHeight, Xb, Xe, Yb, Ye);
+                                            DrawTextLetterSelectHighlightJustifiedLine(Letter, CaretX, CaretY, TextX, OffsetY + TextY, FirstIndex, LastIndex, Row->Ascent * ZoomFactor, SpaceCount, (int)(Row->Speed * ZoomFactor), LineHeight, Xb, Xe, Yb, Ye);
                                         }
                                         else
                                         {
-                                            DrawTextLetterSelectJustifiedLine(Letter, CaretX, CaretY, TextX, OffsetY + TextY, FirstIndex, LastIndex, *(double*)((int)Row - 16) * ZoomFactor, SpaceCount, (int)(*(double*)Row * ZoomFactor), LineHeight, Xb, Xe, Yb, Ye);
+                                            DrawTextLetterSelectJustifiedLine(Letter, CaretX, CaretY, TextX, OffsetY + TextY, FirstIndex, LastIndex, Row->Ascent * ZoomFactor, SpaceCount, (int)(Row->Speed * ZoomFactor), LineHeight, Xb, Xe, Yb, Ye);
                                         }
                                         Drawn = true;
                                     }
@@ -714,16 +709,16 @@ namespace EvreRa
                             }
                             if (!Drawn)
                             {
-                                DrawTextLetterJustifiedLine(Letter, CaretX, CaretY, TextX, OffsetY + TextY, *(int*)((int)Row - 24), *(int*)Row1, *(double*)((int)Row - 16) * ZoomFactor, SpaceCount, (int)(*(double*)Row * ZoomFactor), LineHeight, Xb, Xe, Yb, Ye);
+                                DrawTextLetterJustifiedLine(Letter, CaretX, CaretY, TextX, OffsetY + TextY, Row->Ib, Row1->Ib, Row->Ascent * ZoomFactor, SpaceCount, (int)(Row->Speed * ZoomFactor), LineHeight, Xb, Xe, Yb, Ye);
                             }
                         }
-                        if (*(double*)((int)Row + 32) > dye)
+                        if (Row1->Y > dye)
                         {
                             break;
                         }
                     }
-                    Row1 = (_TDROWHEADER*)((int)Row1 + 40);
-                    Row = (_TDROWHEADER*)((int)Row + 40);
+                    Row1 = (_TDROWHEADER*)((long)Row1 + sizeof(_TDROWHEADER));
+                    Row = (_TDROWHEADER*)((long)Row + sizeof(_TDROWHEADER));
                 } while (Row1 < pEnd);
             }
         }
@@ -785,14 +780,14 @@ namespace EvreRa
                 {
                     // Each row's start address is the row * stride * 4 bytes plus the left edge *
                     // 4, added to the buffer base.
-                    Data = (uint*)((int)(X * MyMemWidth * 4) + ic + (int)pMem);
-                    uint* pEnd = (uint*)(ie + (int)Data);
+                    Data = (uint*)((X * MyMemWidth * 4) + ic + (long)pMem);
+                    uint* pEnd = (uint*)(ie + (long)Data);
                     if (Data < pEnd)
                     {
                         do
                         {
                             *(int*)Data = (int)TextColor;
-                            Data = (uint*)((int)Data + 4);
+                            Data = (uint*)((long)Data + 4);
                         } while (Data < pEnd);
                     }
                     X = X + 1;
@@ -808,7 +803,7 @@ namespace EvreRa
         private void DrawImageLetterLeftLine(EvreRaImageLetter Letter, int TextX, int TextY, int Ib, int Ie, double dLineAscent, int LineWidth, int Xb, int Xe, int Yb, int Ye)
         {
             EvreRaImageLetterValue t;
-            _TDINFOHEADER* pInfo = (_TDINFOHEADER*)(Ib * 5 + (int)Letter.pInfo);
+            _TDINFOHEADER* pInfo = (_TDINFOHEADER*)(Ib * sizeof(_TDINFOHEADER) + (long)Letter.pInfo);
             int X;
             double x;
             EvreRaImageLetterFont Font;
@@ -832,8 +827,8 @@ namespace EvreRa
                     Type = *(byte*)pInfo;
                     if (Type != 3)
                     {
-                        Color = (uint)(Letter.MyColorArray[*(byte*)((int)pInfo + 3 - 1)]);
-                        t = Letter.MyLetterArray[(int)(*(byte*)((int)pInfo + 1))][(int)*(ushort*)((int)pInfo + 3)];
+                        Color = (uint)(Letter.MyColorArray[pInfo->Color]);
+                        t = Letter.MyLetterArray[pInfo->Font][pInfo->Letter];
                         Image = t.Image;
                         // A glyph without an image, such as a space, still advances the pen and
                         // still takes underline and strikeout.
@@ -849,7 +844,7 @@ namespace EvreRa
                         x = t.rWidth + x;
                         if (Type == 1 && Ib == LastIndex)
                         {
-                            t = Letter.MySeparatorArray[(int)(*(byte*)((int)pInfo + 1))];
+                            t = Letter.MySeparatorArray[pInfo->Font];
                             DrawImageLetterImage(t.Image, (int)(t.dImageX + d * x) + TextX, t.ImageY + AscentY + TextY, Xb, Xe, Yb, Ye, Color);
                         }
                         OffsetWidth = (int)(d * x) - X + TextX;
@@ -857,7 +852,7 @@ namespace EvreRa
                         // end within TextX + LineWidth.
                         if (X + OffsetWidth > Xb && X < Xe && X + OffsetWidth <= RightEdge)
                         {
-                            Font = Letter.MyFontArray[(int)(*(byte*)((int)pInfo + 1))];
+                            Font = Letter.MyFontArray[pInfo->Font];
                             CodeMetricsWidth = (int)Font.UnderlineSize;
                             if (CodeMetricsWidth > 0)
                             {
@@ -871,7 +866,7 @@ namespace EvreRa
                         }
                     }
                     Ib = Ib + 1;
-                    pInfo = (_TDINFOHEADER*)((int)pInfo + 5);
+                    pInfo = (_TDINFOHEADER*)((long)pInfo + sizeof(_TDINFOHEADER));
                 } while (Ib < Ie);
             }
         }

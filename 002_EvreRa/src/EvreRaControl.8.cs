@@ -559,11 +559,10 @@ namespace EvreRa {
 			if (Letter.MyInfoCount == 0) {
 				if (Letter.MyShowLines) {
 					double zoomfactor=TextY;
-					// Font headers are packed with a stride of 119 bytes, indexed by the caret
-					// font id.
-					DrawTextLetterRectangle(TextX, (int)((double)(((_TDFONTHEADER*)((long)Letter.pFont + Letter.MyCaretFontID*119))->Ascent) + zoomfactor), Letter.MyDisplayWidth, Letter.MyLineSize, dX, dx, dY, dy, Letter.MyLineColor);
+					// Font headers are indexed by the caret font id.
+					DrawTextLetterRectangle(TextX, (int)((double)(((_TDFONTHEADER*)((long)Letter.pFont + Letter.MyCaretFontID*sizeof(_TDFONTHEADER)))->Ascent) + zoomfactor), Letter.MyDisplayWidth, Letter.MyLineSize, dX, dx, dY, dy, Letter.MyLineColor);
 					int nh=Letter.MyLineSize;
-					pFont=(_TDFONTHEADER*)((long)Letter.pFont+Letter.MyCaretFontID*119);
+					pFont=(_TDFONTHEADER*)((long)Letter.pFont+Letter.MyCaretFontID*sizeof(_TDFONTHEADER));
 					DrawTextLetterRectangle(TextX, (int)((pFont->Ascent+zoomfactor)+pFont->Height) - nh/2, Letter.MyDisplayWidth, nh, dX, dx, dY, dy, Letter.MyLineColor);
 				}
 				if (Letter.MyShowCaret) {
