@@ -169,14 +169,15 @@ namespace EvreRa
 			int W;
 			int Bottom;
 
-			if (Letter.MyShowLines)
-			{
-				DrawTextLetterRectangle(TextX, (int)dLineAscent + TextY, Letter.MyDisplayWidth, LineSize, Xb, Xe, Yb, Ye, Letter.MyLineColor);
-				DrawTextLetterRectangle(TextX, TextY - LineSize / 2 + LineHeight, Letter.MyDisplayWidth, LineSize, Xb, Xe, Yb, Ye, Letter.MyLineColor);
-			}
-
 			for (int Pass = 0; Pass < 2; Pass++)
 			{
+				// The guide lines lie on the back cells, under the entries.
+				if (Pass == 1 && Letter.MyShowLines)
+				{
+					DrawTextLetterRectangle(TextX, (int)dLineAscent + TextY, Letter.MyDisplayWidth, LineSize, Xb, Xe, Yb, Ye, Letter.MyLineColor);
+					DrawTextLetterRectangle(TextX, TextY - LineSize / 2 + LineHeight, Letter.MyDisplayWidth, LineSize, Xb, Xe, Yb, Ye, Letter.MyLineColor);
+				}
+
 				if (Pass == 1 && Letter.MyShowCaret && Ib == 0 && Letter.MyCaretIndex == -1)
 				{
 					DrawTextLetterRectangle(CaretX, CaretY, Letter.MyCaretWidth, Letter.MyCaretHeight, Xb, Xe, Yb, Ye, CaretColor);
