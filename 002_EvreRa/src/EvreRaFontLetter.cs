@@ -436,7 +436,7 @@ namespace EvreRa
                 }
                 else
                 {
-                    *(pFont + Index) = Font.MyFontHandle;
+                    *(pFont + Index) = (IntPtr)Font.MyFontHandle;
                     *(Int16*)((Int64)(pFontHeight) + (Index << 1)) = (Int16)(Font.MyHeight);
                     *(Int16*)((Int64)(pFontAscent) + (Index << 1)) = (Int16)(Font.MyAscent);
 
@@ -1495,5 +1495,36 @@ namespace EvreRa
             GC.SuppressFinalize(this);
         }
         #endregion
+
+        // Width of the separator letter in the font of one slot, measured through the font the
+        // slot's handle stands for.
+        private unsafe void SetSeparatorSize(Int32 Index)
+        {
+            System.Drawing.Font Font = Module1.GetFontHandle((HFONT__*)*(pFont + Index));
+            Int16 Size = 0;
+            if (Font != null)
+            {
+                using (System.Drawing.Bitmap Image = new System.Drawing.Bitmap(1, 1))
+                using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(Image))
+                {
+                    Size = (Int16)Math.Ceiling(g.MeasureString(MySeparator.ToString(), Font, System.Drawing.PointF.Empty, System.Drawing.StringFormat.GenericTypographic).Width);
+                }
+            }
+            *(pSeparatorSize + Index) = Size;
+        }
+
+        // Moves the letters after the range down over it in the three letter blocks (char, 3 info
+        // bytes, 3 sizes); the callers lower MyLetterLength themselves.
+        private unsafe void RemoveLetterMemory(Int64 Index, Int64 Count)
+        {
+            Int64 Move = MyLetterLength - Index - Count;
+            if (Move <= 0)
+            {
+                return;
+            }
+            Buffer.MemoryCopy(pLetter + Index + Count, pLetter + Index, Move * 2, Move * 2);
+            Buffer.MemoryCopy(pLetterInfo + (Index + Count) * 3, pLetterInfo + Index * 3, Move * 3, Move * 3);
+            Buffer.MemoryCopy(pLetterSize + (Index + Count) * 3, pLetterSize + Index * 3, Move * 6, Move * 6);
+        }
     }
 }

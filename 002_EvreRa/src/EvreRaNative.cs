@@ -84,7 +84,18 @@ namespace EvreRa
 	[StructLayout(LayoutKind.Explicit, Pack = 1, Size = 29)]
 	public struct _TDWORDHEADER
 	{
+		// Info index of the word's first letter.
+		[FieldOffset(0)] public int Index;
+		// 1: ends at a separator mark (a row may break after it, adding the break glyph);
+		// 2: starts with a new line (a row always breaks before it).
+		[FieldOffset(4)] public byte Type;
+		// Width of the letters before the trailing spaces.
 		[FieldOffset(5)] public double dWidth;
+		// Width and number of the trailing spaces.
+		[FieldOffset(13)] public double dSpaceWidth;
+		[FieldOffset(21)] public int SpaceCount;
+		// Width of the break glyph when Type has 1.
+		[FieldOffset(25)] public float BreakWidth;
 	}
 
 	/// <summary>
@@ -108,7 +119,8 @@ namespace EvreRa
 		[FieldOffset(16)] public double dHeight;
 		[FieldOffset(16)] public double rDescent;
 		[FieldOffset(16)] public double Y;
-		// Start offset and width of the row; the readers add the two.
+		// Width of the row without its stretchable spaces (what justifying keeps), and the
+		// width of those spaces; the readers add the two for the row's width.
 		[FieldOffset(24)] public double dStartX;
 		[FieldOffset(24)] public double rStart;
 		[FieldOffset(24)] public double Speed;
@@ -177,6 +189,8 @@ namespace EvreRa
 		// Glyph ID for each char code, 0xFFFF for none.
 		[FieldOffset(128)] public ushort* CharUsed;
 		[FieldOffset(136)] public void* LetterUsed;
+		// Records pLetter has room for.
+		[FieldOffset(144)] public int LetterCountMemory;
 	}
 
 	/// <summary>

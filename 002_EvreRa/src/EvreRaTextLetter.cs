@@ -2105,7 +2105,7 @@ namespace EvreRa
                 }
                 while (++Index < ColorCountN);
             }
-            this.MyColorIndex = ColorID;
+            this.MyColorCount = ColorID;
             if (UnusedN)
             {
                 this.MyFlags |= EvreRaTextLetterFlags.ColorUnused;
@@ -2214,7 +2214,7 @@ namespace EvreRa
                 }
                 while (++Index < FontCountN);
             }
-            this.MyFontIndex = FontID;
+            this.MyFontCount = FontID;
             if (LetterIDN)
             {
                 this.MyFlags |= EvreRaTextLetterFlags.LetterID;
@@ -3843,7 +3843,7 @@ namespace EvreRa
                         {
                             this.UpdateSelect(Begin, Count);
                         }
-                        return false;
+                        return true;
                     }
                 }
                 return false;
@@ -3926,7 +3926,7 @@ namespace EvreRa
                         {
                             this.UpdateSelect(Begin, Count);
                         }
-                        return false;
+                        return true;
                     }
                 }
                 return false;

@@ -16,6 +16,8 @@ namespace EvreRa
         internal int MyLetterIndex;
         internal EvreRaTextLetterValue MySeparatorLetter;
         internal double MydSize;
+        // The font at MydSize pixels, for advance widths in document units.
+        internal System.Drawing.Font MyMeasureFont;
         internal int MyEmSize;
         internal int MyEmAscent;
         internal int MyEmDescent;

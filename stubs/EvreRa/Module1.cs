@@ -148,5 +148,16 @@ namespace EvreRa
 			Window.Region = Rgn;
 			return 1;
 		}
+		// e7t: a font handle (gdi32 CreateFontIndirect): a table entry owning a copy of the
+		// font; DeleteObject disposes it.
+		public static HFONT__* CreateFontHandle(Font Item)
+		{
+			return (HFONT__*)AddHandle(Item.Clone());
+		}
+
+		public static Font GetFontHandle(HFONT__* Handle)
+		{
+			return GetHandle((IntPtr)Handle) as Font;
+		}
 	}
 }
