@@ -28,6 +28,10 @@ namespace EvreRa
             // their records never move in memory.
             this.pFont = (_TDFONTHEADER*)EvreRa.Module1.malloc((UInt32)(256 * sizeof(_TDFONTHEADER)));
             this.pColor = (_TDCOLORHEADER*)EvreRa.Module1.malloc((UInt32)(256 * sizeof(_TDCOLORHEADER)));
+            for (Byte* p = (Byte*)this.pColor, e = p + 256 * sizeof(_TDCOLORHEADER); p < e; ++p)
+            {
+                *p = 0;
+            }
             this.MyFontList = new List<EvreRaTextLetterFont>();
             this.MyColorList = new List<EvreRaTextLetterColor>();
             this.MyRestoreList = new List<EvreRaTextLetterRestore>();
@@ -762,14 +766,14 @@ namespace EvreRa
         {
             List<EvreRaTextLetterFont> Order = this.MyFontList.FindAll(Item => Item.MyLetterList.Count > 0);
             this.MyFontCount = Order.Count;
-            Order.AddRange(this.MyFontList.FindAll(Item => Item.MyLetterList.Count == 0));
+            Order.AddRange(this.MyFontList.FindAll(Item => Item.MyLetterList.Count <= 0));
             this.SetFontOrder(Order);
         }
         private unsafe void SortColorID()
         {
             List<EvreRaTextLetterColor> Order = this.MyColorList.FindAll(Item => Item.pHeader->Count > 0);
             this.MyColorCount = Order.Count;
-            Order.AddRange(this.MyColorList.FindAll(Item => Item.pHeader->Count == 0));
+            Order.AddRange(this.MyColorList.FindAll(Item => Item.pHeader->Count <= 0));
             this.SetColorOrder(Order);
         }
         // Packs each font's glyph records down to the IDs UpdateLetterID gave them.
