@@ -434,7 +434,7 @@ namespace EvreRa
         {
             IntPtr p;
             // Font.ToHfont allocates a new GDI object, which Release deletes with DeleteObject.
-            p = MyFont.ToHfont();
+            p = (IntPtr)global::EvreRa.Module1.CreateFontHandle(MyFont);
             MyFontHandle = (HFONT__*)p.ToPointer();
         }
 

@@ -692,35 +692,45 @@ namespace EvreRa
 
         // ID の整理
         /// <summary>
-        /// Rewrites the font records in the given order (a record left out is dropped): each takes
-        /// its position as ID, and the caret keeps its font.
+        /// Rewrites a table's records (Size bytes each, the ID byte first) in the order given (a
+        /// record left out is dropped): each takes its position as ID and SetRecord gives the item
+        /// its new place (and whether its ID changed). Returns the new ID of the caret's entry.
         /// </summary>
+        private static unsafe Int32 SetOrder<T>(List<T> List, List<T> Order, Byte* pTable, Int32 Size, Int32 CaretID, Func<T, IntPtr> GetRecord, Action<T, IntPtr, Boolean> SetRecord) where T : class
+        {
+            T Caret = CaretID < List.Count ? List[CaretID] : null;
+            Byte[] Records = new Byte[Order.Count * Size];
+            fixed (Byte* pRecords = Records)
+            {
+                for (Int32 I = 0; I < Order.Count; ++I)
+                {
+                    Buffer.MemoryCopy((void*)GetRecord(Order[I]), pRecords + I * Size, Size, Size);
+                }
+                for (Int32 I = 0; I < Order.Count; ++I)
+                {
+                    Byte* pRecord = pTable + I * Size;
+                    Buffer.MemoryCopy(pRecords + I * Size, pRecord, Size, Size);
+                    Boolean Moved = *pRecord != I;
+                    *pRecord = (Byte)I;
+                    SetRecord(Order[I], (IntPtr)pRecord, Moved);
+                }
+            }
+            List.Clear();
+            List.AddRange(Order);
+            return Math.Max(0, List.IndexOf(Caret));
+        }
         private unsafe void SetFontOrder(List<EvreRaTextLetterFont> Order)
         {
-            EvreRaTextLetterFont Caret = this.MyCaretFontID < this.MyFontList.Count ? this.MyFontList[this.MyCaretFontID] : null;
-            Int32 Count = Order.Count;
-            _TDFONTHEADER[] Records = new _TDFONTHEADER[Count];
-            for (Int32 I = 0; I < Count; ++I)
+            Int32 ID = SetOrder(this.MyFontList, Order, (Byte*)this.pFont, sizeof(_TDFONTHEADER), this.MyCaretFontID, Item => (IntPtr)Item.pHeader, (Item, pRecord, Moved) =>
             {
-                Records[I] = *Order[I].pHeader;
-            }
-            for (Int32 I = 0; I < Count; ++I)
-            {
-                EvreRaTextLetterFont FontItem = Order[I];
-                _TDFONTHEADER* pFontItem = this.pFont + I;
-                *pFontItem = Records[I];
-                if (pFontItem->ID != I)
+                Item.pHeader = (_TDFONTHEADER*)pRecord;
+                Item.MySeparatorLetter.pHeader = &Item.pHeader->BreakLetter;
+                if (Moved)
                 {
-                    pFontItem->ID = (Byte)I;
-                    FontItem.MyFlags |= EvreRaTextLetterFontFlags.FontID;
+                    Item.MyFlags |= EvreRaTextLetterFontFlags.FontID;
                     this.MyFlags |= EvreRaTextLetterFlags.FontID;
                 }
-                FontItem.pHeader = pFontItem;
-                FontItem.MySeparatorLetter.pHeader = &pFontItem->BreakLetter;
-            }
-            this.MyFontList.Clear();
-            this.MyFontList.AddRange(Order);
-            Int32 ID = Math.Max(0, this.MyFontList.IndexOf(Caret));
+            });
             if (this.MyCaretFontID != ID)
             {
                 this.MyCaretFontID = (Byte)ID;
@@ -729,29 +739,15 @@ namespace EvreRa
         }
         private unsafe void SetColorOrder(List<EvreRaTextLetterColor> Order)
         {
-            EvreRaTextLetterColor Caret = this.MyCaretColorID < this.MyColorList.Count ? this.MyColorList[this.MyCaretColorID] : null;
-            Int32 Count = Order.Count;
-            _TDCOLORHEADER[] Records = new _TDCOLORHEADER[Count];
-            for (Int32 I = 0; I < Count; ++I)
+            Int32 ID = SetOrder(this.MyColorList, Order, (Byte*)this.pColor, sizeof(_TDCOLORHEADER), this.MyCaretColorID, Item => (IntPtr)Item.pHeader, (Item, pRecord, Moved) =>
             {
-                Records[I] = *Order[I].pHeader;
-            }
-            for (Int32 I = 0; I < Count; ++I)
-            {
-                EvreRaTextLetterColor ColorItem = Order[I];
-                _TDCOLORHEADER* pColorItem = this.pColor + I;
-                *pColorItem = Records[I];
-                if (pColorItem->Index != I)
+                Item.pHeader = (_TDCOLORHEADER*)pRecord;
+                if (Moved)
                 {
-                    pColorItem->Index = (Byte)I;
-                    ColorItem.MyFlags |= EvreRaTextLetterColorFlags.ColorID;
+                    Item.MyFlags |= EvreRaTextLetterColorFlags.ColorID;
                     this.MyFlags |= EvreRaTextLetterFlags.ColorID;
                 }
-                ColorItem.pHeader = pColorItem;
-            }
-            this.MyColorList.Clear();
-            this.MyColorList.AddRange(Order);
-            Int32 ID = Math.Max(0, this.MyColorList.IndexOf(Caret));
+            });
             if (this.MyCaretColorID != ID)
             {
                 this.MyCaretColorID = (Byte)ID;
