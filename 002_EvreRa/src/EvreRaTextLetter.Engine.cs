@@ -447,13 +447,7 @@ namespace EvreRa
             {
                 this.CreateRestoreFont(Restore, Count, pAdd);
             }
-            EvreRaFont[] Fonts = Restore.FontArray ?? new EvreRaFont[] { Restore.MyFont };
-            EvreRaTextLetterFont[] Items = new EvreRaTextLetterFont[Fonts.Length];
-            for (Int32 I = 0; I < Fonts.Length; ++I)
-            {
-                Items[I] = this.GetFontItem(Fonts[I]);
-            }
-            return Items;
+            return Array.ConvertAll(Restore.FontArray ?? new EvreRaFont[] { Restore.MyFont }, this.GetFontItem);
         }
         private unsafe EvreRaTextLetterColor[] GetRestoreColors(EvreRaTextLetterRestore Restore)
         {
@@ -467,13 +461,7 @@ namespace EvreRa
             {
                 this.CreateRestoreColor(Restore, Count, pAdd);
             }
-            UInt32[] Colors = Restore.ColorArray ?? new UInt32[] { Restore.MyColor };
-            EvreRaTextLetterColor[] Items = new EvreRaTextLetterColor[Colors.Length];
-            for (Int32 I = 0; I < Colors.Length; ++I)
-            {
-                Items[I] = this.GetColorItem(Colors[I]);
-            }
-            return Items;
+            return Array.ConvertAll(Restore.ColorArray ?? new UInt32[] { Restore.MyColor }, this.GetColorItem);
         }
         // Puts back the letters a snapshot (CreateRestoreItem) holds.
         private void InsertRestore(
@@ -806,6 +794,14 @@ namespace EvreRa
                 pInfoItem->ColorID = pColor[pInfoItem->ColorID].Index;
             }
         }
+        // The list with the entry at Index swapped into place Count (the first unused one).
+        private static List<T> GetUsedOrder<T>(List<T> List, Int32 Index, Int32 Count)
+        {
+            List<T> Order = new List<T>(List);
+            Order[Index] = List[Count];
+            Order[Count] = List[Index];
+            return Order;
+        }
         /// <summary>
         /// The font's ID once it is used: an unused font is moved to the end of the used ones.
         /// </summary>
@@ -814,14 +810,7 @@ namespace EvreRa
             Int32 Index = FontItem.pHeader->ID;
             if (Index >= this.MyFontCount)
             {
-                if (Index != this.MyFontCount)
-                {
-                    List<EvreRaTextLetterFont> Order = new List<EvreRaTextLetterFont>(this.MyFontList);
-                    Order[Index] = Order[this.MyFontCount];
-                    Order[this.MyFontCount] = FontItem;
-                    this.SetFontOrder(Order);
-                }
-                ++this.MyFontCount;
+                this.SetFontOrder(GetUsedOrder(this.MyFontList, Index, this.MyFontCount++));
                 FontItem.MyFlags |= EvreRaTextLetterFontFlags.FontUsed;
                 this.MyFlags |= EvreRaTextLetterFlags.FontUsed;
             }
@@ -832,14 +821,7 @@ namespace EvreRa
             Int32 Index = ColorItem.pHeader->Index;
             if (Index >= this.MyColorCount)
             {
-                if (Index != this.MyColorCount)
-                {
-                    List<EvreRaTextLetterColor> Order = new List<EvreRaTextLetterColor>(this.MyColorList);
-                    Order[Index] = Order[this.MyColorCount];
-                    Order[this.MyColorCount] = ColorItem;
-                    this.SetColorOrder(Order);
-                }
-                ++this.MyColorCount;
+                this.SetColorOrder(GetUsedOrder(this.MyColorList, Index, this.MyColorCount++));
                 ColorItem.MyFlags |= EvreRaTextLetterColorFlags.ColorUsed;
                 this.MyFlags |= EvreRaTextLetterFlags.ColorUsed;
             }
