@@ -1522,9 +1522,9 @@ namespace EvreRa
             {
                 return;
             }
-            Buffer.MemoryCopy(pLetter + Index + Count, pLetter + Index, Move * 2, Move * 2);
-            Buffer.MemoryCopy(pLetterInfo + (Index + Count) * 3, pLetterInfo + Index * 3, Move * 3, Move * 3);
-            Buffer.MemoryCopy(pLetterSize + (Index + Count) * 3, pLetterSize + Index * 3, Move * 6, Move * 6);
+            Module1.memmove(pLetter + Index, pLetter + Index + Count, (UInt64)(Move * 2));
+            Module1.memmove(pLetterInfo + Index * 3, pLetterInfo + (Index + Count) * 3, (UInt64)(Move * 3));
+            Module1.memmove(pLetterSize + Index * 3, pLetterSize + (Index + Count) * 3, (UInt64)(Move * 6));
         }
     }
 }

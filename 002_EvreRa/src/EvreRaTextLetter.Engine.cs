@@ -399,7 +399,7 @@ namespace EvreRa
             }
             _TDINFOHEADER* pInfoItem = this.pInfo + Index;
             Int64 Move = (Int64)(this.MyInfoCount - Index) * 5;
-            Buffer.MemoryCopy(pInfoItem, pInfoItem + Count, Move, Move);
+            EvreRa.Module1.memmove(pInfoItem + Count, pInfoItem, (UInt64)Move);
             this.MyInfoCount += Count;
             for (Int32 I = 0; I < Count; ++I, ++pInfoItem)
             {
@@ -674,7 +674,7 @@ namespace EvreRa
         {
             _TDINFOHEADER* pInfoItem = this.pInfo + Index;
             Int64 Move = (Int64)(this.MyInfoCount - Index - Count) * 5;
-            Buffer.MemoryCopy(pInfoItem + Count, pInfoItem, Move, Move);
+            EvreRa.Module1.memmove(pInfoItem, pInfoItem + Count, (UInt64)Move);
             this.MyInfoCount -= Count;
         }
 

@@ -148,6 +148,7 @@ namespace EvreRa
 			Window.Region = Rgn;
 			return 1;
 		}
+
 		// e7t: a font handle (gdi32 CreateFontIndirect): a table entry owning a copy of the
 		// font; DeleteObject disposes it.
 		public static HFONT__* CreateFontHandle(Font Item)
@@ -158,6 +159,17 @@ namespace EvreRa
 		public static Font GetFontHandle(HFONT__* Handle)
 		{
 			return GetHandle((IntPtr)Handle) as Font;
+		}
+
+		// C runtime memmove: the ranges may overlap.
+		public static void* memmove(void* Dest, void* Src, ulong Count)
+		{
+			byte* d = (byte*)Dest, s = (byte*)Src;
+			if (d > s && d < s + Count)
+				for (long i = (long)Count - 1; i >= 0; --i) d[i] = s[i];
+			else
+				for (ulong i = 0; i < Count; ++i) d[i] = s[i];
+			return Dest;
 		}
 	}
 }
