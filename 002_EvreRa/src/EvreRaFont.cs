@@ -433,7 +433,7 @@ namespace EvreRa
         internal unsafe void AfterDeserialized(StreamingContext context)
         {
             IntPtr p;
-            // Font.ToHfont allocates a new GDI object, which Release deletes with DeleteObject.
+            // A new stand-in font handle, which Release deletes with DeleteObject.
             p = (IntPtr)global::EvreRa.Module1.CreateFontHandle(MyFont);
             MyFontHandle = (HFONT__*)p.ToPointer();
         }

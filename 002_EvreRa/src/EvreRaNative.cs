@@ -142,7 +142,9 @@ namespace EvreRa
 
 	/// <summary>
 	/// One glyph of a font. The comments give the 32-bit packed offsets (48-byte record) that
-	/// EvreRaControl.6 reads.
+	/// EvreRaControl.6 reads. MemAlpha holds Width x Height coverage bytes (0 none, 255 full), row
+	/// by row; LeftX and TopY place its top left in display pixels from the pen position and the
+	/// base line; dWidth is the advance in document units. A blank glyph has no image.
 	/// </summary>
 	[StructLayout(LayoutKind.Explicit, Size = 48)]
 	public unsafe struct _TDLETTERHEADER
@@ -177,6 +179,8 @@ namespace EvreRa
 		[FieldOffset(24)] public double UpperLineBottom;
 		[FieldOffset(32)] public double dStrikeoutY;		// +25
 		[FieldOffset(32)] public double MiddleLineBottom;
+		// Descent and ascent in document units (the caret spans both; rows take their maxima);
+		// the fields above are display pixels.
 		[FieldOffset(40)] public double dEmSquare;
 		[FieldOffset(48)] public double dSeparatorY;
 		[FieldOffset(56)] public int UnderlineSize;			// +49
