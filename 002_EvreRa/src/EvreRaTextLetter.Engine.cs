@@ -20,7 +20,7 @@ namespace EvreRa
             return Format;
         }
 
-        // 初期化
+        // Reset
         private unsafe void Reset()
         {
             this.Release();
@@ -110,7 +110,7 @@ namespace EvreRa
             return true;
         }
 
-        // 項目の作成
+        // Items
         private unsafe EvreRaTextLetterFont CreateFontItem(
             [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] Boolean UseUpdate,
             [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] Boolean UseSelect,
@@ -247,7 +247,7 @@ namespace EvreRa
             return this.pFont[pInfoItem->FontID].pLetter + pInfoItem->LetterID;
         }
 
-        // 文字の測定と描画
+        // Glyph measuring and rendering
         /// <summary>
         /// The advance width of the glyph in document units, from the font at its document size.
         /// </summary>
@@ -332,7 +332,7 @@ namespace EvreRa
             }
         }
 
-        // 文字の挿入
+        // Inserting
         private static Byte GetLetterType(Char Letter)
         {
             if (Letter == '\r' || Letter == '\n')
@@ -433,7 +433,7 @@ namespace EvreRa
             }
         }
 
-        // 還元
+        // Undo
         // The fonts a restore step names, created where missing (and so recorded); null on error.
         private unsafe EvreRaTextLetterFont[] GetRestoreFonts(EvreRaTextLetterRestore Restore)
         {
@@ -555,7 +555,7 @@ namespace EvreRa
             return true;
         }
 
-        // フォントの変更
+        // Font changes
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
         private unsafe Boolean ChangedFont(
             [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] Boolean UseSelect,
@@ -614,7 +614,7 @@ namespace EvreRa
             }
         }
 
-        // 削除
+        // Removing
         private unsafe void RemoveFont(
             [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] Boolean UseUpdate,
             EvreRaTextLetterFont FontItem)
@@ -678,7 +678,7 @@ namespace EvreRa
             this.MyInfoCount -= Count;
         }
 
-        // ID の整理
+        // ID order
         /// <summary>
         /// Rewrites a table's records (Size bytes each, the ID byte first) in the order given (a
         /// record left out is dropped): each takes its position as ID and SetRecord gives the item
@@ -828,7 +828,7 @@ namespace EvreRa
             return ColorItem.pHeader->Index;
         }
 
-        // 単語と行
+        // Words and rows
         /// <summary>
         /// Splits the letters into words. A word ends after its trailing spaces or after a
         /// separator mark, and a new line (CR LF, or a lone CR or LF) starts a word that begins a
@@ -976,7 +976,7 @@ namespace EvreRa
             this.UpdateDisplaySize();
         }
 
-        // 選択とキャレット
+        // Selection and caret
         private void UpdateSelect(Int32 Index, Int32 Count)
         {
             if (Count <= 0)
@@ -1089,7 +1089,7 @@ namespace EvreRa
             return this.GetIndexByLocationX(UseSelect, Begin, End, X, 0, (this.MyDisplayWidth - Width) / (Double)UsedCount / this.MyZoomFactor);
         }
 
-        // 圧縮
+        // Packed IDs
         /// <summary>
         /// One field of every letter record packed with just the bits its ValueCount values need
         /// (GetByteSize), low bits first; an empty array when one value needs no bits.
