@@ -911,7 +911,7 @@ namespace EvreRa
                                     }
                                     else
                                     {
-                                        FillEllipseHeight( PosX, PosY,
+                                        FillEllipseWidth( PosX, PosY,
                                             Width, Height, Color );
                                     }
                                 }
