@@ -679,7 +679,6 @@ namespace EvreRa
 
                     void* Temp2 = Data.Scan0.ToPointer();
 
-                    Bitmap.UnlockBits( Data );
 
                     // Breite, Höhe und Format laden
 
@@ -777,6 +776,8 @@ namespace EvreRa
                             break;
 
                     }
+                    // Unlocked only after the pixels are read: a converted copy is freed here.
+                    Bitmap.UnlockBits( Data );
                     
                 }
             }

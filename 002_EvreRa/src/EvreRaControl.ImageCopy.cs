@@ -41,7 +41,7 @@ namespace EvreRa
                         c = g * 0x010101u;
                         a >>= 1;
                     }
-                    if (HasBack) *d = BlendColor(c, BackColor, a) | (BackColor & 0xFF000000);
+                    if (HasBack) *d = BlendColor(c, BackColor, a);
                     else if (a != 0) *d = BlendColor(c, *d, a);
                 }
             }
