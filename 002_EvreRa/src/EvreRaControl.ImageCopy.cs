@@ -4,7 +4,7 @@ namespace EvreRa
     // DrawImageCompress* and StretchBitmap.
     public unsafe partial class EvreRaControl
     {
-        private const int ImageCopy = 0, ImageTransparent = 1, ImageAlpha = 2;
+        private const int ImageModeCopy = 0, ImageModeTransparent = 1, ImageModeAlpha = 2;
 
         /// <summary>
         /// Draws Image's (PosX, PosY, Width, Height) part at (X, Y), as DrawImageShadowTransparent
@@ -28,40 +28,40 @@ namespace EvreRa
                 for (int x = Xb; x < Xe; x++, d++, s++)
                 {
                     uint c = *s, a = c >> 24;
-                    if (!Disable && Mode != ImageAlpha)
+                    if (!Disable && Mode != ImageModeAlpha)
                     {
-                        if (Mode == ImageCopy || a == 255) *d = c;
+                        if (Mode == ImageModeCopy || a == 255) *d = c;
                         continue;
                     }
-                    if (Mode == ImageCopy) a = 255;
-                    else if (Mode == ImageTransparent && a != 255) a = 0;
+                    if (Mode == ImageModeCopy) a = 255;
+                    else if (Mode == ImageModeTransparent && a != 255) a = 0;
                     if (Disable)
                     {
                         uint g = ((c & 0xFF) + ((c >> 8) & 0xFF) + ((c >> 16) & 0xFF)) / 3;
                         c = g * 0x010101u;
                         a >>= 1;
                     }
-                    if (HasBack) *d = BlendColor(c, BackColor, a);
-                    else if (a != 0) *d = BlendColor(c, *d, a);
+                    if (HasBack) *d = SpanBlend(c, BackColor, a);
+                    else if (a != 0) *d = SpanBlend(c, *d, a);
                 }
             }
         }
 
         /// <summary>Opaque copy of an image part at (X, Y).</summary>
-        protected void DrawImage(int X, int Y, int Width, int Height, EvreRaImage Image, int PosX, int PosY) { DrawImagePart(ImageCopy, false, false, 0, X, Y, Width, Height, Image, PosX, PosY); }
-        protected void DrawImage(EvreRaImage Image, int PosX, int PosY) { if (Image != null) DrawImagePart(ImageCopy, false, false, 0, PosX, PosY, Image.MyWidth, Image.MyHeight, Image, 0, 0); }
-        protected void DrawImageTransparent(int X, int Y, int Width, int Height, EvreRaImage Image, int PosX, int PosY) { DrawImagePart(ImageTransparent, false, false, 0, X, Y, Width, Height, Image, PosX, PosY); }
-        protected void DrawImageAlpha(int X, int Y, int Width, int Height, EvreRaImage Image, int PosX, int PosY) { DrawImagePart(ImageAlpha, false, false, 0, X, Y, Width, Height, Image, PosX, PosY); }
+        protected void DrawImage(int X, int Y, int Width, int Height, EvreRaImage Image, int PosX, int PosY) { DrawImagePart(ImageModeCopy, false, false, 0, X, Y, Width, Height, Image, PosX, PosY); }
+        protected void DrawImage(EvreRaImage Image, int PosX, int PosY) { if (Image != null) DrawImagePart(ImageModeCopy, false, false, 0, PosX, PosY, Image.MyWidth, Image.MyHeight, Image, 0, 0); }
+        protected void DrawImageTransparent(int X, int Y, int Width, int Height, EvreRaImage Image, int PosX, int PosY) { DrawImagePart(ImageModeTransparent, false, false, 0, X, Y, Width, Height, Image, PosX, PosY); }
+        protected void DrawImageAlpha(int X, int Y, int Width, int Height, EvreRaImage Image, int PosX, int PosY) { DrawImagePart(ImageModeAlpha, false, false, 0, X, Y, Width, Height, Image, PosX, PosY); }
 
         /// <summary>Disabled look: grey, half strength, over BackColor or the destination.</summary>
-        protected void DrawImageDisable(int X, int Y, int Width, int Height, EvreRaImage Image, int PosX, int PosY, uint BackColor) { DrawImagePart(ImageCopy, true, true, BackColor, X, Y, Width, Height, Image, PosX, PosY); }
-        protected void DrawImageDisable(int X, int Y, int Width, int Height, EvreRaImage Image, int PosX, int PosY) { DrawImagePart(ImageCopy, true, false, 0, X, Y, Width, Height, Image, PosX, PosY); }
-        protected void DrawImageDisable(EvreRaImage Image, int PosX, int PosY, uint BackColor) { if (Image != null) DrawImagePart(ImageCopy, true, true, BackColor, PosX, PosY, Image.MyWidth, Image.MyHeight, Image, 0, 0); }
-        protected void DrawImageDisable(EvreRaImage Image, int PosX, int PosY) { if (Image != null) DrawImagePart(ImageCopy, true, false, 0, PosX, PosY, Image.MyWidth, Image.MyHeight, Image, 0, 0); }
-        protected void DrawImageTransparentDisable(int X, int Y, int Width, int Height, EvreRaImage Image, int PosX, int PosY) { DrawImagePart(ImageTransparent, true, false, 0, X, Y, Width, Height, Image, PosX, PosY); }
-        protected void DrawImageTransparentDisable(EvreRaImage Image, int PosX, int PosY) { if (Image != null) DrawImagePart(ImageTransparent, true, false, 0, PosX, PosY, Image.MyWidth, Image.MyHeight, Image, 0, 0); }
-        protected void DrawImageAlphaDisable(int X, int Y, int Width, int Height, EvreRaImage Image, int PosX, int PosY) { DrawImagePart(ImageAlpha, true, false, 0, X, Y, Width, Height, Image, PosX, PosY); }
-        protected void DrawImageAlphaDisable(EvreRaImage Image, int PosX, int PosY) { if (Image != null) DrawImagePart(ImageAlpha, true, false, 0, PosX, PosY, Image.MyWidth, Image.MyHeight, Image, 0, 0); }
+        protected void DrawImageDisable(int X, int Y, int Width, int Height, EvreRaImage Image, int PosX, int PosY, uint BackColor) { DrawImagePart(ImageModeCopy, true, true, BackColor, X, Y, Width, Height, Image, PosX, PosY); }
+        protected void DrawImageDisable(int X, int Y, int Width, int Height, EvreRaImage Image, int PosX, int PosY) { DrawImagePart(ImageModeCopy, true, false, 0, X, Y, Width, Height, Image, PosX, PosY); }
+        protected void DrawImageDisable(EvreRaImage Image, int PosX, int PosY, uint BackColor) { if (Image != null) DrawImagePart(ImageModeCopy, true, true, BackColor, PosX, PosY, Image.MyWidth, Image.MyHeight, Image, 0, 0); }
+        protected void DrawImageDisable(EvreRaImage Image, int PosX, int PosY) { if (Image != null) DrawImagePart(ImageModeCopy, true, false, 0, PosX, PosY, Image.MyWidth, Image.MyHeight, Image, 0, 0); }
+        protected void DrawImageTransparentDisable(int X, int Y, int Width, int Height, EvreRaImage Image, int PosX, int PosY) { DrawImagePart(ImageModeTransparent, true, false, 0, X, Y, Width, Height, Image, PosX, PosY); }
+        protected void DrawImageTransparentDisable(EvreRaImage Image, int PosX, int PosY) { if (Image != null) DrawImagePart(ImageModeTransparent, true, false, 0, PosX, PosY, Image.MyWidth, Image.MyHeight, Image, 0, 0); }
+        protected void DrawImageAlphaDisable(int X, int Y, int Width, int Height, EvreRaImage Image, int PosX, int PosY) { DrawImagePart(ImageModeAlpha, true, false, 0, X, Y, Width, Height, Image, PosX, PosY); }
+        protected void DrawImageAlphaDisable(EvreRaImage Image, int PosX, int PosY) { if (Image != null) DrawImagePart(ImageModeAlpha, true, false, 0, PosX, PosY, Image.MyWidth, Image.MyHeight, Image, 0, 0); }
 
         /// <summary>
         /// Box-average shrink into destination [bX, nX) x [bY, nY). Destination (x, y) averages
@@ -97,7 +97,7 @@ namespace EvreRa
                     }
                     uint c = (uint)(a / n) << 24 | (uint)(r / n) << 16 | (uint)(g / n) << 8 | (uint)(b / n);
                     if (!Alpha) *d = c;
-                    else if ((c >> 24) != 0) *d = BlendColor(c, *d, c >> 24);
+                    else if ((c >> 24) != 0) *d = SpanBlend(c, *d, c >> 24);
                 }
             }
         }

@@ -10,7 +10,7 @@ namespace EvreRa
         /// Blends Front's colour by A over Back; Back's alpha byte is kept.
         /// (src*a + dst*(255-a)) / 255, as DrawImageAlpha does.
         /// </summary>
-        private static uint BlendColor(uint Front, uint Back, uint A)
+        private static uint SpanBlend(uint Front, uint Back, uint A)
         {
             uint N = 255u - A;
             uint B = ((Front & 0xFF) * A + (Back & 0xFF) * N) / 255u;
@@ -35,7 +35,7 @@ namespace EvreRa
                     if ((v & 0xFF) + ((v >> 8) & 0xFF) + ((v >> 16) & 0xFF) > 384) c = DarkColor;
                 }
                 if (Op == SpanCopy) *p = c;
-                else if ((c >> 24) != 0) *p = BlendColor(c, *p, c >> 24);
+                else if ((c >> 24) != 0) *p = SpanBlend(c, *p, c >> 24);
             }
         }
 
