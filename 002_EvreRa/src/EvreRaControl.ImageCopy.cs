@@ -9,8 +9,8 @@ namespace EvreRa
         /// <summary>
         /// Draws Image's (PosX, PosY, Width, Height) part at (X, Y), as DrawImageShadowTransparent
         /// clips it. Copy writes the whole pixel, Transparent only alpha-255 pixels, Alpha blends.
-        /// Disable draws the pixel's grey level at half its strength over the background: BackColor
-        /// when HasBack, else the destination.
+        /// Disable draws the pixel grey first, as EvreRaSurface does (mixed with BackColor when
+        /// HasBack).
         /// </summary>
         private void DrawImagePart(int Mode, bool Disable, bool HasBack, uint BackColor, int X, int Y, int Width, int Height, EvreRaImage Image, int PosX, int PosY)
         {
@@ -27,22 +27,10 @@ namespace EvreRa
                 uint* s = Image.pMem + ((long)Image.MyMemWidth * (y - Y + PosY) + (Xb - X + PosX));
                 for (int x = Xb; x < Xe; x++, d++, s++)
                 {
-                    uint c = *s, a = c >> 24;
-                    if (!Disable && Mode != ImageModeAlpha)
-                    {
-                        if (Mode == ImageModeCopy || a == 255) *d = c;
-                        continue;
-                    }
-                    if (Mode == ImageModeCopy) a = 255;
-                    else if (Mode == ImageModeTransparent && a != 255) a = 0;
-                    if (Disable)
-                    {
-                        uint g = ((c & 0xFF) + ((c >> 8) & 0xFF) + ((c >> 16) & 0xFF)) / 3;
-                        c = g * 0x010101u;
-                        a >>= 1;
-                    }
-                    if (HasBack) *d = SpanBlend(c, BackColor, a);
-                    else if (a != 0) *d = SpanBlend(c, *d, a);
+                    uint c = *s;
+                    if (Disable) c = EvreRaSurface.DisableColor(c, HasBack, BackColor);
+                    if (Mode == ImageModeCopy || (Mode == ImageModeTransparent && (c >> 24) == 255)) *d = c;
+                    else if (Mode == ImageModeAlpha && (c >> 24) != 0) *d = SpanBlend(c, *d, c >> 24);
                 }
             }
         }
@@ -53,7 +41,7 @@ namespace EvreRa
         protected void DrawImageTransparent(int X, int Y, int Width, int Height, EvreRaImage Image, int PosX, int PosY) { DrawImagePart(ImageModeTransparent, false, false, 0, X, Y, Width, Height, Image, PosX, PosY); }
         protected void DrawImageAlpha(int X, int Y, int Width, int Height, EvreRaImage Image, int PosX, int PosY) { DrawImagePart(ImageModeAlpha, false, false, 0, X, Y, Width, Height, Image, PosX, PosY); }
 
-        /// <summary>Disabled look: grey, half strength, over BackColor or the destination.</summary>
+        /// <summary>Disabled look: the pixels in grey, mixed half and half with BackColor if given.</summary>
         protected void DrawImageDisable(int X, int Y, int Width, int Height, EvreRaImage Image, int PosX, int PosY, uint BackColor) { DrawImagePart(ImageModeCopy, true, true, BackColor, X, Y, Width, Height, Image, PosX, PosY); }
         protected void DrawImageDisable(int X, int Y, int Width, int Height, EvreRaImage Image, int PosX, int PosY) { DrawImagePart(ImageModeCopy, true, false, 0, X, Y, Width, Height, Image, PosX, PosY); }
         protected void DrawImageDisable(EvreRaImage Image, int PosX, int PosY, uint BackColor) { if (Image != null) DrawImagePart(ImageModeCopy, true, true, BackColor, PosX, PosY, Image.MyWidth, Image.MyHeight, Image, 0, 0); }

@@ -59,7 +59,7 @@ namespace EvreRa
 		}
 
 		/// <summary>Grey value (0.299 R + 0.587 G + 0.114 B) of Color, optionally averaged with BackColor; alpha kept.</summary>
-		private static uint DisableColor(uint Color, bool UseBackColor, uint BackColor)
+		internal static uint DisableColor(uint Color, bool UseBackColor, uint BackColor)
 		{
 			uint Grey = (((Color >> 16) & 0xFF) * 299 + ((Color >> 8) & 0xFF) * 587 + (Color & 0xFF) * 114) / 1000;
 			uint R = Grey, G = Grey, B = Grey;
