@@ -125,7 +125,7 @@ namespace Tests
             c.Img(false, 0, 0, 4, 4, img, 0, 0);
             uint g = c[1, 1];
             Assert.Equal(g & 0xFF, (g >> 8) & 0xFF); Assert.Equal(g & 0xFF, (g >> 16) & 0xFF);
-            Assert.Equal(85u * 127 / 255, g & 0xFF);
+            Assert.Equal(255u * 587 / 1000, g & 0xFF); // the grey of green
         }
 
         [Fact] // E5: shrink by a factor, to a free size, and StretchBitmap
