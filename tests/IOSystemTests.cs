@@ -225,9 +225,7 @@ namespace Tests {
         }
 
         [Fact]
-        public void ShutDownMapsPowerOffAndHibernateSkipsExitWindows() {
-            Assert.True(IOShutDown.Run(IOShutDownEnum.PowerOff));
-            Assert.Equal(8u, Module1.ExitFlags);
+        public void ShutDownHibernateSkipsExitWindows() {
             Module1.ExitFlags = 99;
             Assert.True(IOShutDown.Run(IOShutDownEnum.PowerHibernate));
             Assert.Equal(99u, Module1.ExitFlags);

@@ -50,11 +50,11 @@ public class ZendeLorTests
         return m.ToArray();
     }
 
-    //A GIF of an 8x8 screen (palette black, red, green, blue; background 0) looping Loops times
+    //A GIF of an 8x8 screen (palette black, red, green, blue; background 0) looping Loops times (none below 0: it plays once)
     static byte[] Gif(int Loops, params (int x, int y, int w, int h, byte color, int delay, int disposal)[] Frames) => Bytes(w =>
     {
         w.Write("GIF89a".ToCharArray()); w.Write((ushort)8); w.Write((ushort)8); w.Write(new byte[] { 0x81, 0, 0, 0, 0, 0, 255, 0, 0, 0, 255, 0, 0, 0, 255 });
-        w.Write(new byte[] { 0x21, 0xFF, 11 }); w.Write("NETSCAPE2.0".ToCharArray()); w.Write(new byte[] { 3, 1, (byte)Loops, 0, 0 });
+        if (Loops >= 0) { w.Write(new byte[] { 0x21, 0xFF, 11 }); w.Write("NETSCAPE2.0".ToCharArray()); w.Write(new byte[] { 3, 1, (byte)Loops, 0, 0 }); }
         foreach (var f in Frames)
         {
             w.Write(new byte[] { 0x21, 0xF9, 4, (byte)(f.disposal << 2) }); w.Write((ushort)f.delay); w.Write((ushort)0);
@@ -270,6 +270,25 @@ public class ZendeLorTests
     }
 
     [Fact]
+    public void GifWithoutLoopExtensionAnimatesAndStopRestartsFromAnEmptyComposite()
+    {
+        byte[] once = Gif(-1, (2, 2, 4, 4, 1, 10, 1), (0, 0, 1, 1, 3, 10, 1));
+        using (TDAnimatePlayer player = new TDAnimatePlayer())
+        {
+            Native(once, p => player.OpenSource(p, once.Length));
+            Assert.Equal((2, TDFileType.Animate), (player.FrameCount, player.FileType));
+            player.Play();
+            player.MakeFrame();
+            player.MakeFrame();
+            player.Stop();
+            player.Play();
+            player.MakeFrame();
+            //Frame 0 alone: the blue pixel of frame 1 is gone
+            Assert.Equal(0xFF000000u, Buffer(8, 8, 0, p => player.MakeImage(p, 8, 8))[0]);
+        }
+    }
+
+    [Fact]
     public void OpenRefusesNullEmptyAndForeignInput()
     {
         byte[] text = System.Text.Encoding.ASCII.GetBytes(new string('x', 600));
@@ -278,6 +297,7 @@ public class ZendeLorTests
         Assert.False(Native(text, p => new TDSoundPlayer().OpenSource(p, text.Length)));
         Assert.False(Native(text, p => new JalviRaPlayer().OpenSource(p, text.Length)));
         Assert.False(Native(text, p => new TDIconPlayer().OpenSource(p, text.Length)));
+        Buffer(1, 1, 0, p => Assert.False(new TDIconPlayer().MakeImage(p, 1, 1)));
         Assert.False(Native(text, p => new TDFileIcon().OpenExeSource(new IOMemoryPointer(p, text.Length))));
         //A document cut short: the reader's error stays set past the end
         byte[] cut = Bytes(w => { w.Write("TDTW".ToCharArray()); w.Write(new byte[] { 0, 1, 8 }); w.Write(500); w.Write(new byte[10]); });

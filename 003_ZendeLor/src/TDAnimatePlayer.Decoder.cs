@@ -93,7 +93,8 @@ namespace ZendeLor
         private bool GetFrameCount()
         {
             Image image = pDecoder->Image;
-            MyFrameCount = (Array.IndexOf(image.FrameDimensionsList, FrameDimension.Time.Guid) >= 0) ? image.GetFrameCount(FrameDimension.Time) : 1;
+            //libgdiplus lists the frames of a GIF without a loop extension under Page, not Time
+            MyFrameCount = (Array.IndexOf(image.FrameDimensionsList, FrameDimension.Time.Guid) >= 0 || image.RawFormat.Equals(ImageFormat.Gif)) ? image.GetFrameCount(new FrameDimension(image.FrameDimensionsList[0])) : 1;
             return MyFrameCount > 0;
         }
 
@@ -203,9 +204,12 @@ namespace ZendeLor
                 MyRenderTarget.DrawImage(image, new RectangleF(0, 0, image.Width, image.Height), true);
                 return true;
             }
-            if (Index > 0 && MyDisposal == TDAnimateDisposal.Background)
+            //Frame 0 starts from the empty composite, also after Stop
+            if (Index == 0)
+                MyRenderTarget.Remove();
+            else if (MyDisposal == TDAnimateDisposal.Background)
                 MyRenderTarget.Clear(MyFrameRect, MyBackColor);
-            else if (Index > 0 && MyDisposal == TDAnimateDisposal.Previous && MySaved != null)
+            else if (MyDisposal == TDAnimateDisposal.Previous && MySaved != null)
                 MyRenderTarget.DrawImage(MySaved, MyFrameRect, true);
             MyDisposal = MyFrameDisposals[Index];
             MyFrameRect = MyFrameRects[Index];
@@ -216,7 +220,7 @@ namespace ZendeLor
                     MySaved.Dispose();
                 MySaved = new Bitmap(MyRenderTarget.MyBitmap);
             }
-            image.SelectActiveFrame(FrameDimension.Time, Index);
+            image.SelectActiveFrame(new FrameDimension(image.FrameDimensionsList[0]), Index);
             MyRenderTarget.DrawImage(image, MyFrameRect, false);
             return true;
         }

@@ -125,7 +125,8 @@ namespace ZendeLor
         //Construct
         public TDIconPlayer()
         {
-            //Nothing
+            // No sequence is selected until OpenSource fills them
+            MySequenceIndex = -1;
         }
 
         //Dest

@@ -53,7 +53,7 @@ namespace ZendeLor
 						break;
 					case 0x20746D66:	// "fmt "
 						MyHasAudio = true;
-						MyAudioTag = *(ushort*)p;
+						MyAudioTag = (*(ushort*)p == 0xFFFE && size >= 26) ? *(ushort*)(p + 24) : *(ushort*)p;	// EXTENSIBLE: the SubFormat's tag
 						MyBytesPerSecond = *(uint*)(p + 8);
 						break;
 					case 0x61746164:	// "data"
