@@ -18,7 +18,8 @@ namespace ZendeLor
 
         /// <summary>
         /// Fills the shared YUV table once: five runs of 256 ints in 16.16 fixed point (BT.601,
-        /// video range): Y, V to red, U to green, V to green, U to blue.
+        /// video range): Y (with half a step, so every channel rounds), V to red, U to green, V to
+        /// green, U to blue.
         /// </summary>
         private static unsafe void CreateYUVMemory()
         {
@@ -27,7 +28,7 @@ namespace ZendeLor
             int* table = (int*)Module1.malloc(5 * 256 * 4);
             for (int i = 0; i < 256; ++i)
             {
-                table[i] = (int)(1.164 * (i - 16) * 65536);
+                table[i] = (int)(1.164 * (i - 16) * 65536) + 32768;
                 table[256 + i] = (int)(1.596 * (i - 128) * 65536);
                 table[512 + i] = (int)(-0.391 * (i - 128) * 65536);
                 table[768 + i] = (int)(-0.813 * (i - 128) * 65536);
