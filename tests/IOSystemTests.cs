@@ -39,7 +39,8 @@ namespace Tests {
 
         [Fact]
         public void I1_FontRecordWrittenAndReadBack() {
-            Write(w => w.WriteFont(Family, 12.5f, FontStyle.Bold | FontStyle.Italic, GraphicsUnit.Pixel) && w.FlushBuffer());
+            // A NaN size is refused before anything is written.
+            Write(w => !w.WriteFont(Family, float.NaN, FontStyle.Regular, GraphicsUnit.Pixel) && w.WriteFont(Family, 12.5f, FontStyle.Bold | FontStyle.Italic, GraphicsUnit.Pixel) && w.FlushBuffer());
             using (IOFileReader r = Reader()) {
                 Assert.Equal(new FileInfo(MyPath).Length, r.Size);
                 Font f = r.ReadFont();

@@ -131,7 +131,7 @@ namespace IOSystem {
             if (Name == string.Empty) return false;
             // Zero, negative and NaN sizes are rejected before anything is written. A failed later
             // write can still leave a partial record in the file.
-            if (Size <= 0.0f) return false;
+            if (!(Size > 0.0f)) return false;
             if (this.WriteString(Name) == false) return false;
             if (this.WriteSingle(Size) == false) return false;
             // FontStyle and GraphicsUnit are cast down to one byte. Any value above 255 would lose
