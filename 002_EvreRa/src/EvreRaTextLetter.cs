@@ -3176,6 +3176,7 @@ namespace EvreRa
                             {
                                 EvreRa.Module1.free((void*)pFontItem->CharUsed);
                             }
+                            EvreRa.Module1.free((void*)pFontItem->BreakLetter.MemAlpha);
                             FontItem.MySeparatorLetter.pHeader = null;
                             FontItem.pHeader = null;
                         }
