@@ -1510,7 +1510,11 @@ namespace EvreRa
                     Size = (Int16)Math.Ceiling(g.MeasureString(MySeparator.ToString(), Font, System.Drawing.PointF.Empty, System.Drawing.StringFormat.GenericTypographic).Width);
                 }
             }
-            *(pSeparatorSize + Index) = Size;
+            // Three sizes a slot, as MakeSortSeparatorSize reads them; their sum is the width.
+            Int16* p = pSeparatorSize + Index * 3;
+            p[0] = 0;
+            p[1] = Size;
+            p[2] = 0;
         }
 
         // Moves the letters after the range down over it in the three letter blocks (char, 3 info
