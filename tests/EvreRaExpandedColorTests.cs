@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests
 {
-    // Area e6x: integer zoom (E5 Expanded), rotation (E6), colour ramps (E12), blend tables (E13).
+    // Integer zoom (E5 Expanded), rotation (E6), colour ramps (E12), blend tables (E13).
     public unsafe class ExpandedColorTests
     {
         const uint Red = 0xFFFF0000, Blue = 0xFF0000FF, Black = 0xFF000000, HalfRed = 0x80FF0000;

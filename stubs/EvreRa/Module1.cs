@@ -149,7 +149,7 @@ namespace EvreRa
 			return 1;
 		}
 
-		// e7t: a font handle (gdi32 CreateFontIndirect): a table entry owning a copy of the
+		// A font handle (gdi32 CreateFontIndirect): a table entry owning a copy of the
 		// font; DeleteObject disposes it.
 		public static HFONT__* CreateFontHandle(Font Item)
 		{
