@@ -87,6 +87,19 @@ namespace Tests
             Assert.Equal(0xFF000000u, Px(img, 2, 0));
         }
 
+        [Fact]
+        public void ThickLineOffTheLeftEdgeStaysInTheSurface()
+        {
+            // A 20 x 10 surface inside a 40 x 30 image: the image border is a guard band.
+            var img = Image(40, 30, Black);
+            var s = new EvreRaSurface((IntPtr)((uint*)img.Memory + 10 * 40 + 10), 40, 20, 10);
+            s.DrawLineSize(19, 9, -30, 0, 2, Red);
+            Assert.True(Count(img, Red) > 20);
+            for (int y = 0; y < 30; y++)
+                for (int x = 0; x < 40; x++)
+                    if (x < 10 || x >= 30 || y < 10 || y >= 20) Assert.Equal(Black, Px(img, x, y));
+        }
+
         [Fact] // E3
         public void FloodFillStopsAtTheBorder()
         {
@@ -119,6 +132,14 @@ namespace Tests
             s.DrawImageFromMask(Image(6, 4, 0xFF00FF00), flat, 7);
             Assert.Equal(0xFF00FF00u, Px(img, 3, 2));
             Assert.Equal(Red, Px(img, 0, 0));
+        }
+
+        [Fact]
+        public void ScaledRegionAboveTheSurfaceDrawsNothing()
+        {
+            var img = Image(8, 8, Black);
+            new EvreRaSurface(img).DrawImageCompressRegion(EvreRaMode.Normal, 0, -20, 8, 10, Image(4, 4, Red), 0, 0, 4, 4);
+            Assert.Equal(64, Count(img, Black));
         }
 
         [Fact] // E4

@@ -25,9 +25,9 @@ namespace EvreRa
                 Double HY = Height;
                 Double WX = Width;
                 Int32 YL = Height + Size;
-                Int32 l;
+                Int64 l;
                 Int32 j;
-                Int32 k;
+                Int64 k;
                 Int32* pR;
                 Int32 i;
                 Int32* pL;
@@ -61,8 +61,8 @@ namespace EvreRa
                             pL = pLeft + j;
                             // l is the byte distance from the left array to the right array.
                             // Adding it to a left pointer reads the matching right entry.
-                            l = (Int32)((Byte*)pRight - (Byte*)pLeft);
-                            k = (Int32)((Byte*)pRightEllipse - (Byte*)pLeftEllipse);
+                            l = (Int64)((Byte*)pRight - (Byte*)pLeft);
+                            k = (Int64)((Byte*)pRightEllipse - (Byte*)pLeftEllipse);
                             for (j = 0; j <= Size; j++)
                             {
                                 // The ellipse row limits are shifted right by the current centre
@@ -97,8 +97,8 @@ namespace EvreRa
                         {
                             pR = pLeftEllipse;
                             pI = pL;
-                            l = (Int32)((Byte*)pRight - (Byte*)pLeft);
-                            k = (Int32)((Byte*)pRightEllipse - (Byte*)pLeftEllipse);
+                            l = (Int64)((Byte*)pRight - (Byte*)pLeft);
+                            k = (Int64)((Byte*)pRightEllipse - (Byte*)pLeftEllipse);
                             for (n = 0; n <= Size; n++)
                             {
                                 RightValue = *(Int32*)((Byte*)pR + k) + j;
@@ -270,7 +270,7 @@ namespace EvreRa
                         }
                         // The row start is DDY * MyMemWidth pixels, 4 bytes each, from pMem.
                         pM = (UInt32*)(DDJ * 4 + ((Byte*)pSurf + (Int32)((DDY * Mw) * 4)));
-                        pMe = (UInt32*)(((DDWX - DDJ) * 4) + (Byte*)pM);
+                        pMe = (UInt32*)(((Int64)(DDWX - DDJ) * 4) + (Byte*)pM);
                         // Empty or fully clipped spans write nothing.
                         if (pM < pMe)
                         {
@@ -308,7 +308,7 @@ namespace EvreRa
                             DDWX = XR;
                         }
                         pM = (UInt32*)(DDJ * 4 + ((Byte*)pSurf + (Int32)((DDY * Mw) * 4)));
-                        pMe = (UInt32*)(((DDWX - DDJ) * 4) + (Byte*)pM);
+                        pMe = (UInt32*)(((Int64)(DDWX - DDJ) * 4) + (Byte*)pM);
                         if (pM < pMe)
                         {
                             do
@@ -463,7 +463,7 @@ namespace EvreRa
                             DDWX = XR;
                         }
                         pM = (UInt32*)(DDJ * 4 + ((Byte*)pSurf + (Int32)((DDY * Mw) * 4)));
-                        pMe = (UInt32*)(((DDWX - DDJ) * 4) + (Byte*)pM);
+                        pMe = (UInt32*)(((Int64)(DDWX - DDJ) * 4) + (Byte*)pM);
                         if (pM < pMe)
                         {
                             do
@@ -499,7 +499,7 @@ namespace EvreRa
                             DDWX = XR;
                         }
                         pM = (UInt32*)(DDJ * 4 + ((Byte*)pSurf + (Int32)((DDY * Mw) * 4)));
-                        pMe = (UInt32*)(((DDWX - DDJ) * 4) + (Byte*)pM);
+                        pMe = (UInt32*)(((Int64)(DDWX - DDJ) * 4) + (Byte*)pM);
                         if (pM < pMe)
                         {
                             do
@@ -653,7 +653,7 @@ namespace EvreRa
                         // The offset is counted in pixels (row * MyMemWidth + column) and then
                         // scaled to bytes.
                         pM = (Int32)((DDY * Mw + DDJ) * 4) + (Byte*)pSurf;
-                        pMe = (DDWX - DDJ) * 4 + pM;
+                        pMe = (Int64)(DDWX - DDJ) * 4 + pM;
                         if (pM < pMe)
                         {
                             do
@@ -691,7 +691,7 @@ namespace EvreRa
                             DDWX = XR;
                         }
                         pM = (Int32)((DDY * Mw + DDJ) * 4) + (Byte*)pSurf;
-                        pMe = (DDWX - DDJ) * 4 + pM;
+                        pMe = (Int64)(DDWX - DDJ) * 4 + pM;
                         if (pM < pMe)
                         {
                             do
@@ -839,7 +839,7 @@ namespace EvreRa
                             DDWX = XR;
                         }
                         pM = (Int32)((DDY * Mw + DDJ) * 4) + (Byte*)pSurf;
-                        pMe = (DDWX - DDJ) * 4 + pM;
+                        pMe = (Int64)(DDWX - DDJ) * 4 + pM;
                         if (pM < pMe)
                         {
                             do
@@ -876,7 +876,7 @@ namespace EvreRa
                             DDWX = XR;
                         }
                         pM = (Int32)((DDY * Mw + DDJ) * 4) + (Byte*)pSurf;
-                        pMe = (DDWX - DDJ) * 4 + pM;
+                        pMe = (Int64)(DDWX - DDJ) * 4 + pM;
                         if (pM < pMe)
                         {
                             do
