@@ -754,7 +754,7 @@ namespace EvreRa
                 int LeftX;
                 int RightX;
                 int LastLeft;
-                int LeftOffset;
+                long LeftOffset;
                 int Count;
                 int* pTopLeft;
                 int* pBottomLeft;
@@ -821,7 +821,7 @@ namespace EvreRa
                     // This is the byte distance from the right table to the left table. Writing
                     // through pRightTop or pRightBottom plus this offset stores the left edge of
                     // the same row without a second pointer, so both tables must be int arrays.
-                    LeftOffset = (int)((byte*)pLeft - (byte*)pRight);
+                    LeftOffset = (long)((byte*)pLeft - (byte*)pRight);
 
                     // Each pass takes one step: either inward in x, which records a new column
                     // edge, or outward in y, which records a new row. The loop ends when xx
@@ -923,7 +923,7 @@ namespace EvreRa
                     if (Width >= 0)
                     {
                         int* pColumn = pBottom;
-                        int TopOffset = (int)((byte*)pTop - (byte*)pBottom);
+                        long TopOffset = (long)((byte*)pTop - (byte*)pBottom);
 
                         Count = Width + 1;
                         do
@@ -939,7 +939,7 @@ namespace EvreRa
                     if (Height >= 0)
                     {
                         int* pRow = pRight;
-                        LeftOffset = (int)((byte*)pLeft - (byte*)pRight);
+                        LeftOffset = (long)((byte*)pLeft - (byte*)pRight);
 
                         Count = Height + 1;
                         do
@@ -975,7 +975,7 @@ namespace EvreRa
                 double testy, testx;
                 int LeftX;
                 int RightX;
-                int LeftOffset;
+                long LeftOffset;
                 int Count;
                 int* pRightTop;
                 int* pRightBottom;
@@ -1012,7 +1012,7 @@ namespace EvreRa
                     *pRightBottom = CenterRight + RadiusX;
 
                     RightX = CenterRight + RadiusX;
-                    LeftOffset = (int)((byte*)pLeft - (byte*)pRight);
+                    LeftOffset = (long)((byte*)pLeft - (byte*)pRight);
                     // Unlike EllipseMemory, an x-only step writes nothing here. The row entries
                     // are written only when y advances, using the LeftX and RightX current at that
                     // moment.
@@ -1081,7 +1081,7 @@ namespace EvreRa
                     if (Height >= 0)
                     {
                         int* pRow = pRight;
-                        LeftOffset = (int)((byte*)pLeft - (byte*)pRight);
+                        LeftOffset = (long)((byte*)pLeft - (byte*)pRight);
 
                         Count = Height + 1;
                         do
