@@ -118,6 +118,8 @@ namespace EvreRa
 		/// </summary>
 		private static void DrawImageBlocks(EvreRaClip Clip, int PosX, int PosY, int Width, int Height, EvreRaImage Image, int ImageX, int ImageY, int ImageWidth, int ImageHeight, int Mode)
 		{
+			// A clip wholly left of or above the surface (negative end) draws nothing.
+			if (Clip.MyXe <= Clip.MyXb || Clip.MyYe <= Clip.MyYb) return;
 			long[] X0 = new long[Clip.MyXe];
 			long[] X1 = new long[Clip.MyXe];
 			long[] Y0 = new long[Clip.MyYe];
@@ -133,6 +135,7 @@ namespace EvreRa
 		/// </summary>
 		private static void CompressFactor(EvreRaClip Clip, EvreRaImage Image, int Factor, bool Right, bool Bottom, int Mode)
 		{
+			if (Clip.MyXe <= Clip.MyXb || Clip.MyYe <= Clip.MyYb) return;
 			long[] X0 = new long[Clip.MyXe];
 			long[] X1 = new long[Clip.MyXe];
 			long[] Y0 = new long[Clip.MyYe];
