@@ -112,6 +112,19 @@ namespace Tests
         }
 
         [Fact]
+        public void FloodFillThroughScatteredDotsKeepsItsQueueInBounds()
+        {
+            // 35% blue dots: many open spans at once, so the span queue wraps and runs past its
+            // wrap point. 8604 is what a plain 4-neighbour flood from the centre reaches.
+            var img = Image(120, 120, Black);
+            uint seed = 1;
+            for (int i = 0; i < 120 * 120; i++) { seed = seed * 1103515245 + 12345; if ((seed >> 16) % 100 < 35) ((uint*)img.Memory)[i] = Blue; }
+            ((uint*)img.Memory)[60 * 120 + 60] = Black;
+            Assert.True(new EvreRaSurface(img).FillColor(60, 60, Red));
+            Assert.Equal(8604, Count(img, Red));
+        }
+
+        [Fact]
         public void MaskFillAndDrawBack()
         {
             var img = Image(6, 4, Black);

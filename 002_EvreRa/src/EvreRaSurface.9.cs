@@ -79,11 +79,11 @@ namespace EvreRa
                     // Queue capacity is twice the sum of width and height. For example, a 100x50
                     // clip gives (50+100)*2 = 300 entries.
                     MyEndY = (MyEndY + MyEndX) << 1;
-                    // Each entry is a pointer and is reserved as 8 bytes, so 300 entries take 2400
-                    // bytes per pointer queue.
-                    At = (uint**)Module1.malloc((uint)(MyEndY << 3));
-                    Dt = (uint**)Module1.malloc((uint)(MyEndY << 3));
-                    Mt = (uint**)Module1.malloc((uint)(MyEndY << 3));
+                    // Each entry is a pointer, with room for twice the entries (writes may run
+                    // past the wrap point), so 300 entries take 4800 bytes per queue on 64-bit.
+                    At = (uint**)Module1.malloc((uint)(MyEndY * 2 * sizeof(void*)));
+                    Dt = (uint**)Module1.malloc((uint)(MyEndY * 2 * sizeof(void*)));
+                    Mt = (uint**)Module1.malloc((uint)(MyEndY * 2 * sizeof(void*)));
                     // The state queue holds one byte per entry, yet it is sized at 2 bytes per
                     // entry, which leaves spare room.
                     st = (byte*)Module1.malloc((uint)(MyEndY << 1));
@@ -597,9 +597,9 @@ namespace EvreRa
                     // Queue capacity follows the same rule as FillColor, twice the sum of width
                     // and height in entries.
                     MyEndY = (MyEndY + MyEndX) << 1;
-                    At = (byte**)Module1.malloc((uint)(MyEndY << 3));
-                    Dt = (byte**)Module1.malloc((uint)(MyEndY << 3));
-                    Mt = (byte**)Module1.malloc((uint)(MyEndY << 3));
+                    At = (byte**)Module1.malloc((uint)(MyEndY * 2 * sizeof(void*)));
+                    Dt = (byte**)Module1.malloc((uint)(MyEndY * 2 * sizeof(void*)));
+                    Mt = (byte**)Module1.malloc((uint)(MyEndY * 2 * sizeof(void*)));
                     st = (byte*)Module1.malloc((uint)(MyEndY << 1));
 
                     lft = 0;
