@@ -148,10 +148,11 @@ namespace Tests
         }
 
         [Fact]
-        public void ScaledRegionAboveTheSurfaceDrawsNothing()
+        public void ScaledRegionOutsideTheSurfaceDrawsNothing()
         {
             var img = Image(8, 8, Black);
             new EvreRaSurface(img).DrawImageCompressRegion(EvreRaMode.Normal, 0, -20, 8, 10, Image(4, 4, Red), 0, 0, 4, 4);
+            new EvreRaSurface(img).DrawImageQualityRegion(EvreRaMode.Normal, -20, 0, 10, 8, Image(4, 4, Red), 0, 0, 4, 4);
             Assert.Equal(64, Count(img, Black));
         }
 

@@ -482,6 +482,8 @@ namespace EvreRa
                     y1 = BeginY;
                 if (y2 > MaxY)
                     y2 = MaxY;
+                // A region wholly outside the surface draws nothing (its clip would end below 0).
+                if (x1 >= x2 || y1 >= y2) return;
 
                 // This scales the whole image so that the chosen region covers MaxX by MaxY.
                 // Example: MaxX 640, image width 320 and region width 160 give TWidth 1280, so
