@@ -87,6 +87,19 @@ namespace Tests
             Assert.Equal(0xFF000000u, Px(img, 2, 0));
         }
 
+        [Fact]
+        public void ThickLineOffTheLeftEdgeStaysInTheSurface()
+        {
+            // A 20 x 10 surface inside a 40 x 30 image: the image border is a guard band.
+            var img = Image(40, 30, Black);
+            var s = new EvreRaSurface((IntPtr)((uint*)img.Memory + 10 * 40 + 10), 40, 20, 10);
+            s.DrawLineSize(19, 9, -30, 0, 2, Red);
+            Assert.True(Count(img, Red) > 20);
+            for (int y = 0; y < 30; y++)
+                for (int x = 0; x < 40; x++)
+                    if (x < 10 || x >= 30 || y < 10 || y >= 20) Assert.Equal(Black, Px(img, x, y));
+        }
+
         [Fact] // E3
         public void FloodFillStopsAtTheBorder()
         {
@@ -96,6 +109,19 @@ namespace Tests
             Assert.True(s.FillColor(8, 8, Red));
             Assert.Equal(64, Count(img, Red));
             Assert.Equal(Black, Px(img, 1, 1));
+        }
+
+        [Fact]
+        public void FloodFillThroughScatteredDotsKeepsItsQueueInBounds()
+        {
+            // 35% blue dots: many open spans at once, so the span queue wraps and runs past its
+            // wrap point. 8604 is what a plain 4-neighbour flood from the centre reaches.
+            var img = Image(120, 120, Black);
+            uint seed = 1;
+            for (int i = 0; i < 120 * 120; i++) { seed = seed * 1103515245 + 12345; if ((seed >> 16) % 100 < 35) ((uint*)img.Memory)[i] = Blue; }
+            ((uint*)img.Memory)[60 * 120 + 60] = Black;
+            Assert.True(new EvreRaSurface(img).FillColor(60, 60, Red));
+            Assert.Equal(8604, Count(img, Red));
         }
 
         [Fact]
@@ -119,6 +145,15 @@ namespace Tests
             s.DrawImageFromMask(Image(6, 4, 0xFF00FF00), flat, 7);
             Assert.Equal(0xFF00FF00u, Px(img, 3, 2));
             Assert.Equal(Red, Px(img, 0, 0));
+        }
+
+        [Fact]
+        public void ScaledRegionOutsideTheSurfaceDrawsNothing()
+        {
+            var img = Image(8, 8, Black);
+            new EvreRaSurface(img).DrawImageCompressRegion(EvreRaMode.Normal, 0, -20, 8, 10, Image(4, 4, Red), 0, 0, 4, 4);
+            new EvreRaSurface(img).DrawImageQualityRegion(EvreRaMode.Normal, -20, 0, 10, 8, Image(4, 4, Red), 0, 0, 4, 4);
+            Assert.Equal(64, Count(img, Black));
         }
 
         [Fact] // E4
