@@ -74,10 +74,10 @@ namespace Tests
             }
         }
 
-        [Fact] // E17: the fixed version numbers of a Mono assembly (PE32)
+        [Fact] // E17: the fixed version numbers of a Mono assembly (PE32) whose block size is no multiple of 4
         public void VersionBlockOfAMonoAssembly()
         {
-            string path = typeof(object).Assembly.Location;
+            string path = Path.Combine(Path.GetDirectoryName(typeof(object).Assembly.Location), "Microsoft.VisualBasic.dll");
             var info = FileVersionInfo.GetVersionInfo(path);
             using (var v = new EvreRaExecuteViewer())
             {
@@ -88,6 +88,13 @@ namespace Tests
                 Assert.Equal((info.FileMajorPart, info.FileMinorPart, info.FileBuildPart, info.FilePrivatePart),
                     (ver.FileVersionMajor, ver.FileVersionMinor, ver.FileVersionBuild, ver.FileVersionPrivate));
             }
+        }
+
+        [Fact] // a viewer of a .NET file left to the finalizer unloads its domain without hanging
+        public void UndisposedViewerIsFinalized()
+        {
+            System.Threading.Tasks.Task.Run(() => new EvreRaExecuteViewer().Open(Reader(File.ReadAllBytes(typeof(Bitmap).Assembly.Location)))).Wait();
+            Assert.True(System.Threading.Tasks.Task.Run(() => { GC.Collect(); GC.WaitForPendingFinalizers(); }).Wait(20000));
         }
 
         [Fact] // E16: .bmp files of 8 bits (palette) and 24 bits (saved by System.Drawing)

@@ -53,6 +53,14 @@ namespace EvreRa
 		[HandleProcessCorruptedStateExceptions]
 		protected virtual void Dispose(Boolean Disposing)
 		{
+			// The finalizer thread cannot unload a domain (Mono hangs or fails): a pool thread
+			// does it, and at process end it is left to the runtime.
+			if(!Disposing && MyDomain != null)
+			{
+				if(!Environment.HasShutdownStarted)
+					System.Threading.ThreadPool.QueueUserWorkItem(Domain => AppDomain.Unload((AppDomain)Domain), MyDomain);
+				MyDomain = null;
+			}
 			Release();
 		}
 
