@@ -919,7 +919,8 @@ namespace EvreRa
 				}
 			}
 
-			return this.MyOffset == this.MySize;
+			// the last value may be padded past a size that is not a multiple of 4
+			return this.MyOffset == ((this.MySize + 3) >> 2) << 2;
 		}
 
 		unsafe public void Release()
