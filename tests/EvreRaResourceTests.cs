@@ -74,6 +74,32 @@ namespace Tests
             }
         }
 
+        [Fact] // E16: an RT_CURSOR resource (from a .res that mcs links) keeps the hotspot stored before its image
+        public void ExecutableCursorKeepsHotspot()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "er-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            byte[] cur = Dib(16, 16, 4, new uint[] { 0, 0xFF0000 }, (x, y) => 1u, (x, y) => false);
+            var m = new MemoryStream(); var o = new BinaryWriter(m);
+            foreach (int type in new[] { 0, 1 }) // the empty first entry, then the cursor (ID 1) with hotspot 7,9
+            {
+                o.Write(type == 0 ? 0 : cur.Length + 4); o.Write(32); o.Write(0xFFFF | type << 16); o.Write(0xFFFF | type << 16);
+                o.Write(0); o.Write((short)0x1030); o.Write((short)0); o.Write(0L);
+                if (type == 1) { o.Write((short)7); o.Write((short)9); o.Write(cur); }
+            }
+            File.WriteAllBytes(Path.Combine(dir, "a.res"), m.ToArray());
+            File.WriteAllText(Path.Combine(dir, "a.cs"), "class A { static void Main() {} }");
+            Process.Start(new ProcessStartInfo("mcs", "-win32res:a.res -out:a.exe a.cs") { WorkingDirectory = dir, UseShellExecute = false }).WaitForExit();
+            byte[] exe = File.ReadAllBytes(Path.Combine(dir, "a.exe"));
+            Directory.Delete(dir, true);
+            using (var v = new EvreRaExecuteViewer())
+            {
+                Assert.True(v.Open(Reader(exe)));
+                EvreRaCursor c = v.GetDrawCursor(v.ResourceList.FindIndex(i => i.Type == EvreRaExecuteResourceType.Cursor));
+                Assert.Equal((7, 9, Red), (c.HotspotX, c.HotspotY, Px(c, 3, 3)));
+            }
+        }
+
         [Fact] // E17: the fixed version numbers of a Mono assembly (PE32) whose block size is no multiple of 4
         public void VersionBlockOfAMonoAssembly()
         {

@@ -91,7 +91,7 @@ namespace EvreRa
 
 			this.MyItemList = new List<EvreRaIconCursorItem>();
 
-			return ReadIconCursorMemory(Offset, ResourceSize, 0, 0);
+			return ReadIconCursorMemory(Offset, ResourceSize, HotspotX, HotspotY);
 		}
 
 		public void Release()
