@@ -92,5 +92,12 @@ namespace Tests
                 Assert.Equal(img.ToArray(), back.ToArray());
             }
         }
+
+        [Fact] // an image of 4 GB or more, past malloc's 32-bit size, stays empty instead of getting a cut block
+        public void ImageTooLargeStaysEmpty()
+        {
+            var img = new EvreRaImage(65536, 16384, false);
+            Assert.Equal((0, 0L), (img.Width, (long)img.Memory));
+        }
     }
 }

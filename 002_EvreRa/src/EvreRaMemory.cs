@@ -142,7 +142,8 @@ namespace EvreRa
         /// </summary>
         public unsafe EvreRaMemory(long ByteSize, [MarshalAs(UnmanagedType.U1)] bool Clear)
         {
-            if (ByteSize > 0)
+            // malloc takes a 32-bit size: a larger block cannot be had
+            if (ByteSize > 0 && ByteSize <= UInt32.MaxValue)
             {
                 pMem = (uint*)Module1.malloc((uint)ByteSize);
                 if (pMem != null)
