@@ -116,6 +116,30 @@ namespace Tests
             }
         }
 
+        // A version block node: length, value length, type, key, then the value or the children
+        static byte[] VerNode(string Key, int ValueLength, int Type, byte[] Value, params byte[][] Children)
+        {
+            var m = new MemoryStream(); var o = new BinaryWriter(m);
+            o.Write(0); o.Write((short)0); o.Write(System.Text.Encoding.Unicode.GetBytes(Key + "\0"));
+            while (m.Length % 4 != 0) o.Write((byte)0);
+            o.Write(Value);
+            foreach (var c in Children) { while (m.Length % 4 != 0) o.Write((byte)0); o.Write(c); }
+            byte[] b = m.ToArray();
+            BitConverter.GetBytes((short)b.Length).CopyTo(b, 0); BitConverter.GetBytes((short)ValueLength).CopyTo(b, 2); BitConverter.GetBytes((short)Type).CopyTo(b, 4);
+            return b;
+        }
+
+        [Fact] // E17: a block of two string tables; a German culture without its own table falls back to de-DE
+        public void VersionLanguagesFallBackToPrimaryLanguage()
+        {
+            Func<string, byte[]> Table = lcid => VerNode(lcid + "04b0", 0, 1, new byte[0], VerNode("FileDescription", 3, 1, System.Text.Encoding.Unicode.GetBytes(lcid.Substring(2) + "\0")));
+            byte[] fixedInfo = new byte[52]; BitConverter.GetBytes(0xfeef04bdu).CopyTo(fixedInfo, 0);
+            byte[] block = VerNode("VS_VERSION_INFO", 52, 0, fixedInfo, VerNode("StringFileInfo", 0, 1, new byte[0], Table("0409"), Table("0407")));
+            var ver = new EvreRaVersionViewer();
+            Assert.True(ver.Install(Reader(block), 0, block.Length));
+            Assert.Equal("07", ver.GetCurrectLanguage("de-CH").StringList[0].Value);
+        }
+
         [Fact] // a viewer of a .NET file left to the finalizer unloads its domain without hanging
         public void UndisposedViewerIsFinalized()
         {

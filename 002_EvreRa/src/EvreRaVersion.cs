@@ -158,9 +158,8 @@ namespace EvreRa
 		{
 			get
 			{
-				UInt16 u16;
-				UInt16.TryParse(this.MyKey.Substring(0, 2), NumberStyles.HexNumber, null, out u16);
-				return u16;
+				// PRIMARYLANGID: the low 10 bits of the language ID
+				return (UInt16)(this.LCID & 0x3FF);
 			}
 		}
 
@@ -890,6 +889,7 @@ namespace EvreRa
 
 			while(this.MyOffset < this.MySize)
 			{
+				UInt32 nextoffset = this.MyOffset;
 				if(!ReadHeader())
 					return false;
 
@@ -900,8 +900,14 @@ namespace EvreRa
 					if(this.MyValueLength != StringFileInfoValueLength)
 						return false;
 
-					if(!ReadStringLanguage())
-						return false;
+					// one string table per language
+					nextoffset = ((nextoffset + this.MyLength + 3) >> 2) << 2;
+					do
+					{
+						if(!ReadStringLanguage())
+							return false;
+					}
+					while(this.MyOffset < nextoffset);
 				}
 				else if(this.MyKey == VarFileInfoKeyString)
 				{
@@ -947,7 +953,7 @@ namespace EvreRa
 				return this.MyVersionLanguageList[0];
 
 			int LanguageID = GetLCID(Letter);
-			int Key = LanguageID >> 16;
+			int Key = LanguageID & 0x3FF;
 
 			EvreRaVersionLanguage defaultlanguage = null;
 			EvreRaVersionLanguage languageprimary = null;
@@ -979,7 +985,7 @@ namespace EvreRa
 				return this.MyVersionLanguageList[0];
 
 			int LanguageID = CultureInfo.CurrentCulture.LCID;
-			int Key = LanguageID >> 16;
+			int Key = LanguageID & 0x3FF;
 
 			EvreRaVersionLanguage defaultlanguage = null;
 			EvreRaVersionLanguage languageprimary = null;
