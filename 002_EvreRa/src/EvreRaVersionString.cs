@@ -41,9 +41,9 @@ namespace EvreRa
 		}
 
 		/// <summary>
-		/// This is the key's character count plus a terminating null, not the value's length.
+		/// The value's character count plus a terminating null, as wValueLength holds it.
 		/// </summary>
-		public UInt16 ValueLength { get { return (UInt16)(MyKey.Length + 1); } }
+		public UInt16 ValueLength { get { return (UInt16)(MyValue.Length + 1); } }
 		/// <summary>
 		/// These are UTF-16 byte sizes including a 2-byte terminator. "Comments" gives 8 * 2 + 2 =
 		/// 18.
