@@ -60,6 +60,11 @@ namespace Tests
                 device.Down(10, 10);
                 device.Key(Keys.A);
                 Assert.Equal(new[] { "Focus", "Down Left", "Key A" }, c.Got.GetRange(c.Got.Count - 3, 3));
+                // a larger window: a new buffer, the control told its size and painted, all of it shown
+                form.ClientSize = new Size(120, 90);
+                Application.DoEvents();
+                Assert.Equal(new[] { "Resize", "Paint" }, c.Got.GetRange(c.Got.Count - 2, 2));
+                Assert.Equal(Teal, (uint)Screen(device, 110, 80).ToArgb());
             }
         }
 
