@@ -60,6 +60,11 @@ namespace Tests
                 device.Down(10, 10);
                 device.Key(Keys.A);
                 Assert.Equal(new[] { "Focus", "Down Left", "Key A" }, c.Got.GetRange(c.Got.Count - 3, 3));
+                // a larger window: a new buffer, the control told its size and painted, all of it shown
+                form.ClientSize = new Size(120, 90);
+                Application.DoEvents();
+                Assert.Equal(new[] { "Resize", "Paint" }, c.Got.GetRange(c.Got.Count - 2, 2));
+                Assert.Equal(Teal, (uint)Screen(device, 110, 80).ToArgb());
             }
         }
 
@@ -91,6 +96,13 @@ namespace Tests
                 Assert.Equal((4, 4), (back.Width, back.Height));
                 Assert.Equal(img.ToArray(), back.ToArray());
             }
+        }
+
+        [Fact] // an image of 4 GB or more, past malloc's 32-bit size, stays empty instead of getting a cut block
+        public void ImageTooLargeStaysEmpty()
+        {
+            var img = new EvreRaImage(65536, 16384, false);
+            Assert.Equal((0, 0L), (img.Width, (long)img.Memory));
         }
     }
 }

@@ -74,10 +74,36 @@ namespace Tests
             }
         }
 
-        [Fact] // E17: the fixed version numbers of a Mono assembly (PE32)
+        [Fact] // E16: an RT_CURSOR resource (from a .res that mcs links) keeps the hotspot stored before its image
+        public void ExecutableCursorKeepsHotspot()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "er-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            byte[] cur = Dib(16, 16, 4, new uint[] { 0, 0xFF0000 }, (x, y) => 1u, (x, y) => false);
+            var m = new MemoryStream(); var o = new BinaryWriter(m);
+            foreach (int type in new[] { 0, 1 }) // the empty first entry, then the cursor (ID 1) with hotspot 7,9
+            {
+                o.Write(type == 0 ? 0 : cur.Length + 4); o.Write(32); o.Write(0xFFFF | type << 16); o.Write(0xFFFF | type << 16);
+                o.Write(0); o.Write((short)0x1030); o.Write((short)0); o.Write(0L);
+                if (type == 1) { o.Write((short)7); o.Write((short)9); o.Write(cur); }
+            }
+            File.WriteAllBytes(Path.Combine(dir, "a.res"), m.ToArray());
+            File.WriteAllText(Path.Combine(dir, "a.cs"), "class A { static void Main() {} }");
+            Process.Start(new ProcessStartInfo("mcs", "-win32res:a.res -out:a.exe a.cs") { WorkingDirectory = dir, UseShellExecute = false }).WaitForExit();
+            byte[] exe = File.ReadAllBytes(Path.Combine(dir, "a.exe"));
+            Directory.Delete(dir, true);
+            using (var v = new EvreRaExecuteViewer())
+            {
+                Assert.True(v.Open(Reader(exe)));
+                EvreRaCursor c = v.GetDrawCursor(v.ResourceList.FindIndex(i => i.Type == EvreRaExecuteResourceType.Cursor));
+                Assert.Equal((7, 9, Red), (c.HotspotX, c.HotspotY, Px(c, 3, 3)));
+            }
+        }
+
+        [Fact] // E17: the fixed version numbers of a Mono assembly (PE32) whose block size is no multiple of 4
         public void VersionBlockOfAMonoAssembly()
         {
-            string path = typeof(object).Assembly.Location;
+            string path = Path.Combine(Path.GetDirectoryName(typeof(object).Assembly.Location), "Microsoft.VisualBasic.dll");
             var info = FileVersionInfo.GetVersionInfo(path);
             using (var v = new EvreRaExecuteViewer())
             {
@@ -88,6 +114,37 @@ namespace Tests
                 Assert.Equal((info.FileMajorPart, info.FileMinorPart, info.FileBuildPart, info.FilePrivatePart),
                     (ver.FileVersionMajor, ver.FileVersionMinor, ver.FileVersionBuild, ver.FileVersionPrivate));
             }
+        }
+
+        // A version block node: length, value length, type, key, then the value or the children
+        static byte[] VerNode(string Key, int ValueLength, int Type, byte[] Value, params byte[][] Children)
+        {
+            var m = new MemoryStream(); var o = new BinaryWriter(m);
+            o.Write(0); o.Write((short)0); o.Write(System.Text.Encoding.Unicode.GetBytes(Key + "\0"));
+            while (m.Length % 4 != 0) o.Write((byte)0);
+            o.Write(Value);
+            foreach (var c in Children) { while (m.Length % 4 != 0) o.Write((byte)0); o.Write(c); }
+            byte[] b = m.ToArray();
+            BitConverter.GetBytes((short)b.Length).CopyTo(b, 0); BitConverter.GetBytes((short)ValueLength).CopyTo(b, 2); BitConverter.GetBytes((short)Type).CopyTo(b, 4);
+            return b;
+        }
+
+        [Fact] // E17: a block of two string tables; a German culture without its own table falls back to de-DE
+        public void VersionLanguagesFallBackToPrimaryLanguage()
+        {
+            Func<string, byte[]> Table = lcid => VerNode(lcid + "04b0", 0, 1, new byte[0], VerNode("FileDescription", 3, 1, System.Text.Encoding.Unicode.GetBytes(lcid.Substring(2) + "\0")));
+            byte[] fixedInfo = new byte[52]; BitConverter.GetBytes(0xfeef04bdu).CopyTo(fixedInfo, 0);
+            byte[] block = VerNode("VS_VERSION_INFO", 52, 0, fixedInfo, VerNode("StringFileInfo", 0, 1, new byte[0], Table("0409"), Table("0407")));
+            var ver = new EvreRaVersionViewer();
+            Assert.True(ver.Install(Reader(block), 0, block.Length));
+            Assert.Equal("07", ver.GetCurrectLanguage("de-CH").StringList[0].Value);
+        }
+
+        [Fact] // a viewer of a .NET file left to the finalizer unloads its domain without hanging
+        public void UndisposedViewerIsFinalized()
+        {
+            System.Threading.Tasks.Task.Run(() => new EvreRaExecuteViewer().Open(Reader(File.ReadAllBytes(typeof(Bitmap).Assembly.Location)))).Wait();
+            Assert.True(System.Threading.Tasks.Task.Run(() => { GC.Collect(); GC.WaitForPendingFinalizers(); }).Wait(20000));
         }
 
         [Fact] // E16: .bmp files of 8 bits (palette) and 24 bits (saved by System.Drawing)
