@@ -58,29 +58,15 @@ namespace EvreRa {
     // Memory holds one byte a pixel, the alpha with which Color is drawn; all six share
     // EvreRaImageRotation.DrawRotation (plain blend, Over composes the destination alpha, Inside
     // weights by it), quality bilinear or Fast nearest.
-    public static unsafe void DrawMemory(EvreRaClip Clip, float RotX, float RotY, int PosX, int PosY, int Width, int Height, EvreRaMemory Memory, int MemoryWidth, int MemoryHeight, float MemoryRotX, float MemoryRotY, int ImageWidth, int ImageHeight, float Angle, uint Color) {
+    private static unsafe void Draw(EvreRaClip Clip, float RotX, float RotY, int PosX, int PosY, int Width, int Height, EvreRaMemory Memory, int MemoryWidth, int MemoryHeight, float MemoryRotX, float MemoryRotY, int ImageWidth, int ImageHeight, float Angle, uint Color, bool Quality, int Mode) {
       if (Memory != null && Memory.pMem != null && Clip.pMem != null)
-        EvreRaImageRotation.DrawRotation(Clip, RotX, RotY, PosX, PosY, Width, Height, Memory.pMem, MemoryWidth, MemoryWidth, MemoryHeight, MemoryRotX, MemoryRotY, ImageWidth, ImageHeight, Angle, true, 2, Color);
+        EvreRaImageRotation.DrawRotation(Clip, RotX, RotY, PosX, PosY, Width, Height, Memory.pMem, MemoryWidth, MemoryWidth, MemoryHeight, MemoryRotX, MemoryRotY, ImageWidth, ImageHeight, Angle, Quality, Mode, Color);
     }
-    public static unsafe void DrawMemoryOver(EvreRaClip Clip, float RotX, float RotY, int PosX, int PosY, int Width, int Height, EvreRaMemory Memory, int MemoryWidth, int MemoryHeight, float MemoryRotX, float MemoryRotY, int ImageWidth, int ImageHeight, float Angle, uint Color) {
-      if (Memory != null && Memory.pMem != null && Clip.pMem != null)
-        EvreRaImageRotation.DrawRotation(Clip, RotX, RotY, PosX, PosY, Width, Height, Memory.pMem, MemoryWidth, MemoryWidth, MemoryHeight, MemoryRotX, MemoryRotY, ImageWidth, ImageHeight, Angle, true, 3, Color);
-    }
-    public static unsafe void DrawMemoryInside(EvreRaClip Clip, float RotX, float RotY, int PosX, int PosY, int Width, int Height, EvreRaMemory Memory, int MemoryWidth, int MemoryHeight, float MemoryRotX, float MemoryRotY, int ImageWidth, int ImageHeight, float Angle, uint Color) {
-      if (Memory != null && Memory.pMem != null && Clip.pMem != null)
-        EvreRaImageRotation.DrawRotation(Clip, RotX, RotY, PosX, PosY, Width, Height, Memory.pMem, MemoryWidth, MemoryWidth, MemoryHeight, MemoryRotX, MemoryRotY, ImageWidth, ImageHeight, Angle, true, 4, Color);
-    }
-    public static unsafe void DrawMemoryFast(EvreRaClip Clip, float RotX, float RotY, int PosX, int PosY, int Width, int Height, EvreRaMemory Memory, int MemoryWidth, int MemoryHeight, float MemoryRotX, float MemoryRotY, int ImageWidth, int ImageHeight, float Angle, uint Color) {
-      if (Memory != null && Memory.pMem != null && Clip.pMem != null)
-        EvreRaImageRotation.DrawRotation(Clip, RotX, RotY, PosX, PosY, Width, Height, Memory.pMem, MemoryWidth, MemoryWidth, MemoryHeight, MemoryRotX, MemoryRotY, ImageWidth, ImageHeight, Angle, false, 2, Color);
-    }
-    public static unsafe void DrawMemoryFastOver(EvreRaClip Clip, float RotX, float RotY, int PosX, int PosY, int Width, int Height, EvreRaMemory Memory, int MemoryWidth, int MemoryHeight, float MemoryRotX, float MemoryRotY, int ImageWidth, int ImageHeight, float Angle, uint Color) {
-      if (Memory != null && Memory.pMem != null && Clip.pMem != null)
-        EvreRaImageRotation.DrawRotation(Clip, RotX, RotY, PosX, PosY, Width, Height, Memory.pMem, MemoryWidth, MemoryWidth, MemoryHeight, MemoryRotX, MemoryRotY, ImageWidth, ImageHeight, Angle, false, 3, Color);
-    }
-    public static unsafe void DrawMemoryFastInside(EvreRaClip Clip, float RotX, float RotY, int PosX, int PosY, int Width, int Height, EvreRaMemory Memory, int MemoryWidth, int MemoryHeight, float MemoryRotX, float MemoryRotY, int ImageWidth, int ImageHeight, float Angle, uint Color) {
-      if (Memory != null && Memory.pMem != null && Clip.pMem != null)
-        EvreRaImageRotation.DrawRotation(Clip, RotX, RotY, PosX, PosY, Width, Height, Memory.pMem, MemoryWidth, MemoryWidth, MemoryHeight, MemoryRotX, MemoryRotY, ImageWidth, ImageHeight, Angle, false, 4, Color);
-    }
+    public static void DrawMemory(EvreRaClip Clip, float RotX, float RotY, int PosX, int PosY, int Width, int Height, EvreRaMemory Memory, int MemoryWidth, int MemoryHeight, float MemoryRotX, float MemoryRotY, int ImageWidth, int ImageHeight, float Angle, uint Color) { Draw(Clip, RotX, RotY, PosX, PosY, Width, Height, Memory, MemoryWidth, MemoryHeight, MemoryRotX, MemoryRotY, ImageWidth, ImageHeight, Angle, Color, true, 2); }
+    public static void DrawMemoryOver(EvreRaClip Clip, float RotX, float RotY, int PosX, int PosY, int Width, int Height, EvreRaMemory Memory, int MemoryWidth, int MemoryHeight, float MemoryRotX, float MemoryRotY, int ImageWidth, int ImageHeight, float Angle, uint Color) { Draw(Clip, RotX, RotY, PosX, PosY, Width, Height, Memory, MemoryWidth, MemoryHeight, MemoryRotX, MemoryRotY, ImageWidth, ImageHeight, Angle, Color, true, 3); }
+    public static void DrawMemoryInside(EvreRaClip Clip, float RotX, float RotY, int PosX, int PosY, int Width, int Height, EvreRaMemory Memory, int MemoryWidth, int MemoryHeight, float MemoryRotX, float MemoryRotY, int ImageWidth, int ImageHeight, float Angle, uint Color) { Draw(Clip, RotX, RotY, PosX, PosY, Width, Height, Memory, MemoryWidth, MemoryHeight, MemoryRotX, MemoryRotY, ImageWidth, ImageHeight, Angle, Color, true, 4); }
+    public static void DrawMemoryFast(EvreRaClip Clip, float RotX, float RotY, int PosX, int PosY, int Width, int Height, EvreRaMemory Memory, int MemoryWidth, int MemoryHeight, float MemoryRotX, float MemoryRotY, int ImageWidth, int ImageHeight, float Angle, uint Color) { Draw(Clip, RotX, RotY, PosX, PosY, Width, Height, Memory, MemoryWidth, MemoryHeight, MemoryRotX, MemoryRotY, ImageWidth, ImageHeight, Angle, Color, false, 2); }
+    public static void DrawMemoryFastOver(EvreRaClip Clip, float RotX, float RotY, int PosX, int PosY, int Width, int Height, EvreRaMemory Memory, int MemoryWidth, int MemoryHeight, float MemoryRotX, float MemoryRotY, int ImageWidth, int ImageHeight, float Angle, uint Color) { Draw(Clip, RotX, RotY, PosX, PosY, Width, Height, Memory, MemoryWidth, MemoryHeight, MemoryRotX, MemoryRotY, ImageWidth, ImageHeight, Angle, Color, false, 3); }
+    public static void DrawMemoryFastInside(EvreRaClip Clip, float RotX, float RotY, int PosX, int PosY, int Width, int Height, EvreRaMemory Memory, int MemoryWidth, int MemoryHeight, float MemoryRotX, float MemoryRotY, int ImageWidth, int ImageHeight, float Angle, uint Color) { Draw(Clip, RotX, RotY, PosX, PosY, Width, Height, Memory, MemoryWidth, MemoryHeight, MemoryRotX, MemoryRotY, ImageWidth, ImageHeight, Angle, Color, false, 4); }
   }
 }
