@@ -4,6 +4,10 @@ using System.Linq;
 using EvreRa;
 using Xunit;
 
+// libgdiplus's text (pango, fontconfig) is not safe across threads: fonts used by test classes
+// running side by side corrupt the native heap now and then, so the classes run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Tests
 {
     public class TextLetterTests
