@@ -61,6 +61,16 @@ namespace EvreRa
             int OrgX, int OrgY, long NumX, long DenX, long NumY, long DenY, int CW, int CH, bool Alpha)
         {
             if (pSrc == null || pMem == null) return;
+            // The source columns of each destination column, the same on every row.
+            long[] X0 = new long[System.Math.Max(0, nX - bX)], X1 = new long[X0.Length];
+            for (int x = bX; x < nX; x++)
+            {
+                long sx0 = (x - OrgX) * NumX / DenX, sx1 = CW > 0 ? sx0 + CW : (x - OrgX + 1) * NumX / DenX;
+                if (sx1 <= sx0) sx1 = sx0 + 1;
+                if (sx1 > SrcW) sx1 = SrcW;
+                X0[x - bX] = sx0;
+                X1[x - bX] = sx1;
+            }
             for (int y = bY; y < nY; y++)
             {
                 long sy0 = (y - OrgY) * NumY / DenY, sy1 = CH > 0 ? sy0 + CH : (y - OrgY + 1) * NumY / DenY;
@@ -70,9 +80,7 @@ namespace EvreRa
                 uint* d = pMem + ((long)MyMemWidth * y + bX);
                 for (int x = bX; x < nX; x++, d++)
                 {
-                    long sx0 = (x - OrgX) * NumX / DenX, sx1 = CW > 0 ? sx0 + CW : (x - OrgX + 1) * NumX / DenX;
-                    if (sx1 <= sx0) sx1 = sx0 + 1;
-                    if (sx1 > SrcW) sx1 = SrcW;
+                    long sx0 = X0[x - bX], sx1 = X1[x - bX];
                     if (sx0 < 0 || sx0 >= sx1) continue;
                     ulong b = 0, g = 0, r = 0, a = 0, n = (ulong)((sy1 - sy0) * (sx1 - sx0));
                     for (long sy = sy0; sy < sy1; sy++)

@@ -6,10 +6,6 @@ namespace EvreRa
         // gives each row its ascent and top from the fonts of its letters.
         void UpdateRow()
         {
-            if (this.MyRowCountMemory < this.MyWordCount + 2)
-            {
-                this.CreateRow(this.MyWordCount + 2);
-            }
             this.MyRowCount = EvreRaTextLetter.MakeRows(this.pWord, this.MyWordCount, this.MyTextWidth, this.pRow, this.MyInfoCount);
             double Top = 0;
             _TDROWHEADER* Row = this.pRow;

@@ -69,9 +69,9 @@ namespace EvreRa
                 if (this.MyTextWidth != value)
                 {
                     this.MyTextWidth = value;
-                    // One row slot more than the word count is reserved, because the last row
-                    // record only closes the table and holds no word.
-                    this.CreateRow(this.MyWordCount + 1);
+                    // Two row slots more than the word count are reserved: the first record opens
+                    // the table (a new line may break before the first word), the last only closes it.
+                    this.CreateRow(this.MyWordCount + 2);
                     this.UpdateRow();
                 }
             }

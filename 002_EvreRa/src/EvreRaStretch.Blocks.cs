@@ -8,7 +8,7 @@ namespace EvreRa
 		// EvreRaControl.DrawImageAlpha).
 		private const int ModeRGB = 0;
 		private const int ModeARGB = 1;
-		private const int ModeAlpha = 2;
+		internal const int ModeAlpha = 2;
 		private const int ModeAlphaBG = 3;
 
 		/// <summary>
@@ -83,7 +83,7 @@ namespace EvreRa
 		/// <summary>
 		/// Writes one B, G, R, A value into the target pixel by Mode (see ModeRGB).
 		/// </summary>
-		private static unsafe void PutPixel(byte* Target, uint B, uint G, uint R, uint A, int Mode)
+		internal static unsafe void PutPixel(byte* Target, uint B, uint G, uint R, uint A, int Mode)
 		{
 			if (Mode <= ModeARGB || A == 255)
 			{

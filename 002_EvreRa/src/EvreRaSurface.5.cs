@@ -468,9 +468,8 @@ namespace EvreRa
 
                 int MaxX = MyMaxX;
                 int BeginX = MyBeginX;
-                // Here the clip rectangle is cut only against the visible area. There is no
-                // rejection test first, so a rectangle outside the area can give x2 <= x1 or y2 <=
-                // y1. Such an empty rectangle is passed on to the stretch.
+                // Here the clip rectangle is cut only against the visible area, so a rectangle
+                // outside the area can give x2 <= x1 or y2 <= y1; that is rejected below.
                 if (X < BeginX)
                     x1 = BeginX;
                 if (x2 > MaxX)
@@ -482,7 +481,7 @@ namespace EvreRa
                     y1 = BeginY;
                 if (y2 > MaxY)
                     y2 = MaxY;
-                // A region wholly outside the surface draws nothing (its clip would end below 0).
+                // A region wholly outside the surface draws nothing.
                 if (x1 >= x2 || y1 >= y2) return;
 
                 // This scales the whole image so that the chosen region covers MaxX by MaxY.

@@ -51,32 +51,7 @@ namespace EvreRa
 		/// </summary>
 		private static unsafe void BlendPixel(uint* p, uint Color)
 		{
-			uint a = Color >> 24;
-			if (a == 255)
-			{
-				*p = Color;
-				return;
-			}
-			if (a == 0) return;
-			byte* d = (byte*)p;
-			byte* s = (byte*)&Color;
-			uint da = d[3];
-			if (da == 255)
-			{
-				uint ia = 255 - a;
-				d[2] = (byte)((s[2] * a + d[2] * ia) / 255);
-				d[1] = (byte)((s[1] * a + d[1] * ia) / 255);
-				d[0] = (byte)((s[0] * a + d[0] * ia) / 255);
-			}
-			else
-			{
-				uint back = da * 255 - a * da;
-				uint sum = a * 255 + back;
-				d[3] = (byte)(da - a * da / 255 + a);
-				d[2] = (byte)((s[2] * a * 255 + d[2] * back) / sum);
-				d[1] = (byte)((s[1] * a * 255 + d[1] * back) / sum);
-				d[0] = (byte)((s[0] * a * 255 + d[0] * back) / sum);
-			}
+			EvreRaStretch.PutPixel((byte*)p, Color & 0xFF, (Color >> 8) & 0xFF, (Color >> 16) & 0xFF, Color >> 24, EvreRaStretch.ModeAlpha);
 		}
 
 		/// <summary>

@@ -206,7 +206,6 @@ namespace EvreRa
             LetterItem.pHeader = pLetter;
             LetterItem.MyFlags = EvreRaTextLetterValueFlags.LetterAdd;
             FontItem.MyLetterList.Add(LetterItem);
-            FontItem.MyLetterIndex = FontItem.MyLetterList.Count;
             FontItem.MyFlags |= EvreRaTextLetterFontFlags.LetterAdd;
             this.MyFlags |= EvreRaTextLetterFlags.LetterAdd;
             return LetterItem;
@@ -615,6 +614,23 @@ namespace EvreRa
         }
 
         // Removing
+        // Frees a font's glyph images and per-font arrays and detaches its managed items from them
+        // (Release and RemoveFont).
+        private static unsafe void FreeFontMemory(EvreRaTextLetterFont FontItem)
+        {
+            _TDFONTHEADER* pFontItem = FontItem.pHeader;
+            foreach (EvreRaTextLetterValue LetterItem in FontItem.MyLetterList)
+            {
+                EvreRa.Module1.free(LetterItem.pHeader->MemAlpha);
+                LetterItem.pHeader = null;
+            }
+            EvreRa.Module1.free(pFontItem->BreakLetter.MemAlpha);
+            EvreRa.Module1.free(pFontItem->pLetter);
+            EvreRa.Module1.free(pFontItem->CharUsed);
+            EvreRa.Module1.free(pFontItem->LetterUsed);
+            FontItem.MySeparatorLetter.pHeader = null;
+            FontItem.pHeader = null;
+        }
         private unsafe void RemoveFont(
             [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] Boolean UseUpdate,
             EvreRaTextLetterFont FontItem)
@@ -623,22 +639,14 @@ namespace EvreRa
             {
                 return;
             }
-            _TDFONTHEADER* pFontItem = FontItem.pHeader;
             foreach (EvreRaTextLetterValue LetterItem in FontItem.MyLetterList)
             {
-                EvreRa.Module1.free(LetterItem.pHeader->MemAlpha);
-                LetterItem.pHeader = null;
                 LetterItem.MyFlags |= EvreRaTextLetterValueFlags.LetterRemove;
             }
-            EvreRa.Module1.free(pFontItem->BreakLetter.MemAlpha);
-            EvreRa.Module1.free(pFontItem->pLetter);
-            EvreRa.Module1.free(pFontItem->CharUsed);
-            EvreRa.Module1.free(pFontItem->LetterUsed);
-            FontItem.MySeparatorLetter.pHeader = null;
+            FreeFontMemory(FontItem);
             List<EvreRaTextLetterFont> Order = new List<EvreRaTextLetterFont>(this.MyFontList);
             Order.Remove(FontItem);
             this.SetFontOrder(Order);
-            FontItem.pHeader = null;
             FontItem.MyFlags |= EvreRaTextLetterFontFlags.FontRemove;
             this.MyFlags |= EvreRaTextLetterFlags.FontRemove;
             if (UseUpdate)

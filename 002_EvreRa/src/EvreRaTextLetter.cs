@@ -38,10 +38,8 @@ namespace EvreRa
         private Int32 MySelectBegin;
         private Int32 MyFontCount;
         private Int32 MyFontCountMax;
-        private Int32 MyFontIndex;
         private Int32 MyColorCount;
         private Int32 MyColorCountMax;
-        private Int32 MyColorIndex;
         private Int32 MyCaretUpY;
         private Int32 MyCaretDownY;
         private Int32 MyCaretUpDownX;
@@ -3124,7 +3122,6 @@ namespace EvreRa
             {
                 this.MyFontColorEmpty = true;
                 this.MyFlags = EvreRaTextLetterFlags.Nothing;
-                EvreRaTextLetterFont FontItem;
                 HBITMAP__* pBitmap;
                 HDC__* pDevice;
                 _TDROWHEADER* pRow;
@@ -3132,55 +3129,13 @@ namespace EvreRa
                 _TDINFOHEADER* pInfo;
                 _TDCOLORHEADER* pColor;
                 _TDFONTHEADER* pFont;
-                _TDFONTHEADER* pFontItem;
-                _TDLETTERHEADER* pLetterItem;
                 List<EvreRaTextLetterColor> MyColorList;
-                EvreRaTextLetterValue LetterItem;
                 List<EvreRaTextLetterFont> MyFontList = this.MyFontList;
                 if (MyFontList != null)
                 {
-                    List<EvreRaTextLetterValue>.Enumerator Enumerator2;
-                    List<EvreRaTextLetterFont>.Enumerator Enumerator1 = MyFontList.GetEnumerator();
-                    if (Enumerator1.MoveNext())
+                    foreach (EvreRaTextLetterFont FontItem in MyFontList)
                     {
-                        do
-                        {
-                            FontItem = Enumerator1.Current;
-                            Enumerator2 = FontItem.MyLetterList.GetEnumerator();
-                            if (Enumerator2.MoveNext())
-                            {
-                                do
-                                {
-                                    LetterItem = Enumerator2.Current;
-                                    pLetterItem = LetterItem.pHeader;
-                                    // Freed pointers are nulled on the managed items so that stale
-                                    // items never reach native memory.
-                                    if (pLetterItem->MemAlpha != null)
-                                    {
-                                        EvreRa.Module1.free((void*)pLetterItem->MemAlpha);
-                                    }
-                                    LetterItem.pHeader = null;
-                                }
-                                while (Enumerator2.MoveNext());
-                            }
-                            pFontItem = FontItem.pHeader;
-                            if (pFontItem->LetterUsed != null)
-                            {
-                                EvreRa.Module1.free((void*)pFontItem->LetterUsed);
-                            }
-                            if (pFontItem->pLetter != null)
-                            {
-                                EvreRa.Module1.free((void*)pFontItem->pLetter);
-                            }
-                            if (pFontItem->CharUsed != null)
-                            {
-                                EvreRa.Module1.free((void*)pFontItem->CharUsed);
-                            }
-                            EvreRa.Module1.free((void*)pFontItem->BreakLetter.MemAlpha);
-                            FontItem.MySeparatorLetter.pHeader = null;
-                            FontItem.pHeader = null;
-                        }
-                        while (Enumerator1.MoveNext());
+                        FreeFontMemory(FontItem);
                     }
                     this.MyFontList = null;
                 }

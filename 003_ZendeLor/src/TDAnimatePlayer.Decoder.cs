@@ -57,7 +57,8 @@ namespace ZendeLor
         [return: MarshalAs(UnmanagedType.U1)]
         private bool OpenDecoderFromStream(TDMemoryPointer Memory)
         {
-            return OpenDecoder(Memory.GetStream());
+            MemoryStream Stream = Memory.GetStream();
+            return OpenDecoder(Stream == null ? null : Stream.ToArray());
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -65,7 +66,7 @@ namespace ZendeLor
         {
             try
             {
-                return OpenDecoder(new MemoryStream(File.ReadAllBytes(new string(Filename))));
+                return OpenDecoder(File.ReadAllBytes(new string(Filename)));
             }
             catch (Exception)
             {
@@ -73,19 +74,19 @@ namespace ZendeLor
             }
         }
 
-        private bool OpenDecoder(MemoryStream Stream)
+        private bool OpenDecoder(byte[] Data)
         {
-            if (Stream == null)
+            if (Data == null)
                 return false;
             try
             {
-                pDecoder = IWICBitmapDecoder.Create(Image.FromStream(Stream));
+                pDecoder = IWICBitmapDecoder.Create(Image.FromStream(new MemoryStream(Data)));
             }
             catch (Exception)
             {
                 return false;
             }
-            MySource = Stream.ToArray();
+            MySource = Data;
             return true;
         }
 

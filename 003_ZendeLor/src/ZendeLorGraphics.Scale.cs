@@ -58,17 +58,25 @@ namespace ZendeLor
         private static unsafe void DrawImageBitScale(int FactorX, int FactorY, byte* pScrMem, long ScrMemWidth, int PixelBytes, int ScrWidth, int ScrHeight, uint* pDestMem, int DestWidth, int DestHeight)
         {
             uint Count = (uint)(FactorX * FactorY);
+            // Byte offsets of the sampled columns, the same on every row, and of one target row's
+            // sampled rows.
+            long[] Columns = new long[DestWidth * FactorX];
+            for (int c = 0; c < Columns.Length; ++c)
+                Columns[c] = (2L * c + 1) * ScrWidth / (2L * DestWidth * FactorX) * PixelBytes;
+            long[] Rows = new long[FactorY];
             for (int y = 0; y < DestHeight; ++y)
             {
+                for (int j = 0; j < FactorY; ++j)
+                    Rows[j] = (2L * (y * FactorY + j) + 1) * ScrHeight / (2L * DestHeight * FactorY) * ScrMemWidth;
                 for (int x = 0; x < DestWidth; ++x)
                 {
                     uint a = 0, r = 0, g = 0, b = 0;
                     for (int j = 0; j < FactorY; ++j)
                     {
-                        byte* pRow = pScrMem + (2L * (y * FactorY + j) + 1) * ScrHeight / (2L * DestHeight * FactorY) * ScrMemWidth;
+                        byte* pRow = pScrMem + Rows[j];
                         for (int i = 0; i < FactorX; ++i)
                         {
-                            byte* p = pRow + (2L * (x * FactorX + i) + 1) * ScrWidth / (2L * DestWidth * FactorX) * PixelBytes;
+                            byte* p = pRow + Columns[x * FactorX + i];
                             b += p[0];
                             g += p[1];
                             r += p[2];

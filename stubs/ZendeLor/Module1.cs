@@ -1,15 +1,3 @@
-// Stands in for the C++/CLI module class (<Module>) of ZendeLor: the C runtime's malloc and free.
-// Mono maps msvcrt.dll to the C library, so these calls reach libc as they are.
-using System.Runtime.InteropServices;
-
-namespace ZendeLor
-{
-	internal static unsafe class Module1
-	{
-		[DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl)]
-		internal static extern void* malloc(ulong size);
-
-		[DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl)]
-		internal static extern void free(void* memory);
-	}
-}
+// Stands in for the C++/CLI module class (<Module>) of ZendeLor: the C runtime's malloc and free,
+// which IOSystem's stand-in already provides over .NET.
+global using Module1 = IOSystem.Module1;
