@@ -1,6 +1,7 @@
 using System;
 using EvreRa;
 using Xunit;
+using static Tests.TestFiles;
 
 namespace Tests
 {
@@ -16,7 +17,6 @@ namespace Tests
             for (int i = 0; i < w * h; i++) p[i] = px.Length == 1 ? px[0] : px[i];
             return img;
         }
-        static uint Px(EvreRaImage img, int x, int y) => ((uint*)img.Memory)[y * img.Width + x];
 
         [Fact] // E5: each source pixel becomes Factor x Factor pixels
         public void ExpandedFactorRepeatsEachPixel()

@@ -6,6 +6,7 @@ using System.IO;
 using System.Runtime.InteropServices;
 using EvreRa;
 using Xunit;
+using static Tests.TestFiles;
 
 namespace Tests
 {
@@ -44,19 +45,13 @@ namespace Tests
             return m.ToArray();
         }
         static EvreRaStreamReader Reader(byte[] b) { var r = new EvreRaStreamReader(); r.Install(new MemoryStream(b), 4096, "t"); return r; }
-        static uint Px(EvreRaImage img, int x, int y) => ((uint*)img.Memory)[y * img.Width + x];
 
         [Fact] // E16: an mcs-built PE32+ exe lists its icon, icon group, version and manifest icon
         public void ExecutableResourcesAreListedAndIconsDrawn()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "er-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
             // 16x16, 4-bit: left half red, right half masked (colour 0)
-            File.WriteAllBytes(Path.Combine(dir, "a.ico"), Ico(1, 16, 16, 0, 0, Dib(16, 16, 4, new uint[] { 0, 0xFF0000 }, (x, y) => x < 8 ? 1u : 0u, (x, y) => x >= 8)));
-            File.WriteAllText(Path.Combine(dir, "a.cs"), "class A { static void Main() {} }");
-            Process.Start(new ProcessStartInfo("mcs", "-platform:x64 -win32icon:a.ico -resource:a.ico,app.a.ico -out:a.exe a.cs") { WorkingDirectory = dir, UseShellExecute = false }).WaitForExit();
-            byte[] exe = File.ReadAllBytes(Path.Combine(dir, "a.exe"));
-            Directory.Delete(dir, true);
+            byte[] ico = Ico(1, 16, 16, 0, 0, Dib(16, 16, 4, new uint[] { 0, 0xFF0000 }, (x, y) => x < 8 ? 1u : 0u, (x, y) => x >= 8));
+            byte[] exe = TestFiles.BuildExe("-platform:x64 -win32icon:a.ico -resource:a.ico,app.a.ico", ("a.ico", ico));
             using (var v = new EvreRaExecuteViewer())
             {
                 Assert.True(v.Open(Reader(exe)));
@@ -77,8 +72,6 @@ namespace Tests
         [Fact] // E16: an RT_CURSOR resource (from a .res that mcs links) keeps the hotspot stored before its image
         public void ExecutableCursorKeepsHotspot()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "er-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
             byte[] cur = Dib(16, 16, 4, new uint[] { 0, 0xFF0000 }, (x, y) => 1u, (x, y) => false);
             var m = new MemoryStream(); var o = new BinaryWriter(m);
             foreach (int type in new[] { 0, 1 }) // the empty first entry, then the cursor (ID 1) with hotspot 7,9
@@ -87,11 +80,7 @@ namespace Tests
                 o.Write(0); o.Write((short)0x1030); o.Write((short)0); o.Write(0L);
                 if (type == 1) { o.Write((short)7); o.Write((short)9); o.Write(cur); }
             }
-            File.WriteAllBytes(Path.Combine(dir, "a.res"), m.ToArray());
-            File.WriteAllText(Path.Combine(dir, "a.cs"), "class A { static void Main() {} }");
-            Process.Start(new ProcessStartInfo("mcs", "-win32res:a.res -out:a.exe a.cs") { WorkingDirectory = dir, UseShellExecute = false }).WaitForExit();
-            byte[] exe = File.ReadAllBytes(Path.Combine(dir, "a.exe"));
-            Directory.Delete(dir, true);
+            byte[] exe = TestFiles.BuildExe("-win32res:a.res", ("a.res", m.ToArray()));
             using (var v = new EvreRaExecuteViewer())
             {
                 Assert.True(v.Open(Reader(exe)));

@@ -1,6 +1,7 @@
 using System;
 using EvreRa;
 using Xunit;
+using static Tests.TestFiles;
 
 namespace Tests
 {
@@ -17,8 +18,6 @@ namespace Tests
 			return Image;
 		}
 
-		static uint At(EvreRaImage Image, int X, int Y) => ((uint*)Image.Memory)[Y * Image.Width + X];
-
 		static EvreRaClip Whole(EvreRaImage Image) => new EvreRaClip(Image.Memory, Image.Width, 0, Image.Width, 0, Image.Height);
 
 		// 4 x 4 source: alpha 0x80, red = 16 * i, blue = 8 * i.
@@ -31,8 +30,8 @@ namespace Tests
 			{
 				EvreRaStretch.DrawImageARGB(Whole(Target), 0, 0, 2, 2, Source(), 0, 0, 4, 4);
 				// Block (1, 1) holds pixels 10, 11, 14 and 15: red mean 200, blue mean 100.
-				Assert.Equal(0x80C80064u, At(Target, 1, 1));
-				Assert.Equal(0x80280014u, At(Target, 0, 0));
+				Assert.Equal(0x80C80064u, Px(Target, 1, 1));
+				Assert.Equal(0x80280014u, Px(Target, 0, 0));
 			}
 		}
 
@@ -42,7 +41,7 @@ namespace Tests
 			using (EvreRaImage Target = new EvreRaImage(2, 2, true))
 			{
 				EvreRaStretch.DrawImageRGB(Whole(Target), 0, 0, 2, 2, Source(), 0, 0, 4, 4);
-				Assert.Equal(0xFF280014u, At(Target, 0, 0));
+				Assert.Equal(0xFF280014u, Px(Target, 0, 0));
 			}
 		}
 
@@ -53,8 +52,8 @@ namespace Tests
 			{
 				EvreRaImage Image = Make(2, 2, i => 0xFF000000u | (uint)i);
 				EvreRaStretch.DrawImageARGB(Whole(Target), 0, 0, 4, 4, Image, 0, 0, 2, 2);
-				Assert.Equal(0xFF000000u, At(Target, 1, 1));
-				Assert.Equal(0xFF000003u, At(Target, 2, 2));
+				Assert.Equal(0xFF000000u, Px(Target, 1, 1));
+				Assert.Equal(0xFF000003u, Px(Target, 2, 2));
 			}
 		}
 
@@ -66,8 +65,8 @@ namespace Tests
 			{
 				EvreRaImage Image = Make(3, 1, i => 0xFF000000u | (uint)(i * 10));
 				EvreRaStretch.DrawImageARGB(Whole(Target), 0, 0, 2, 1, Image, 0, 0, 3, 1);
-				Assert.Equal(0xFF000000u, At(Target, 0, 0));
-				Assert.Equal(0xFF00000Fu, At(Target, 1, 0));
+				Assert.Equal(0xFF000000u, Px(Target, 0, 0));
+				Assert.Equal(0xFF00000Fu, Px(Target, 1, 0));
 			}
 		}
 
@@ -78,7 +77,7 @@ namespace Tests
 			{
 				EvreRaStretch.DrawImageAlpha(Whole(Target), 0, 0, 2, 2, Source(), 0, 0, 4, 4);
 				// Blue (20 * 128 + 255 * 127) / 255 = 137, red 40 * 128 / 255 = 20; alpha stays 255.
-				Assert.Equal(0xFF140089u, At(Target, 0, 0));
+				Assert.Equal(0xFF140089u, Px(Target, 0, 0));
 			}
 		}
 
@@ -90,8 +89,8 @@ namespace Tests
 			{
 				EvreRaStretch.DrawImageAlpha(Whole(Over), 0, 0, 2, 2, Source(), 0, 0, 4, 4);
 				EvreRaStretch.DrawImageAlphaBG(Whole(Back), 0, 0, 2, 2, Source(), 0, 0, 4, 4);
-				Assert.Equal(0x80280014u, At(Over, 0, 0));
-				Assert.Equal(0x00140089u, At(Back, 0, 0));
+				Assert.Equal(0x80280014u, Px(Over, 0, 0));
+				Assert.Equal(0x00140089u, Px(Back, 0, 0));
 			}
 		}
 
@@ -103,7 +102,7 @@ namespace Tests
 				EvreRaImage Image = Make(4, 4, i => 0u);
 				EvreRaStretch.DrawImageAlpha(Whole(Target), 0, 0, 2, 2, Image, 0, 0, 4, 4);
 				EvreRaStretch.DrawImageTransparentARGB(Whole(Target), 0, 0, 2, 2, Image, 0, 0, 4, 4, 0u);
-				Assert.Equal(0xFF0000FFu, At(Target, 1, 1));
+				Assert.Equal(0xFF0000FFu, Px(Target, 1, 1));
 			}
 		}
 
@@ -114,9 +113,9 @@ namespace Tests
 			{
 				EvreRaClip Clip = new EvreRaClip(Target.Memory, 2, 1, 2, 0, 1);
 				EvreRaStretch.DrawImageARGB(Clip, 0, 0, 2, 2, Source(), 0, 0, 4, 4);
-				Assert.Equal(0x80480024u, At(Target, 1, 0));
-				Assert.Equal(0u, At(Target, 0, 0));
-				Assert.Equal(0u, At(Target, 1, 1));
+				Assert.Equal(0x80480024u, Px(Target, 1, 0));
+				Assert.Equal(0u, Px(Target, 0, 0));
+				Assert.Equal(0u, Px(Target, 1, 1));
 			}
 		}
 
@@ -128,9 +127,9 @@ namespace Tests
 			{
 				EvreRaImage Image = Make(5, 5, i => 0xFF000000u | (uint)i);
 				EvreRaStretch.Compress2XARGB(Whole(Target), Image);
-				Assert.Equal(0xFF00000Fu, At(Target, 1, 1));
+				Assert.Equal(0xFF00000Fu, Px(Target, 1, 1));
 				EvreRaStretch.CompressBorderCorner2XARGB(new EvreRaClip(Target.Memory, 2, 1, 2, 1, 2), Image);
-				Assert.Equal(0xFF000012u, At(Target, 1, 1));
+				Assert.Equal(0xFF000012u, Px(Target, 1, 1));
 			}
 		}
 	}

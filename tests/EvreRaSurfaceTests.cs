@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using EvreRa;
 using Xunit;
+using static Tests.TestFiles;
 
 namespace Tests
 {
@@ -17,7 +18,6 @@ namespace Tests
             for (int i = 0; i < w * h; i++) p[i] = fill;
             return img;
         }
-        static uint Px(EvreRaImage img, int x, int y) => ((uint*)img.Memory)[y * img.Width + x];
         static int Count(EvreRaImage img, uint c)
         {
             int n = 0;

@@ -147,13 +147,7 @@ public class ZendeLorTests
     [Fact]
     public void Z4_IconOfAnExecutable()
     {
-        string dir = Path.Combine(Path.GetTempPath(), "zl-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(dir);
-        File.WriteAllBytes(Path.Combine(dir, "a.ico"), Ico((16, Color.Lime), (32, Color.Blue)));
-        File.WriteAllText(Path.Combine(dir, "a.cs"), "class A { static void Main() {} }");
-        Process.Start(new ProcessStartInfo("mcs", "-win32icon:a.ico -out:a.exe a.cs") { WorkingDirectory = dir, UseShellExecute = false }).WaitForExit();
-        byte[] exe = File.ReadAllBytes(Path.Combine(dir, "a.exe"));
-        Directory.Delete(dir, true);
+        byte[] exe = Tests.TestFiles.BuildExe("-win32icon:a.ico", ("a.ico", Ico((16, Color.Lime), (32, Color.Blue))));
         using (TDFileIcon icon = new TDFileIcon())
         {
             Assert.True(Native(exe, p => icon.OpenExeSource(new IOMemoryPointer(p, exe.Length))));
