@@ -152,6 +152,7 @@ namespace Tests {
             Assert.Equal(2u, v.ValueSize);
             v.Value = "Acme";
             Assert.Equal(10u, v.ValueSize);
+            Assert.Equal(5, v.ValueLength);
             Assert.Equal(IOResourceVersionStringKey.Comments, new IOResourceVersionString("Bogus", "x").KeyEnum);
         }
 

@@ -68,7 +68,7 @@ namespace IOSystem
 		{
 			get
 			{
-                return (ushort)(MyKey.Length + 1);
+                return (ushort)(MyValue.Length + 1);
 			}
 		}
 
