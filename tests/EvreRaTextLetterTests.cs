@@ -153,12 +153,17 @@ namespace Tests
         }
 
         [Fact]
-        public void ImageWidthLessItsBlankEdges()
+        public unsafe void ImageWidthLessItsBlankEdges()
         {
             using (var b = new Bitmap(10, 4))
             {
                 using (var g = Graphics.FromImage(b)) { g.Clear(Color.White); g.FillRectangle(Brushes.Black, 0, 0, 1, 4); }
-                Assert.Equal(9.0, EvreRaText.GetImageWidth(new EvreRaImage(b)), 3);
+                var image = new EvreRaImage(b);
+                Assert.Equal(9.0, EvreRaText.GetImageWidth(image), 3);
+                var display = new EvreRaImage(20, 8, true);
+                for (int i = 0; i < 160; i++) ((uint*)display.Memory)[i] = 0xFF0000FF;
+                EvreRaText.MakeDisplayImage(image, display);
+                Assert.Equal(0xFFFFFFFFu, TestFiles.Px(display, 12, 4));
             }
         }
     }

@@ -411,7 +411,8 @@ namespace EvreRa
                     iw = ImageDisplay.MyWidth;
                     lih = iw;
                     liw = ImageDisplay.MyHeight;
-                    objImageGraph = Graphics.FromImage(new Bitmap(iw, liw, lih * 4, System.Drawing.Imaging.PixelFormat.Format32bppArgb, lMem));
+                    Bitmap lBitmap = new Bitmap(iw, liw, lih * 4, System.Drawing.Imaging.PixelFormat.Format32bppArgb, lMem);
+                    objImageGraph = Graphics.FromImage(lBitmap);
                     // SourceCopy replaces the destination pixels, including alpha, instead of
                     // blending them with what was already there.
                     objImageGraph.CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceCopy;
@@ -419,11 +420,13 @@ namespace EvreRa
 
                     // Imageを指定した位置に描画する
                     lRect = new RectangleF(0, 0, ImageDisplay.MyWidth, ImageDisplay.MyHeight);
-                    // The whole source is stretched to the full display size. Drawing writes
-                    // straight into ImageDisplay's memory through the wrapping Bitmap.
+                    // The whole source is stretched to the full display size. Under libgdiplus the
+                    // wrapping Bitmap keeps what is drawn until its bits are locked; locking them
+                    // once after drawing writes the pixels into ImageDisplay's memory.
                     objImageGraph.DrawImage(objBitmap, lRect);
                     if (objImageGraph != null)
                         objImageGraph.Dispose();
+                    lBitmap.UnlockBits(lBitmap.LockBits(new Rectangle(0, 0, iw, liw), System.Drawing.Imaging.ImageLockMode.ReadOnly, lBitmap.PixelFormat));
                 }
             }
 
