@@ -65,6 +65,10 @@ namespace Tests
                 Assert.True(n >= 2, "row " + y);
             }
             Assert.Equal(Black, Px(img, 10, 7));
+            // A tall even-width outline reaches its top and bottom rows.
+            img = Image(40, 1200, Black);
+            new EvreRaSurface(img).DrawEllipse(0, 0, 40, 1200, Red);
+            Assert.Equal(new[] { Red, Red, Red, Red }, new[] { Px(img, 19, 0), Px(img, 20, 0), Px(img, 19, 1199), Px(img, 20, 1199) });
         }
 
         [Fact]
@@ -144,6 +148,9 @@ namespace Tests
             s.DrawMaskFromColor(flat, Blue, 7);
             s.DrawImageFromMask(Image(6, 4, 0xFF00FF00), flat, 7);
             Assert.Equal(0xFF00FF00u, Px(img, 3, 2));
+            Assert.Equal(Red, Px(img, 0, 0));
+            s.DrawImageAlphaFromMask(Image(6, 4, 0x40000000), flat, 7);
+            Assert.Equal(0x4000FF00u, Px(img, 3, 2));
             Assert.Equal(Red, Px(img, 0, 0));
         }
 

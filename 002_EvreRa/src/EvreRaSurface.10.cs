@@ -1043,7 +1043,7 @@ namespace EvreRa
 
             for (Int32 j = 0; j < tHeight; ++j)
             {
-                Int32 tEndX = (Int32)(tLength + (Int64)pImage);
+                Int64 tEndX = (Int64)(tLength + (Int64)pImage);
                 if (pImage < (Byte*)tEndX)
                 {
                     do

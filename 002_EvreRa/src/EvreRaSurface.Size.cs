@@ -33,16 +33,17 @@ namespace EvreRa
 		}
 
 		/// <summary>
-		/// One-pixel ellipse outline: a rounded outline whose radii are half the sides, so the
-		/// straight edges shrink to the one middle pixel of an odd side (or to nothing).
+		/// One-pixel ellipse outline: a rounded outline whose radii are half the sides. The straight
+		/// edges are the middle pixel of an odd side or the middle two of an even one: the arcs
+		/// leave those tips out when their first phase is skipped (a steep or flat ellipse).
 		/// </summary>
 		private void DrawEllipseArray(int PosX, int PosY, int Width, int Height, uint Color)
 		{
-			int RoundX = Width / 2, RoundY = Height / 2;
-			DrawLineXIntern(RoundX + PosX, PosY, Width - RoundX * 2, Color);
-			DrawLineXIntern(RoundX + PosX, Height + PosY - 1, Width - RoundX * 2, Color);
-			DrawLineYIntern(PosX, RoundY + PosY, Height - RoundY * 2, Color);
-			DrawLineYIntern(Width + PosX - 1, RoundY + PosY, Height - RoundY * 2, Color);
+			int RoundX = Width / 2, RoundY = Height / 2, MidX = (Width - 1) / 2, MidY = (Height - 1) / 2;
+			DrawLineXIntern(MidX + PosX, PosY, Width - MidX * 2, Color);
+			DrawLineXIntern(MidX + PosX, Height + PosY - 1, Width - MidX * 2, Color);
+			DrawLineYIntern(PosX, MidY + PosY, Height - MidY * 2, Color);
+			DrawLineYIntern(Width + PosX - 1, MidY + PosY, Height - MidY * 2, Color);
 			DrawRectangleRoundArray(PosX, PosY, Width, Height, RoundX, RoundY, Color);
 		}
 
