@@ -50,14 +50,14 @@ public class ZendeLorTests
         return m.ToArray();
     }
 
-    //A GIF of an 8x8 screen (palette black, red, green, blue; background 0) looping Loops times (none below 0: it plays once)
+    //A GIF of an 8x8 screen (palette black, red, green, blue; background 0) looping Loops times (none below 0: it plays once); a frame of colour 0 is transparent
     static byte[] Gif(int Loops, params (int x, int y, int w, int h, byte color, int delay, int disposal)[] Frames) => Bytes(w =>
     {
         w.Write("GIF89a".ToCharArray()); w.Write((ushort)8); w.Write((ushort)8); w.Write(new byte[] { 0x81, 0, 0, 0, 0, 0, 255, 0, 0, 0, 255, 0, 0, 0, 255 });
         if (Loops >= 0) { w.Write(new byte[] { 0x21, 0xFF, 11 }); w.Write("NETSCAPE2.0".ToCharArray()); w.Write(new byte[] { 3, 1, (byte)Loops, 0, 0 }); }
         foreach (var f in Frames)
         {
-            w.Write(new byte[] { 0x21, 0xF9, 4, (byte)(f.disposal << 2) }); w.Write((ushort)f.delay); w.Write((ushort)0);
+            w.Write(new byte[] { 0x21, 0xF9, 4, (byte)(f.disposal << 2 | (f.color == 0 ? 1 : 0)) }); w.Write((ushort)f.delay); w.Write((ushort)0);
             w.Write((byte)0x2C); w.Write((ushort)f.x); w.Write((ushort)f.y); w.Write((ushort)f.w); w.Write((ushort)f.h); w.Write((byte)0);
             //LZW with 2-bit pixels: a clear code before every two literal codes keeps codes 3 bits wide
             List<byte> data = new List<byte>();
@@ -127,6 +127,16 @@ public class ZendeLorTests
             uint[] frame = Buffer(8, 8, 0, p => player.MakeImage(p, 8, 8));
             //Frame 2 blue at (0,0); frame 1 green at (4,4) was disposed to the background; frame 0 red stays
             Assert.Equal((0xFF0000FFu, 0xFF000000u, 0xFFFF0000u), (frame[0], frame[5 * 8 + 5], frame[3 * 8 + 3]));
+        }
+        //Green restored to the previous red; the transparent left half leaves that red as it is
+        byte[] previous = Gif(0, (0, 0, 8, 8, 1, 10, 1), (0, 0, 8, 8, 2, 10, 3), (0, 0, 4, 8, 0, 10, 1));
+        using (TDAnimatePlayer player = new TDAnimatePlayer())
+        {
+            Native(previous, p => player.OpenSource(p, previous.Length));
+            player.Play();
+            for (int i = 0; i < 3; ++i) player.MakeFrame();
+            uint[] frame = Buffer(8, 8, 0, p => player.MakeImage(p, 8, 8));
+            Assert.Equal((0xFFFF0000u, 0xFFFF0000u), (frame[0], frame[6]));
         }
     }
 

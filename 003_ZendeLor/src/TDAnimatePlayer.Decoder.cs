@@ -9,9 +9,11 @@ using System.Text;
 namespace ZendeLor
 {
     /// <summary>
-    /// Decoding with System.Drawing. libgdiplus decodes each GIF frame but does not composite
-    /// them, and it does not give the loop count, per-frame delay, disposal or rectangle; those
-    /// are read from the GIF's own blocks, and the frames are composited in MyRenderTarget.
+    /// Decoding with System.Drawing. libgdiplus decodes each GIF frame over the one before it,
+    /// whatever that frame's disposal, so a frame's transparent pixels show the frame before; and
+    /// it does not give the loop count, per-frame delay, disposal or rectangle. Those are read
+    /// from the GIF's own blocks, each frame is decoded alone (its transparent pixels stay
+    /// transparent), and the frames are composited in MyRenderTarget.
     /// </summary>
     public unsafe partial class TDAnimatePlayer
     {
@@ -22,6 +24,9 @@ namespace ZendeLor
         private int[] MyFrameDelays;
         private TDAnimateDisposal[] MyFrameDisposals;
         private RectangleF[] MyFrameRects;
+
+        //Per frame: the frame alone as a GIF (screen, global colours, its own blocks)
+        private byte[][] MyFrameSources;
 
         //Composite before a frame whose disposal is Previous
         private Bitmap MySaved;
@@ -40,6 +45,7 @@ namespace ZendeLor
             MyFrameDelays = null;
             MyFrameDisposals = null;
             MyFrameRects = null;
+            MyFrameSources = null;
             MyFrameIndex = 0;
             MyFrameCount = 0;
             MyFramePosition = 0;
@@ -120,7 +126,8 @@ namespace ZendeLor
             List<int> delays = new List<int>();
             List<TDAnimateDisposal> disposals = new List<TDAnimateDisposal>();
             List<RectangleF> rects = new List<RectangleF>();
-            int delay = 0;
+            List<byte[]> sources = new List<byte[]>();
+            int delay = 0, first = -1;
             TDAnimateDisposal disposal = TDAnimateDisposal.Undefined;
             MyWidth = GetGifValue(data, 6);
             MyHeight = GetGifValue(data, 8);
@@ -132,6 +139,7 @@ namespace ZendeLor
                 MyBackColor = 0xFF000000u | (uint)(data[color] << 16 | data[color + 1] << 8 | data[color + 2]);
                 pos += 3 << ((data[10] & 7) + 1);
             }
+            int header = pos;
             while (pos + 10 <= data.Length)
             {
                 if (data[pos] == 0x21)
@@ -139,6 +147,7 @@ namespace ZendeLor
                     int block = pos + 2;
                     if (data[pos + 1] == 0xF9 && data[block] >= 4)
                     {
+                        first = pos;
                         disposal = (TDAnimateDisposal)((data[block + 1] >> 2) & 7);
                         delay = GetGifValue(data, block + 2);
                     }
@@ -150,6 +159,8 @@ namespace ZendeLor
                 }
                 else if (data[pos] == 0x2C)
                 {
+                    if (first < 0)
+                        first = pos;
                     rects.Add(new RectangleF(GetGifValue(data, pos + 1), GetGifValue(data, pos + 3), GetGifValue(data, pos + 5), GetGifValue(data, pos + 7)));
                     delays.Add(delay);
                     disposals.Add(disposal);
@@ -158,7 +169,9 @@ namespace ZendeLor
                     int flags = data[pos + 9];
                     pos += 10 + (((flags & 0x80) != 0) ? 3 << ((flags & 7) + 1) : 0);
                     //The LZW code size byte, then the image data
-                    pos = SkipGifBlocks(data, pos + 1);
+                    pos = Math.Min(SkipGifBlocks(data, pos + 1), data.Length);
+                    sources.Add(GetGifFrame(data, header, first, pos));
+                    first = -1;
                 }
                 else
                 {
@@ -170,6 +183,7 @@ namespace ZendeLor
             MyFrameDelays = delays.ToArray();
             MyFrameDisposals = disposals.ToArray();
             MyFrameRects = rects.ToArray();
+            MyFrameSources = sources.ToArray();
             SetPixelAspectRatio(data[12]);
             return true;
         }
@@ -177,6 +191,16 @@ namespace ZendeLor
         private static int GetGifValue(byte[] Data, int Pos)
         {
             return Data[Pos] | (Data[Pos + 1] << 8);
+        }
+
+        //The screen and global colours, the blocks from First to End and the trailer
+        private static byte[] GetGifFrame(byte[] Data, int Header, int First, int End)
+        {
+            byte[] frame = new byte[Header + End - First + 1];
+            Array.Copy(Data, frame, Header);
+            Array.Copy(Data, First, frame, Header, End - First);
+            frame[frame.Length - 1] = 0x3B;
+            return frame;
         }
 
         //Position after a chain of data sub-blocks ending in a zero size
@@ -221,8 +245,9 @@ namespace ZendeLor
                     MySaved.Dispose();
                 MySaved = new Bitmap(MyRenderTarget.MyBitmap);
             }
-            image.SelectActiveFrame(new FrameDimension(image.FrameDimensionsList[0]), Index);
-            MyRenderTarget.DrawImage(image, MyFrameRect, false);
+            //Decoded alone, the frame's transparent pixels leave the composite as it is
+            using (Image frame = Image.FromStream(new MemoryStream(MyFrameSources[Index])))
+                MyRenderTarget.DrawImage(frame, MyFrameRect, false);
             return true;
         }
 
