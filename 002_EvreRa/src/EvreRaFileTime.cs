@@ -2,6 +2,12 @@ using System;
 
 namespace EvreRa
 {
+	unsafe static class NativeMethods
+	{
+		[System.Runtime.InteropServices.DllImport("kernel32.dll")]
+		public static extern unsafe ulong GetTickCount64();
+	}
+
 	public class EvreRaFileTime
 	{
 		static UInt64 MyFileTimeRef;

@@ -6,6 +6,28 @@ namespace EvreRa
 
     public partial class EvreRaSurface : IDisposable
     {
+        /// <summary>
+        /// Unmanaged allocator from the C runtime; scratch queues are taken with malloc and each
+        /// one is released with the matching free on every path that returns after allocating.
+        /// </summary>
+        [DllImport("msvcr100.dll", CallingConvention = CallingConvention.Cdecl, ExactSpelling = true)]
+        private unsafe static extern void * malloc(uint p0);
+
+
+
+        /// <summary>
+        /// Every block from malloc in the fill routines is handed back here, both on the early
+        /// "already filled" exit and after the scan loop finishes.
+        /// </summary>
+        [DllImport("msvcr100.dll", CallingConvention = CallingConvention.Cdecl, ExactSpelling = true)]
+        private unsafe static extern void free
+        (
+            void * p0
+        );
+
+
+
+
         //======================================================
         // Name : FillColor
         // Input : int PosX, int PosY, uint Color

@@ -947,23 +947,46 @@ namespace EvreRa
 
 		public EvreRaVersionLanguage GetCurrectLanguage(String Letter)
 		{
-			return GetLanguage(GetLCID(Letter));
+			if(this.MyVersionLanguageList == null || this.MyVersionLanguageList.Count == 0)
+				return null;
+			else if(this.MyVersionLanguageList.Count == 1)
+				return this.MyVersionLanguageList[0];
+
+			int LanguageID = GetLCID(Letter);
+			// PRIMARYLANGID: the low 10 bits of the language ID
+			int Key = LanguageID & 0x3FF;
+
+			EvreRaVersionLanguage defaultlanguage = null;
+			EvreRaVersionLanguage languageprimary = null;
+
+			foreach(EvreRaVersionLanguage language in this.MyVersionLanguageList)
+			{
+				int lcid = language.LCID;
+				if(lcid == LanguageID)
+					return language;
+				else if(lcid == 0)
+					defaultlanguage = language;
+				else if(language.PrimaryID == Key)
+					languageprimary = language;
+			}
+
+			if(languageprimary != null)
+				return languageprimary;
+			if(defaultlanguage != null)
+				return defaultlanguage;
+
+			return this.MyVersionLanguageList[0];
 		}
 
 		public EvreRaVersionLanguage GetCurrectLanguage()
-		{
-			return GetLanguage(CultureInfo.CurrentCulture.LCID);
-		}
-
-		// The language whose LCID matches, else one of the same primary language, else the neutral
-		// one (LCID 0), else the first.
-		private EvreRaVersionLanguage GetLanguage(int LanguageID)
 		{
 			if(this.MyVersionLanguageList == null || this.MyVersionLanguageList.Count == 0)
 				return null;
 			else if(this.MyVersionLanguageList.Count == 1)
 				return this.MyVersionLanguageList[0];
 
+			int LanguageID = CultureInfo.CurrentCulture.LCID;
+			// PRIMARYLANGID: the low 10 bits of the language ID
 			int Key = LanguageID & 0x3FF;
 
 			EvreRaVersionLanguage defaultlanguage = null;
