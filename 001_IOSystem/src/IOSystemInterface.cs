@@ -593,10 +593,10 @@ namespace IOSystem
     {
         Nothing = 0x00000000,
         Debug = 0x00000001,
-        InfoInferred = 0x00000002,
+        InfoInferred = 0x00000010,
         Patched = 0x00000004,
-        PreRelease = 0x00000008,
-        PrivateBuild = 0x00000010,
+        PreRelease = 0x00000002,
+        PrivateBuild = 0x00000008,
         SpecialBuild = 0x00000020
     }
 
