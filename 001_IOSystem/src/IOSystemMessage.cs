@@ -210,6 +210,7 @@ namespace IOSystem {
             this.Destination = Destination;
             this.pData = Data;
             Message.IOMessageDirectoryBefore();
+            this.pData = null;
         }
 
         internal unsafe void DirectoryAfter(string Name, string Source, object Destination, _WIN32_FIND_DATAW* Data) {
@@ -220,6 +221,7 @@ namespace IOSystem {
             this.Destination = Destination;
             this.pData = Data;
             Message.IOMessageDirectoryAfter();
+            this.pData = null;
         }
 
         internal unsafe void DirectoryError(IOSystemErrorType Type, IOSystemAction Action, string Name, string Source, object Destination, _WIN32_FIND_DATAW* Data) {
@@ -236,6 +238,7 @@ namespace IOSystem {
                 this.Destination = Destination;
                 this.pData = Data;
                 Message.IOMessageDirectoryError(Error);
+                this.pData = null;
             }
         }
 
@@ -247,6 +250,7 @@ namespace IOSystem {
             this.Destination = Destination;
             this.pData = Data;
             Message.IOMessageFileBefore();
+            this.pData = null;
         }
 
         internal unsafe void FileAfter(string Name, string Source, object Destination, _WIN32_FIND_DATAW* Data) {
@@ -257,6 +261,7 @@ namespace IOSystem {
             this.Destination = Destination;
             this.pData = Data;
             Message.IOMessageFileAfter();
+            this.pData = null;
         }
 
         internal unsafe void FileWorking(IOSystemWorking Type, string Name, string Source, object Destination, _WIN32_FIND_DATAW* Data) {
@@ -267,6 +272,7 @@ namespace IOSystem {
             this.Destination = Destination;
             this.pData = Data;
             Message.IOMessageFileWorking(Type);
+            this.pData = null;
         }
 
         internal unsafe void FileError(IOSystemErrorType Type, IOSystemAction Action, string Name, string Source, object Destination, _WIN32_FIND_DATAW* Data) {
@@ -279,6 +285,7 @@ namespace IOSystem {
                 this.Destination = Destination;
                 this.pData = Data;
                 Message.IOMessageFileError(Error);
+                this.pData = null;
             }
         }
 
@@ -310,7 +317,8 @@ namespace IOSystem {
             ValueClusterSize = 0;
             WorkSize = 0;
             WorkMessageTime = 0;
-            // pData is not reset here, so GetEntry can still return the last entry after a Clear.
+            // pData is reset here as well, so GetEntry returns null after a Clear.
+            this.pData = null;
             IOFile File = this.File;
             void* MyHandle = File.MyHandle;
             if (MyHandle != null) {
