@@ -492,6 +492,11 @@ namespace EvreRa
                     MyBeginX = 0;
                     MyBeginY = 0;
                     MyMaxX = 0;
+                    MyMaxY = 0;
+                    MyClipX = 0;
+                    MyClipY = 0;
+                    MyClipWidth = 0;
+                    MyClipHeight = 0;
                 }
             }
         }
