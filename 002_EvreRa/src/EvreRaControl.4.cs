@@ -966,6 +966,11 @@ namespace EvreRa
 					double deltaG = End.G - beginG;
 					int beginB = Begin.B;
 					double deltaB = End.B - beginB;
+					if (Count == 1)
+					{
+						ColorArray[Index] = (uint)Begin.ToArgb();
+						return;
+					}
 					double square = (Count - 1) * (Count - 1);
 					int step = 0;
 					if (0 < Count)
@@ -1051,7 +1056,7 @@ namespace EvreRa
 					{
 						do
 						{
-							double factor = Math.Pow(1.0 - (double)(position * position) / square, Factor);
+							double factor = (position == 0) ? 1.0 : Math.Pow(1.0 - (double)(position * position) / square, Factor);
 							Color color = Color.FromArgb(Convert.ToInt32((double)(uint)End.A - factor * deltaA), Convert.ToInt32((double)(uint)End.R - factor * deltaR), Convert.ToInt32((double)(uint)End.G - factor * deltaG), Convert.ToInt32((double)(uint)End.B - factor * deltaB));
 							ColorArray[position + Index] = (uint)color.ToArgb();
 							position++;
