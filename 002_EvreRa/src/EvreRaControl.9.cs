@@ -227,19 +227,18 @@ namespace EvreRa
 
                                  switch (Mode)
                                  {
-                                    // x1 draws the whole image stretched over the full surface,
-                                    // from 0, 0 to the right and bottom limits, with the computed
-                                    // clip limiting what is written.
+                                    // x1 draws the whole image unscaled from 0, 0, with the
+                                    // computed clip limiting what is written.
                                     case EvreRaCompressMode.x1:
                                        if (DrawMode == EvreRaMode.RGB)
                                        {
                                           EvreRaClip evreRaClip = new EvreRaClip(pMem, MyMemWidth, Xb, Beg, Yb, e);
-                                          EvreRaStretch.DrawImageRGB(evreRaClip, 0, 0, Width2, Height2, Image, 0, 0, iW, iH);
+                                          EvreRaStretch.DrawImageRGB(evreRaClip, 0, 0, iW, iH, Image, 0, 0, iW, iH);
                                        }
                                        else
                                        {
                                           EvreRaClip evreRaClip2 = new EvreRaClip(pMem, MyMemWidth, Xb, Beg, Yb, e);
-                                          EvreRaStretch.DrawImageARGB(evreRaClip2, 0, 0, Width2, Height2, Image, 0, 0, iW, iH);
+                                          EvreRaStretch.DrawImageARGB(evreRaClip2, 0, 0, iW, iH, Image, 0, 0, iW, iH);
                                        }
                                        break;
 
