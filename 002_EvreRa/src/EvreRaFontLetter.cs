@@ -583,7 +583,7 @@ namespace EvreRa
             }
 
             pInfo = pLetterInfo;
-            if (*(Byte*)(pInfo + (Index * 3)) == 3)
+            if (MyCaretIndex >= 0 && *(Byte*)(pInfo + (Index * 3)) == 3)
             { // 是分隔符
                 // A separator letter is skipped, so one left move can step two letters.
                 MyCaretIndex = MyCaretIndex - 1;
