@@ -248,6 +248,11 @@ namespace EvreRa
 
                 // The single line is stored as two row records. Row 0 holds the ascent and the
                 // width, and row 1 starts at MyInfoCount and carries the full height in rDescent.
+                if (this.MyRowCountMemory < 2)
+                {
+                    this.CreateRow(2);
+                }
+
                 this.MyRowCount = 2;
 
                 _TDROWHEADER* pRow0;
