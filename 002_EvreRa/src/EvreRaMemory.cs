@@ -237,7 +237,7 @@ namespace EvreRa
                 // MemSize is taken as a count of 4-byte source pixels in bytes and turned into a
                 // 3-byte output size. For example, 400 bytes becomes 300, and the fourth byte of
                 // each source pixel is dropped.
-                MemSize = MemSize * 3L / 4L;
+                MemSize = MemSize / 4L * 3L;
                 var t = new EvreRaMemory(MemSize, false);
                 var p = (byte*)t.pMem;
                 var end = p + MemSize;
