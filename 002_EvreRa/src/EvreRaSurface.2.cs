@@ -54,7 +54,7 @@ namespace EvreRa
                     {
                         // The centre row is rounded to the nearest pixel. Example: Width 10,
                         // Height 4, i 5 gives j = (int)(5 * 4 / 10.0 + 0.5) = 2.
-                        j = (Int32)(i * HY / WX + 0.5);
+                        j = (WX == 0) ? 0 : (Int32)(i * HY / WX + 0.5);
                         if (0 <= Size)
                         {
                             pR = pLeftEllipse;
@@ -1167,7 +1167,7 @@ namespace EvreRa
                 count1Quadrat = (Count - 1) * (Count - 1);
                 for (i = 0; i < Count; i++)
                 {
-                    ia1 = Math.Pow(1.0 - i * i / count1Quadrat, Factor);
+                    ia1 = (i == 0) ? 1.0 : Math.Pow(1.0 - i * i / count1Quadrat, Factor);
                     // The index is mirrored, so position Index + Count - 1 - i holds the curve
                     // value for i.
                     ia = Count + Index - 1 - i;
@@ -1200,7 +1200,7 @@ namespace EvreRa
                 i1 = Begin;
                 for (i = 0; i < Count; i++)
                 {
-                    ia1 = Math.Pow(1.0 - i * i / CQ, Factor);
+                    ia1 = (i == 0) ? 1.0 : Math.Pow(1.0 - i * i / CQ, Factor);
                     // The array is filled from the end: Result[Count-1] is End and Result[0] is
                     // Begin.
                     ia = Count1 - i;
@@ -1225,7 +1225,7 @@ namespace EvreRa
                 count1Quadrat = (Count - 1) * (Count - 1);
                 for (i = 0; i < Count; i++)
                 {
-                    ia1 = Math.Pow(1.0 - i * i / count1Quadrat, Factor);
+                    ia1 = (i == 0) ? 1.0 : Math.Pow(1.0 - i * i / count1Quadrat, Factor);
                     AlphaArray[i + Index] = Convert.ToByte(End - ia1 * i2);
                 }
             }
@@ -1250,7 +1250,7 @@ namespace EvreRa
                 CQ = (Count - 1) * (Count - 1);
                 for (i = 0; i < Count; i++)
                 {
-                    ia1 = Math.Pow(1.0 - i * i / CQ, Factor);
+                    ia1 = (i == 0) ? 1.0 : Math.Pow(1.0 - i * i / CQ, Factor);
                     Result[i] = Convert.ToByte(End - ia1 * i2);
                 }
                 return Result;
