@@ -100,11 +100,11 @@ namespace EvreRa
                 {
                     if (seqBegin > 0)
                     {
-                        numArray[unchecked(seqBegin - 1)] = (uint)End.ToArgb();
+                        numArray[unchecked(index + seqBegin - 1)] = (uint)End.ToArgb();
                     }
                     if (seqBegin == 2)
                     {
-                        numArray[0] = (uint)Middle.ToArgb();
+                        numArray[index] = (uint)Middle.ToArgb();
                     }
                 }
                 else
@@ -177,7 +177,7 @@ namespace EvreRa
                     int seqReverse = Countm;
                     do
                     {
-                        double Xout = Math.Pow(1.0d - (unchecked(unchecked(seqStep) * unchecked(seqStep)) / Countmm), Factor);
+                        double Xout = (seqStep == 0) ? 1.0 : Math.Pow(1.0d - (unchecked(unchecked(seqStep) * unchecked(seqStep)) / Countmm), Factor);
                         Color Color = Color.FromArgb(Convert.ToInt32(unchecked((double)Begin.A + unchecked(Xout * m_Value))), Convert.ToInt32(unchecked((double)Begin.R + unchecked(Xout * m_Value1))), Convert.ToInt32(unchecked((double)Begin.G + unchecked(Xout * m_Value2))), Convert.ToInt32(unchecked((double)Begin.B + unchecked(Xout * m_Value3))));
                         // The array is filled from the back, so that index 0 gets Xout 0 (Begin)
                         // and the last index gets Xout 1 (End).
@@ -329,7 +329,7 @@ namespace EvreRa
                 int seqEnd = Count - 1;
                 for (int i = 0; i <= seqEnd; i = unchecked(i + 1))
                 {
-                    Xout = Math.Pow(1.0d - (unchecked(unchecked(i) * unchecked(i)) / Countmm), Factor);
+                    Xout = (i == 0) ? 1.0 : Math.Pow(1.0d - (unchecked(unchecked(i) * unchecked(i)) / Countmm), Factor);
                     Color NewPixel = Color.FromArgb(Convert.ToInt32(unchecked((double)Begin.A + unchecked(Xout * m_Value))), Convert.ToInt32(unchecked((double)Begin.R + unchecked(Xout * m_Value1))), Convert.ToInt32(unchecked((double)Begin.G + unchecked(Xout * m_Value2))), Convert.ToInt32(unchecked((double)Begin.B + unchecked(Xout * m_Value3))));
                     ColorArray[unchecked(Count + Index - 1 - i)] = (uint)NewPixel.ToArgb();
                 }
@@ -369,7 +369,7 @@ namespace EvreRa
                 {
                     do
                     {
-                        Xout = Math.Pow(1.0d - (unchecked(unchecked(seqCount) * seqCount) / unchecked((double)Countmm)), Factor);
+                        Xout = (seqCount == 0) ? 1.0 : Math.Pow(1.0d - (unchecked(unchecked(seqCount) * seqCount) / unchecked((double)Countmm)), Factor);
                         Color NewPixel = Color.FromArgb(Convert.ToInt32(unchecked((double)End.A - unchecked(Xout * m_Value))), Convert.ToInt32(unchecked((double)End.R - unchecked(Xout * m_Value1))), Convert.ToInt32(unchecked((double)End.G - unchecked(Xout * m_Value2))), Convert.ToInt32(unchecked((double)End.B - unchecked(Xout * m_Value3))));
                         numArray[seqCount] = (uint)NewPixel.ToArgb();
                         seqCount = unchecked(seqCount + 1);
@@ -401,7 +401,7 @@ namespace EvreRa
                 int seqEnd = Count - 1;
                 for (int i = 0; i <= seqEnd; i = unchecked(i + 1))
                 {
-                    Xout = Math.Pow(1.0d - (unchecked(unchecked(i) * unchecked(i)) / unchecked((double)Countmm)), Factor);
+                    Xout = (i == 0) ? 1.0 : Math.Pow(1.0d - (unchecked(unchecked(i) * unchecked(i)) / unchecked((double)Countmm)), Factor);
                     Color NewPixel = Color.FromArgb(Convert.ToInt32(unchecked((double)End.A - unchecked(Xout * m_Value))), Convert.ToInt32(unchecked((double)End.R - unchecked(Xout * m_Value1))), Convert.ToInt32(unchecked((double)End.G - unchecked(Xout * m_Value2))), Convert.ToInt32(unchecked((double)End.B - unchecked(Xout * m_Value3))));
                     ColorArray[unchecked(i + Index)] = (uint)NewPixel.ToArgb();
                 }
@@ -522,6 +522,24 @@ namespace EvreRa
             int Count = ColorArray.Length;
             if (Count == 0)
             {
+                return;
+            }
+            if (Count < 4)
+            {
+                if (Count == 1)
+                {
+                    ColorArray[0] = (uint)Middle.ToArgb();
+                    return;
+                }
+                if (Count == 2)
+                {
+                    ColorArray[0] = (uint)Middle.ToArgb();
+                    ColorArray[1] = (uint)End.ToArgb();
+                    return;
+                }
+                ColorArray[0] = (uint)Begin.ToArgb();
+                ColorArray[1] = (uint)Middle.ToArgb();
+                ColorArray[2] = (uint)End.ToArgb();
                 return;
             }
             checked
