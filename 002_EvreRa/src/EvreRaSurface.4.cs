@@ -536,7 +536,7 @@ namespace EvreRa
                         t = 0;
                         do
                         {
-                            x1 = (int)(t * xf / yf + 0.5);
+                            x1 = Height == 0 ? 0 : (int)(t * xf / yf + 0.5);
                             LeftArray[t + Size] = x1;
                             RightArray[t] = x1 + Size;
 
@@ -621,7 +621,7 @@ namespace EvreRa
                     {
                         // The rounded row of the stamp's top. With k ≤ Width and dy ≤ dx, y0 +
                         // Size stays ≤ Height + Size, inside the array.
-                        int y0 = (int)(k * dy / dx + 0.5);
+                        int y0 = Width == 0 ? 0 : (int)(k * dy / dx + 0.5);
                         j = 0;
                         do
                         {
@@ -775,22 +775,21 @@ namespace EvreRa
                                             {
                                                 #region x1
                                                 // At factor 1 the full image is drawn at the origin.
-                                                // Now and EndY1 hold MyMaxX and MyMaxY here, so they
-                                                // are passed as the target size and the clip picks
-                                                // out the requested rectangle.
+                                                // The image size is passed as the target size and the
+                                                // clip picks out the requested rectangle.
                                                 case EvreRaCompressMode.x1:
                                                     {
                                                         if (DrawMode == EvreRaMode.RGB)
                                                         {
                                                             EvreRaClip drawclip1 = new EvreRaClip(this.pMem, MyMemWidth, BeginX, EndX, BeginY, EndY);
 
-                                                            EvreRaStretch.DrawImageRGB(drawclip1, 0, 0, Now, EndY1, Image, 0, 0, imagewidth, imageheight);
+                                                            EvreRaStretch.DrawImageRGB(drawclip1, 0, 0, imagewidth, imageheight, Image, 0, 0, imagewidth, imageheight);
                                                         }
                                                         else
                                                         {
                                                             EvreRaClip drawclip = new EvreRaClip(this.pMem, MyMemWidth, BeginX, EndX, BeginY, EndY);
 
-                                                            EvreRaStretch.DrawImageARGB(drawclip, 0, 0, Now, EndY1, Image, 0, 0, imagewidth, imageheight);
+                                                            EvreRaStretch.DrawImageARGB(drawclip, 0, 0, imagewidth, imageheight, Image, 0, 0, imagewidth, imageheight);
                                                         }
 
                                                     }
