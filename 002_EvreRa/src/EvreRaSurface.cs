@@ -250,10 +250,10 @@ namespace EvreRa
       // operands are plain comparisons.
       if (w > 0 & h > 0)
       {
-        // The source row always starts at pBitmapMem column 0 and advances by MyBitmapWidth pixels
-        // per row. The source is not offset by the amount clipped off the left or top.
+        // The source row is offset by the amount clipped off the left and top and advances by
+        // MyBitmapWidth pixels per row.
         c = MyBitmapWidth;
-        sl = pBitmapMem;
+        sl = pBitmapMem + ((long)(y - PosY) * c + (x1 - PosX));
         for (; y < y1; y++)
         {
           s = pMem + (y * this.MyMemWidth + x1);
