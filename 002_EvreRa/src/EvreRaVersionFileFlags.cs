@@ -10,10 +10,10 @@ namespace EvreRa
 	{
 		Nothing = 0,
 		Debug = 1,
-		InfoInferred = 2,
+		InfoInferred = 16,
 		Patched = 4,
-		PreRelease = 8,
-		PrivateBuild = 16,
+		PreRelease = 2,
+		PrivateBuild = 8,
 		SpecialBuild = 32,
 	}
 }
