@@ -426,7 +426,7 @@ namespace EvreRa
                                 // In the steep case each row c gets its X by rounding
                                 // c*Width/Height. For Width 2 and Height 4, rows 0 to 4 map to X
                                 // 0, 1, 1, 2, 2.
-                                x0 = (int)(c * w / w1 + 0.5);
+                                x0 = Height == 0 ? 0 : (int)(c * w / w1 + 0.5);
                                 LeftArray[c + Size] = x0;
                                 RightArray[c] = x0 + Size;
                                 c++;
