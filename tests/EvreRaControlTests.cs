@@ -34,6 +34,7 @@ namespace Tests
             public void ImgA(EvreRaImage i, int x, int y) => DrawImageAlpha(true, i, x, y);
             public void Shrink(EvreRaCompressMode m, EvreRaImage i) => DrawImageCompress(false, m, 0, 0, 8, 8, i);
             public void ShrinkFree(int w, int h, EvreRaImage i) => DrawImageCompress(0, 0, w, h, i);
+            public void ShrinkRegion(EvreRaCompressMode m, EvreRaImage i) => DrawImageCompressRegion(EvreRaMode.Normal, m, 0, 0, 8, 8, i);
             public void Stretch(Bitmap b) => StretchBitmap(b);
         }
 
@@ -140,6 +141,9 @@ namespace Tests
             var f = new Canvas(8, 8);
             f.ShrinkFree(2, 2, img);
             Assert.Equal(c[1, 0], f[1, 0]); Assert.Equal(c[0, 1], f[0, 1]);
+            var r = new Canvas(8, 8); // x1 draws the image unscaled
+            r.ShrinkRegion(EvreRaCompressMode.x1, img);
+            Assert.Equal(0xFF000000u | 40 + 10, r[1, 1]); Assert.Equal(0u, r[5, 5]);
         }
 
         [Fact]

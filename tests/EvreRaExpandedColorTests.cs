@@ -113,6 +113,9 @@ namespace Tests
             Assert.True(EvreRaColor.GetColorRed(sin[2]) > 0x80 && EvreRaColor.GetColorRed(cos[2]) < 0x80);
             // the Between colour sits at FactorBetween
             Assert.Equal(Red, EvreRaColor.CreateSinus(5, 0, 0.5, Black, Red, 0xFFFFFFFF)[2]);
+            // the surface's ramps: a one-entry ramp, and a Middle-to-End part of two entries
+            Assert.Equal(new byte[] { 255 }, EvreRaSurface.CreateSinusAlpha(1, 2, 0, 255));
+            Assert.Equal(0x40FFFFFFu, EvreRaSurface.CreateSinusColor(10, 1, 0.8, 0x40000000u, 0x40FF0000u, 0x40FFFFFFu)[9]);
         }
 
         [Fact] // Round rises Begin..Middle over Count/2 entries, then falls to End

@@ -161,6 +161,10 @@ namespace Tests
             new EvreRaSurface(img).DrawImageCompressRegion(EvreRaMode.Normal, 0, -20, 8, 10, Image(4, 4, Red), 0, 0, 4, 4);
             new EvreRaSurface(img).DrawImageQualityRegion(EvreRaMode.Normal, -20, 0, 10, 8, Image(4, 4, Red), 0, 0, 4, 4);
             Assert.Equal(64, Count(img, Black));
+            var src = Image(4, 4, Red); // x1 draws the image unscaled
+            ((uint*)src.Memory)[5] = Blue;
+            new EvreRaSurface(img).DrawImageCompressRegion(EvreRaMode.Normal, EvreRaCompressMode.x1, 0, 0, 8, 8, src);
+            Assert.Equal(new[] { Red, Blue, Red, Black }, new[] { Px(img, 0, 0), Px(img, 1, 1), Px(img, 2, 2), Px(img, 4, 4) });
         }
 
         [Fact] // E4

@@ -89,6 +89,7 @@ namespace Tests {
             Assert.Equal((1L << 32) + 5, l.Entry.Size);
             Assert.True(l.Entry.IsReadOnly && l.Entry.IsArchive && !l.Entry.IsDirectory);
             Assert.Equal(new DateTime(2020, 5, 6), l.Entry.LastWriteTime);
+            Assert.Null(m.GetEntry()); // the find data was the walker's, for the callback only
             m.FileError(IOSystemErrorType.NoOpen, IOSystemAction.Copy, "b.txt", "/tmp/a/", "/tmp/c/", &d);
             Assert.Equal("False, NoOpen, Copy, b.txt, /tmp/a/, /tmp/c/", m.Error.ToString());
             Assert.True(m.HasError);
