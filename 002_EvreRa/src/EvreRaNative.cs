@@ -57,7 +57,8 @@ namespace EvreRa
 	}
 
 	// The text records below. Where the writer (EvreRaTextLetter, EvreRaImageLetter) and the
-	// readers (EvreRaControl.5-8) name one field differently, both names share one offset.
+	// readers (EvreRaControl's letter drawers) name one field differently, both names share one
+	// offset.
 
 	/// <summary>
 	/// One letter of a text: 5 packed bytes. Byte 0: 0 normal, 1 separator, 2 space, 3 new line.
@@ -142,9 +143,10 @@ namespace EvreRa
 
 	/// <summary>
 	/// One glyph of a font. The comments give the 32-bit packed offsets (48-byte record) that
-	/// EvreRaControl.6 reads. MemAlpha holds Width x Height coverage bytes (0 none, 255 full), row
-	/// by row; LeftX and TopY place its top left in display pixels from the pen position and the
-	/// base line; dWidth is the advance in document units. A blank glyph has no image.
+	/// EvreRaControl.TextLetterDraw reads. MemAlpha holds Width x Height coverage bytes (0 none,
+	/// 255 full), row by row; LeftX and TopY place its top left in display pixels from the pen
+	/// position and the base line; dWidth is the advance in document units. A blank glyph has no
+	/// image.
 	/// </summary>
 	[StructLayout(LayoutKind.Explicit, Size = 48)]
 	public unsafe struct _TDLETTERHEADER
@@ -163,7 +165,7 @@ namespace EvreRa
 
 	/// <summary>
 	/// One font of a text. The comments give the 32-bit packed offsets (119-byte record) that
-	/// EvreRaControl.6 reads.
+	/// EvreRaControl.TextLetterDraw reads.
 	/// </summary>
 	[StructLayout(LayoutKind.Explicit)]
 	public unsafe struct _TDFONTHEADER
