@@ -46,7 +46,7 @@ namespace Tests
             return img;
         }
 
-        [Fact] // E2: shapes with clipping
+        [Fact] // shapes with clipping
         public void FillAndFrameClipToTheBuffer()
         {
             var c = new Canvas(8, 8);
@@ -110,7 +110,7 @@ namespace Tests
             Assert.Equal(0u, c[10, 5]); Assert.Equal(0u, c[10, 15]);
         }
 
-        [Fact] // E4: 1:1 images, transparent, alpha, disabled
+        [Fact] // 1:1 images, transparent, alpha, disabled
         public void ImagePartsCopyBlendAndGreyOut()
         {
             var img = Image(4, 4, (x, y) => x == 0 ? 0x80FF0000u : 0xFF00FF00u);
@@ -129,7 +129,7 @@ namespace Tests
             Assert.Equal(255u * 587 / 1000, g & 0xFF); // the grey of green
         }
 
-        [Fact] // E5: shrink by a factor, to a free size, and StretchBitmap
+        [Fact] // shrink by a factor, to a free size, and StretchBitmap
         public void CompressAveragesBlocks()
         {
             var img = Image(4, 4, (x, y) => 0xFF000000u | (uint)(x * 40 + y * 10));

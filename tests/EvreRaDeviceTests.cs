@@ -42,7 +42,7 @@ namespace Tests
             }
         }
 
-        [Fact] // E1: the device hands its control the buffer, shows what it drew and routes input
+        [Fact] // the device hands its control the buffer, shows what it drew and routes input
         public void DeviceHostsAControl()
         {
             using (var form = new Form { ClientSize = new Size(80, 60), StartPosition = FormStartPosition.Manual, Location = new Point(20, 20) })
@@ -68,7 +68,7 @@ namespace Tests
             }
         }
 
-        [Fact] // E11: shapes combined into a window region
+        [Fact] // shapes combined into a window region
         public void RegionShapesTheWindow()
         {
             using (var form = new Form { ClientSize = new Size(100, 100) })
@@ -84,7 +84,7 @@ namespace Tests
             }
         }
 
-        [Fact] // E14: an image block from a Bitmap, encoded and decoded again
+        [Fact] // an image block from a Bitmap, encoded and decoded again
         public void ImageBlockRoundTrip()
         {
             using (var b = new Bitmap(4, 4))

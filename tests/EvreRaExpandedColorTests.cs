@@ -5,7 +5,7 @@ using static Tests.TestFiles;
 
 namespace Tests
 {
-    // Integer zoom (E5 Expanded), rotation (E6), colour ramps (E12), blend tables (E13).
+    // Integer zoom, rotation, colour ramps and blend tables.
     public unsafe class ExpandedColorTests
     {
         const uint Red = 0xFFFF0000, Blue = 0xFF0000FF, Black = 0xFF000000, HalfRed = 0x80FF0000;
@@ -18,7 +18,7 @@ namespace Tests
             return img;
         }
 
-        [Fact] // E5: each source pixel becomes Factor x Factor pixels
+        [Fact] // each source pixel becomes Factor x Factor pixels
         public void ExpandedFactorRepeatsEachPixel()
         {
             var dst = Image(10, 10, Black);
@@ -63,7 +63,7 @@ namespace Tests
             }
         }
 
-        [Fact] // E6: a quarter turn moves the top-left pixel to the top-right, fast and quality alike
+        [Fact] // a quarter turn moves the top-left pixel to the top-right, fast and quality alike
         public void Rotation90MovesAPixel()
         {
             foreach (bool fast in new[] { true, false })
@@ -102,7 +102,7 @@ namespace Tests
             Assert.Equal(0x80FFFFFFu, Px(clear, 1, 1));
         }
 
-        [Fact] // E12: ramps run from Begin to End; sinus rises early, cosinus late
+        [Fact] // ramps run from Begin to End; sinus rises early, cosinus late
         public void ColourRampsEndAtTheirColours()
         {
             Assert.Equal(new uint[] { Black, 0xFF404040, 0xFF808080, 0xFFBFBFBF, 0xFFFFFFFF }, EvreRaColor.CreateLiniear(5, Black, 0xFFFFFFFF));
@@ -128,7 +128,7 @@ namespace Tests
             Assert.Equal(Blue, r[8]);
         }
 
-        [Fact] // E13: front colour over a translucent target goes through the tables
+        [Fact] // front colour over a translucent target goes through the tables
         public void FrontColorTablesBlendOverTranslucentTargets()
         {
             var dst = Image(2, 1, Blue, 0x800000FF);
@@ -138,7 +138,7 @@ namespace Tests
             Assert.Equal(0xC0AA0054u, Px(dst, 1, 0)); // alpha 128+128-64, red 255*128*255/48896
         }
 
-        [Fact] // E13: back colour tables hold the image pixel laid over the back colour
+        [Fact] // back colour tables hold the image pixel laid over the back colour
         public void BackColorTablesLayImageOverTheColour()
         {
             var dst = Image(1, 1, 0u);

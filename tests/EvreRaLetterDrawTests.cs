@@ -54,7 +54,7 @@ namespace Tests
         // The text's area, with a pixel or two for anti-aliased glyph edges.
         static Rectangle Area(EvreRaTextLetter l) => Rectangle.Inflate(new Rectangle(TextX, TextY, l.DisplayWidth, l.DisplayHeight), 2, 2);
 
-        [Fact] // E8: installed text drawn by DrawTextLetter inks its own area only
+        [Fact] // installed text drawn by DrawTextLetter inks its own area only
         public void TextInksItsAreaOnly()
         {
             var l = Letter("Hello world, two rows of text wrap here.", EvreRaTextAlignment.Left);

@@ -46,7 +46,7 @@ namespace Tests
         }
         static EvreRaStreamReader Reader(byte[] b) { var r = new EvreRaStreamReader(); r.Install(new MemoryStream(b), 4096, "t"); return r; }
 
-        [Fact] // E16: an mcs-built PE32+ exe lists its icon, icon group, version and manifest icon
+        [Fact] // an mcs-built PE32+ exe lists its icon, icon group, version and manifest icon
         public void ExecutableResourcesAreListedAndIconsDrawn()
         {
             // 16x16, 4-bit: left half red, right half masked (colour 0)
@@ -69,7 +69,7 @@ namespace Tests
             }
         }
 
-        [Fact] // E16: an RT_CURSOR resource (from a .res that mcs links) keeps the hotspot stored before its image
+        [Fact] // an RT_CURSOR resource (from a .res that mcs links) keeps the hotspot stored before its image
         public void ExecutableCursorKeepsHotspot()
         {
             byte[] cur = Dib(16, 16, 4, new uint[] { 0, 0xFF0000 }, (x, y) => 1u, (x, y) => false);
@@ -89,7 +89,7 @@ namespace Tests
             }
         }
 
-        [Fact] // E17: the fixed version numbers of a Mono assembly (PE32) whose block size is no multiple of 4
+        [Fact] // the fixed version numbers of a Mono assembly (PE32) whose block size is no multiple of 4
         public void VersionBlockOfAMonoAssembly()
         {
             string path = Path.Combine(Path.GetDirectoryName(typeof(object).Assembly.Location), "Microsoft.VisualBasic.dll");
@@ -118,7 +118,7 @@ namespace Tests
             return b;
         }
 
-        [Fact] // E17: a block of two string tables; a German culture without its own table falls back to de-DE
+        [Fact] // a block of two string tables; a German culture without its own table falls back to de-DE
         public void VersionLanguagesFallBackToPrimaryLanguage()
         {
             Func<string, byte[]> Table = lcid => VerNode(lcid + "04b0", 0, 1, new byte[0], VerNode("FileDescription", 3, 1, System.Text.Encoding.Unicode.GetBytes(lcid.Substring(2) + "\0")));
@@ -136,7 +136,7 @@ namespace Tests
             Assert.True(System.Threading.Tasks.Task.Run(() => { GC.Collect(); GC.WaitForPendingFinalizers(); }).Wait(20000));
         }
 
-        [Fact] // E16: .bmp files of 8 bits (palette) and 24 bits (saved by System.Drawing)
+        [Fact] // .bmp files of 8 bits (palette) and 24 bits (saved by System.Drawing)
         public void BitmapsOf8And24Bits()
         {
             byte[] dib = Dib(3, 2, 8, new uint[] { 0x0000FF, 0x00FF00, 0xFF0000 }, (x, y) => (uint)((x + y) % 3), null);
@@ -204,7 +204,7 @@ namespace Tests
             Assert.False(new EvreRaIconCursorViewer().Open(Reader(junk)));
         }
 
-        [Fact] // E18: FILETIME <-> DateTime
+        [Fact] // FILETIME <-> DateTime
         public void FileTimeRoundTrip()
         {
             var d = new DateTime(2021, 3, 4, 5, 6, 7, DateTimeKind.Utc);
@@ -215,7 +215,7 @@ namespace Tests
             Assert.Equal(0ul, EvreRaFileTime.DateToFileTime(new DateTime(1600, 1, 1)));
         }
 
-        [Fact] // E19: a WAV fmt header describes the PCM buffer
+        [Fact] // a WAV fmt header describes the PCM buffer
         public void SoundDescribesWavHeader()
         {
             byte[] fmt = new byte[16];

@@ -5,7 +5,7 @@ using static Tests.TestFiles;
 
 namespace Tests
 {
-	// E5: EvreRaStretch scales a source rectangle of an EvreRaImage into an EvreRaClip.
+	// EvreRaStretch scales a source rectangle of an EvreRaImage into an EvreRaClip.
 	public unsafe class StretchTests
 	{
 		// An image whose pixel i holds Pixel(i).

@@ -25,7 +25,7 @@ namespace Tests
             return n;
         }
 
-        [Fact] // E2 on a locked Bitmap: lines, rectangles, ellipses, round rects into its pixels
+        [Fact] // shapes on a locked Bitmap: lines, rectangles, ellipses, round rects into its pixels
         public void ShapesReachALockedBitmap()
         {
             using (var bmp = new Bitmap(40, 30, PixelFormat.Format32bppArgb))
@@ -104,7 +104,7 @@ namespace Tests
                     if (x < 10 || x >= 30 || y < 10 || y >= 20) Assert.Equal(Black, Px(img, x, y));
         }
 
-        [Fact] // E3
+        [Fact]
         public void FloodFillStopsAtTheBorder()
         {
             var img = Image(20, 20, Black);
@@ -167,7 +167,7 @@ namespace Tests
             Assert.Equal(new[] { Red, Blue, Red, Black }, new[] { Px(img, 0, 0), Px(img, 1, 1), Px(img, 2, 2), Px(img, 4, 4) });
         }
 
-        [Fact] // E4
+        [Fact]
         public void ImagesOneToOne()
         {
             var src = Image(4, 4, 0xFF102030);
@@ -190,7 +190,7 @@ namespace Tests
             Assert.True((g & 0xFF) == ((g >> 8) & 0xFF) && (g & 0xFF) == ((g >> 16) & 0xFF) && g != 0xFF102030);
         }
 
-        [Fact] // E7
+        [Fact]
         public void SnapshotRestoresTheDifference()
         {
             var img = Image(8, 8, Black);

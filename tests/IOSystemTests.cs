@@ -38,7 +38,7 @@ namespace Tests {
         }
 
         [Fact]
-        public void I1_FontRecordWrittenAndReadBack() {
+        public void FontRecordWrittenAndReadBack() {
             // A NaN size is refused before anything is written.
             Write(w => !w.WriteFont(Family, float.NaN, FontStyle.Regular, GraphicsUnit.Pixel) && w.WriteFont(Family, 12.5f, FontStyle.Bold | FontStyle.Italic, GraphicsUnit.Pixel) && w.FlushBuffer());
             using (IOFileReader r = Reader()) {
@@ -50,7 +50,7 @@ namespace Tests {
         }
 
         [Fact]
-        public void I2_MemoryBlockAsStream() {
+        public void MemoryBlockAsStream() {
             using (IOFileStream s = new IOFileStream(8L)) {
                 s.Write(new byte[] { 1, 2, 3, 4, 5, 6, 7, 8 }, 0, 8);
                 s.Position = 2;
@@ -67,7 +67,7 @@ namespace Tests {
         }
 
         [Fact]
-        public void I3_FileTimeAndMilliTicks() {
+        public void FileTimeAndMilliTicks() {
             ulong ft = 133000000000000000ul;
             Assert.Equal(DateTime.FromFileTimeUtc((long)ft).Ticks, IOTime.FileToDateTime(ft >> 32, (uint)ft).Ticks);
             long t = IOTime.MilliTicks;
@@ -76,7 +76,7 @@ namespace Tests {
         }
 
         [Fact]
-        public void I4_EntryFromFindDataAndErrors() {
+        public void EntryFromFindDataAndErrors() {
             Listener l = new Listener();
             IOSystemMessage m = new IOSystemMessage(l);
             l.Message = m;
@@ -98,25 +98,25 @@ namespace Tests {
         }
 
         [Fact]
-        public void I5_SpecialFolders() {
+        public void SpecialFolders() {
             Assert.True(Path.IsPathRooted(IOSpecialFolderInfo.Desktop));
             Assert.NotNull(IOSpecialFolderInfo.ProgramFilesX86);
         }
 
         [Fact]
-        public void I6_UnusedPhysicalMemory() {
+        public void UnusedPhysicalMemory() {
             Assert.InRange(IOMemory.UnusedPhyscialMemory, 1L << 20, long.MaxValue);
         }
 
         [Fact]
-        public void I7_ShutDownAsksForReboot() {
+        public void ShutDownAsksForReboot() {
             Assert.True(IOShutDown.Run(IOShutDownEnum.Reboot));
             Assert.Equal(2u, Module1.ExitFlags);
             Assert.Equal(0x40001u, Module1.ExitReason);
         }
 
         [Fact]
-        public void I8_GlobalMemoryHandleCarriesTheValue() {
+        public void GlobalMemoryHandleCarriesTheValue() {
             IODragGlobalMemoryHandle h = new IODragGlobalMemoryHandle(new IntPtr(0x12345678));
             Assert.Equal(0x12345678L, *(long*)Module1.GlobalLock(h.Handle.ToPointer()));
             h.Release();
@@ -126,7 +126,7 @@ namespace Tests {
         }
 
         [Fact]
-        public void I9_ProtectedHandleAndMemory() {
+        public void ProtectedHandleAndMemory() {
             IOFileProtectedHandle h = new IOFileProtectedHandle(MyPath);
             Assert.False(h.Delete());
             Assert.True(File.Exists(MyPath));
@@ -147,7 +147,7 @@ namespace Tests {
         }
 
         [Fact]
-        public void I10_VersionString() {
+        public void VersionString() {
             IOResourceVersionString v = new IOResourceVersionString(IOResourceVersionStringKey.CompanyName, null);
             Assert.Equal(24u, v.KeySize);
             Assert.Equal(2u, v.ValueSize);

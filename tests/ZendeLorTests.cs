@@ -93,7 +93,7 @@ public class ZendeLorTests
     });
 
     [Fact]
-    public void Z1_DocumentThumbnailReachesTheCallersBuffer()
+    public void DocumentThumbnailReachesTheCallersBuffer()
     {
         byte[] preview = Image(16, 8, Color.Red, ImageFormat.Bmp);
         byte[] body = Bytes(w =>
@@ -116,7 +116,7 @@ public class ZendeLorTests
     }
 
     [Fact]
-    public void Z2_AnimatedGifIsCompositedFrameByFrame()
+    public void AnimatedGifIsCompositedFrameByFrame()
     {
         using (TDAnimatePlayer player = new TDAnimatePlayer())
         {
@@ -141,7 +141,7 @@ public class ZendeLorTests
     }
 
     [Fact]
-    public void Z3_IconSequencesAndTheLargestIsSelected()
+    public void IconSequencesAndTheLargestIsSelected()
     {
         byte[] ico = Ico((16, Color.Lime), (32, Color.Blue));
         using (TDIconPlayer player = new TDIconPlayer())
@@ -155,7 +155,7 @@ public class ZendeLorTests
     }
 
     [Fact]
-    public void Z4_IconOfAnExecutable()
+    public void IconOfAnExecutable()
     {
         byte[] exe = Tests.TestFiles.BuildExe("-win32icon:a.ico", ("a.ico", Ico((16, Color.Lime), (32, Color.Blue))));
         using (TDFileIcon icon = new TDFileIcon())
@@ -169,7 +169,7 @@ public class ZendeLorTests
     }
 
     [Fact]
-    public void Z5_Yuy2AndNv12FramesAreConvertedAndScaled()
+    public void Yuy2AndNv12FramesAreConvertedAndScaled()
     {
         ZendeLorGraphics.StartUp();
         using (JalviRaPosition position = new JalviRaPosition(500))
@@ -198,7 +198,7 @@ public class ZendeLorTests
     });
 
     [Fact]
-    public void Z6_SoundFromMemoryHasDurationFormatAndPosition()
+    public void SoundFromMemoryHasDurationFormatAndPosition()
     {
         using (TDSoundPlayer sound = new TDSoundPlayer())
         {
@@ -212,7 +212,7 @@ public class ZendeLorTests
     }
 
     [Fact]
-    public void Z7_VideoFromMemoryHasSizeFormatAndPosition()
+    public void VideoFromMemoryHasSizeFormatAndPosition()
     {
         byte[] avi = Bytes(w =>
         {
@@ -232,7 +232,7 @@ public class ZendeLorTests
     }
 
     [Fact]
-    public void Z8_ImageOwnsAPixelBlock()
+    public void ImageOwnsAPixelBlock()
     {
         ZendeLorImage image = new ZendeLorImage(1, 4, 3);
         Assert.NotEqual(IntPtr.Zero, image.Memory);
