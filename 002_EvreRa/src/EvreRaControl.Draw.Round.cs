@@ -567,8 +567,8 @@ namespace EvreRa
             int i;
             bool Is1 = true;
             int[] pT;
-            int[] LeftArray = new int[RoundY + 1], LeftArray1 = new int[RoundY + 1];
-            RoundArrayTop(RoundX, RoundY, LeftArray);
+            int[] TopArray = new int[RoundY + 1], TopArray1 = new int[RoundY + 1];
+            RoundArrayTop(RoundX, RoundY, TopArray);
             int inY0, inX0, inWidth, inHeight;
             inX0 = PosX + RoundX; inY0 = PosY + RoundY;
             inWidth = Width - (RoundX << 1); inHeight = Height - (RoundY << 1);
@@ -579,11 +579,11 @@ namespace EvreRa
                 {
                     DrawLineXAlpha(inX0, PosY, inWidth, Color); DrawLineXAlpha(inX0, Height + PosY - 1, inWidth, Color);
                     DrawLineYAlpha(PosX, inY0, inHeight, Color); DrawLineYAlpha(PosX + Width - 1, inY0, inHeight, Color);
-                    RoundArrayTop(RoundX - 1, RoundY - 1, LeftArray1);
+                    RoundArrayTop(RoundX - 1, RoundY - 1, TopArray1);
                     DrawRectangleRoundAlphaYOutInArray(PosX, PosY, Width, Height,
-                        RoundX, RoundY, LeftArray, LeftArray1, Color);
-                    if (Is1) { pT = LeftArray1; LeftArray1 = LeftArray; LeftArray = pT; Is1 = false; }
-                    else { pT = LeftArray1; LeftArray1 = LeftArray; LeftArray = pT; Is1 = true; }
+                        RoundX, RoundY, TopArray, TopArray1, Color);
+                    if (Is1) { pT = TopArray1; TopArray1 = TopArray; TopArray = pT; Is1 = false; }
+                    else { pT = TopArray1; TopArray1 = TopArray; TopArray = pT; Is1 = true; }
                     --RoundY; --RoundX;
                 }
                 else
