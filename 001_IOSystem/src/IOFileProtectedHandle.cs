@@ -20,8 +20,8 @@ namespace IOSystem
 		{
 			get
 			{
-				void* ptr;
-				return new IntPtr(ptr = MyHandle);
+				void* handle;
+				return new IntPtr(handle = MyHandle);
 			}
 		}
 
@@ -69,12 +69,12 @@ namespace IOSystem
 		[return: MarshalAs(UnmanagedType.U1)]
 		public unsafe bool Close()
 		{
-			void* ptr = MyHandle;
-			if (ptr == null)
+			void* handle = MyHandle;
+			if (handle == null)
 			{
 				return false;
 			}
-			Module1.CloseHandle(ptr);
+			Module1.CloseHandle(handle);
 			MyHandle = null;
 			MyPosition = 0uL;
 			MySize = 0uL;
@@ -102,21 +102,21 @@ namespace IOSystem
 		[return: MarshalAs(UnmanagedType.U1)]
 		public unsafe bool FlushBuffer()
 		{
-			void* ptr = MyHandle;
-			if (ptr == null)
+			void* handle = MyHandle;
+			if (handle == null)
 			{
 				return false;
 			}
-			int num;
-			if (Module1.FlushFileBuffers(ptr) != 0)
+			int flushed;
+			if (Module1.FlushFileBuffers(handle) != 0)
 			{
-				num = 1;
+				flushed = 1;
 			}
 			else
 			{
-				num = 0;
+				flushed = 0;
 			}
-			return (byte)num != 0;
+			return (byte)flushed != 0;
 		}
 
 		/// <summary>

@@ -52,10 +52,10 @@ namespace IOSystem
 			}
 			set
 			{
-				uint num = MyMemorySize;
-				uint num2 = 0u;
-				num2 = ((value <= num) ? value : num);
-				value = num2;
+				uint memorySize = MyMemorySize;
+				uint clamped = 0u;
+				clamped = ((value <= memorySize) ? value : memorySize);
+				value = clamped;
 				MyIndex = value;
 				MySize = value;
 			}
@@ -79,22 +79,22 @@ namespace IOSystem
 				MyError = IOFileProtectedError.MemoryNoAllocate;
 				return;
 			}
-			byte* ptr = (byte*)(void*)Module1.malloc(MemorySize);
-			pMemory = ptr;
-			if (ptr == null)
+			byte* memory = (byte*)(void*)Module1.malloc(MemorySize);
+			pMemory = memory;
+			if (memory == null)
 			{
 				MyError = IOFileProtectedError.MemoryNoAllocate;
 				return;
 			}
 			MyMemorySize = MemorySize;
-			uint num = Size;
-			uint num2 = 0u;
+			uint start = Size;
+			uint clamped = 0u;
 			// Size and Index start at the same clamped value, e.g. Size 100 with MemorySize 64
 			// gives 64.
-			num2 = ((Size > MemorySize) ? MemorySize : Size);
-			num = num2;
-			MyIndex = num;
-			MySize = num;
+			clamped = ((Size > MemorySize) ? MemorySize : Size);
+			start = clamped;
+			MyIndex = start;
+			MySize = start;
 		}
 
 		/// <summary>
@@ -103,10 +103,10 @@ namespace IOSystem
 		/// </summary>
 		public unsafe void Release()
 		{
-			byte* ptr;
-			if ((ptr = pMemory) != (void*)null)
+			byte* memory;
+			if ((memory = pMemory) != (void*)null)
 			{
-				Module1.free((void*)ptr);
+				Module1.free((void*)memory);
 				pMemory = (byte*)null;
 			}
 			MyIndex = 0u;
@@ -121,13 +121,13 @@ namespace IOSystem
 		/// </summary>
 		public void Reset(uint Index, uint Size)
 		{
-			uint num = MyMemorySize;
-			uint num2 = 0u;
-			num2 = ((Index <= num) ? Index : num);
-			Index = num2;
-			uint num3 = 0u;
-			num3 = ((Size <= num) ? Size : num);
-			Size = num3;
+			uint memorySize = MyMemorySize;
+			uint clampedIndex = 0u;
+			clampedIndex = ((Index <= memorySize) ? Index : memorySize);
+			Index = clampedIndex;
+			uint clampedSize = 0u;
+			clampedSize = ((Size <= memorySize) ? Size : memorySize);
+			Size = clampedSize;
 			MyIndex = Index;
 			MySize = Size;
 			MyError = IOFileProtectedError.Nothing;

@@ -22,8 +22,8 @@ namespace IOSystem
 		{
 			get
 			{
-				IntPtr t = new IntPtr((void*)this.pMemory);
-				return t;
+				IntPtr memory = new IntPtr((void*)this.pMemory);
+				return memory;
 			}
 		}
 
@@ -72,27 +72,27 @@ namespace IOSystem
 			// 10 becomes Length.
 			set
 			{
-                    long temp;
+                    long nonNegative;
                     if (value >= 0L)
                     {
-                        temp = value;
+                        nonNegative = value;
                     }
                     else
                     {
-                        temp = 0L;
+                        nonNegative = 0L;
                     }
-					value = temp;
+					value = nonNegative;
 					long length = this.MyLength;
-                     long temp1;
+                     long clamped;
                     if (value < length)
                     {
-                        temp1 = value;
+                        clamped = value;
                     }
                     else
                     {
-                        temp1 = length;
+                        clamped = length;
                     }
-					value = temp1;
+					value = clamped;
 					this.MyPosition = value;
 			}
 		}
@@ -187,12 +187,12 @@ namespace IOSystem
 		/// </summary>
 		public unsafe void Release()
 		{
-			byte* ptr = this.pMemory;
-			if (ptr != null)
+			byte* memory = this.pMemory;
+			if (memory != null)
 			{
 				if (this.MyOwnerMemory)
 				{
-					Module1.free((void*)ptr);
+					Module1.free((void*)memory);
 				}
 			}
 			this.pMemory = null;
@@ -218,10 +218,10 @@ namespace IOSystem
                     MyPosition = MyLength + offset;
                     break;
             }
-            long num = MyPosition;
-            if (num >= 0L && num < MyLength)
+            long position = MyPosition;
+            if (position >= 0L && position < MyLength)
             {
-                return num;
+                return position;
             }
             return -1L;
         }
@@ -243,13 +243,13 @@ namespace IOSystem
 		/// </summary>
 		public unsafe override int Read(byte[] buffer, int offset, int count)
 		{
-			int num = this.Fit(count);
-			if (num > 0)
+			int bytesRead = this.Fit(count);
+			if (bytesRead > 0)
 			{
-				Marshal.Copy(new IntPtr((void*)(this.pMemory + this.MyPosition)), buffer, offset, num);
-				this.MyPosition += num;
+				Marshal.Copy(new IntPtr((void*)(this.pMemory + this.MyPosition)), buffer, offset, bytesRead);
+				this.MyPosition += bytesRead;
 			}
-			return num;
+			return bytesRead;
 		}
 
 		/// <summary>

@@ -135,7 +135,7 @@ namespace IOSystem
 		/// </summary>
 		public override string ToString()
 		{
-			string text = string.Concat(new string[]
+			string result = string.Concat(new string[]
 			{
 				this.MyIsDirectory.ToString(),
 				", ",
@@ -145,46 +145,46 @@ namespace IOSystem
 			});
 			if (this.MyName != null)
 			{
-				string text2 = this.MyName;
-				text = text + ", " + text2;
+				string name = this.MyName;
+				result = result + ", " + name;
 			}
 			if (this.MySource != null)
 			{
-				string text3 = this.MySource;
-				text = text + ", " + text3;
+				string source = this.MySource;
+				result = result + ", " + source;
 			}
-			object obj = this.MyDestination;
-			if (obj != null)
+			object destination = this.MyDestination;
+			if (destination != null)
 			{
-				string text4 = obj.ToString();
-				text = text + ", " + text4;
+				string destinationText = destination.ToString();
+				result = result + ", " + destinationText;
 			}
-			return text;
+			return result;
 		}
 	}
 	public class IOShutDown
 	{
 		/// <summary>
-		/// Maps the enum to an ExitWindowsEx mode. Values not listed keep num at 0, which is the
+		/// Maps the enum to an ExitWindowsEx mode. Values not listed keep mode at 0, which is the
 		/// same mode as LogOff. Returns false only when ExitWindowsEx reports failure.
 		/// </summary>
 		[return: MarshalAs(UnmanagedType.U1)]
 		public static bool Run(IOShutDownEnum value)
 		{
-			uint num = 0u;
+			uint mode = 0u;
 			switch (value)
 			{
 			case IOShutDownEnum.LogOff:
-				num = 0u;
+				mode = 0u;
 				break;
 			case IOShutDownEnum.Shutdown:
-				num = 1u;
+				mode = 1u;
 				break;
 			case IOShutDownEnum.Reboot:
-				num = 2u;
+				mode = 2u;
 				break;
 			case IOShutDownEnum.PowerOff:
-				num = 8u;
+				mode = 8u;
 				break;
 			// Hibernate goes through Windows Forms instead of ExitWindowsEx. It reports true
 			// without checking whether the suspend happened.
@@ -192,7 +192,7 @@ namespace IOSystem
 				Application.SetSuspendState(PowerState.Hibernate, true, true);
 				return true;
 			}
-			int result = (Module1.ExitWindowsEx(num, 262145u) == 0) ? 0 : 1;
+			int result = (Module1.ExitWindowsEx(mode, 262145u) == 0) ? 0 : 1;
 			return result != 0;
 		}
 	}

@@ -74,15 +74,15 @@ namespace IOSystem
 		/// </summary>
 		public static ulong DateToFileTime(DateTime DateTime)
 		{
-			ulong num = (ulong)DateTime.Ticks;
+			ulong ticks = (ulong)DateTime.Ticks;
             ulong result;
-			if (num < IOTime.MyFileTimeRef)
+			if (ticks < IOTime.MyFileTimeRef)
 			{
 				result = 0u;
 			}
 			else
 			{
-                result = checked(num - IOTime.MyFileTimeRef);
+                result = checked(ticks - IOTime.MyFileTimeRef);
 			}
 			return result;
 		}

@@ -24,8 +24,8 @@ namespace IOSystem
 		{
 			get
 			{
-				void* ptr;
-				return new IntPtr(ptr = MyExitHandle);
+				void* exitHandle;
+				return new IntPtr(exitHandle = MyExitHandle);
 			}
 		}
 
@@ -35,16 +35,16 @@ namespace IOSystem
 		/// </summary>
 		private unsafe void Release()
 		{
-			byte* ptr = pMem;
-			if (ptr != null)
+			byte* memory = pMem;
+			if (memory != null)
 			{
-				Module1.free((void*)ptr);
+				Module1.free((void*)memory);
 				pMem = (byte*)null;
 			}
-			void* ptr2;
-			if ((ptr2 = MyExitHandle) != (void*)null)
+			void* exitHandle;
+			if ((exitHandle = MyExitHandle) != (void*)null)
 			{
-				Module1.CloseHandle(ptr2);
+				Module1.CloseHandle(exitHandle);
 				MyExitHandle = null;
 			}
 		}
@@ -55,19 +55,19 @@ namespace IOSystem
 		/// </summary>
 		public unsafe void ExitSet()
 		{
-			void* ptr;
-			if ((ptr = MyExitHandle) != (void*)null)
+			void* exitHandle;
+			if ((exitHandle = MyExitHandle) != (void*)null)
 			{
-				Module1.SetEvent(ptr);
+				Module1.SetEvent(exitHandle);
 			}
 		}
 
 		public unsafe void ExitReset()
 		{
-			void* ptr;
-			if ((ptr = MyExitHandle) != (void*)null)
+			void* exitHandle;
+			if ((exitHandle = MyExitHandle) != (void*)null)
 			{
-				Module1.ResetEvent(ptr);
+				Module1.ResetEvent(exitHandle);
 			}
 		}
 
