@@ -25,17 +25,17 @@ public unsafe partial class EvreRaControl : ITDMessage, IDisposable
 			}
 			if (Image != null && Image.pMem != null && Width >= 1 && Height >= 1)
 			{
-				int num = this.MyMaxX;
-				if (PosX < num)
+				int maxX = this.MyMaxX;
+				if (PosX < maxX)
 				{
-					int num2 = this.MyBeginX;
-					if (Width + PosX > num2)
+					int beginX = this.MyBeginX;
+					if (Width + PosX > beginX)
 					{
-						int num3 = this.MyMaxY;
-						if (PosY < num3)
+						int maxY = this.MyMaxY;
+						if (PosY < maxY)
 						{
-							int num4 = this.MyBeginY;
-							if (Height + PosY > num4)
+							int beginY = this.MyBeginY;
+							if (Height + PosY > beginY)
 							{
 								int width = Image.MyWidth;
 								// ImageX may be negative. The source rectangle only has to overlap
@@ -49,71 +49,71 @@ public unsafe partial class EvreRaControl : ITDMessage, IDisposable
 										// The destination rectangle [PosX, PosX+Width) x [PosY,
 										// PosY+Height) is first clamped to the control's drawable
 										// area, [MyBeginX, MyMaxX) x [MyBeginY, MyMaxY).
-										int num5 = PosX;
-										int num6 = Width + PosX;
-										int num7 = PosY;
-										int num8 = Height + PosY;
-										if (PosX < num2)
+										int startX = PosX;
+										int endX = Width + PosX;
+										int startY = PosY;
+										int endY = Height + PosY;
+										if (PosX < beginX)
 										{
-											num5 = num2;
+											startX = beginX;
 										}
-										if (num6 > num)
+										if (endX > maxX)
 										{
-											num6 = num;
+											endX = maxX;
 										}
-										if (PosY < num4)
+										if (PosY < beginY)
 										{
-											num7 = num4;
+											startY = beginY;
 										}
-										if (num8 > num3)
+										if (endY > maxY)
 										{
-											num8 = num3;
+											endY = maxY;
 										}
 										// These values are long so that Factor times an image
 										// coordinate cannot overflow int before the clamp.
-										long num9 = (long)ImageX;
-										long num10 = (long)ImageY;
-										long num11 = (long)Factor;
-										long num12 = (long)PosX;
+										long imageX = (long)ImageX;
+										long imageY = (long)ImageY;
+										long factor = (long)Factor;
+										long posX = (long)PosX;
 										// This is where the image's left edge lands on screen once
 										// enlarged. With PosX=10, ImageX=2 and Factor=3, column 0
 										// of the image lands at 10-2*3=4. With Image.Width=8 the
 										// right edge lands at (8-2)*3+10=28.
-										long num13 = num12 - num11 * num9;
-										long num14 = ((long)Image.Width - num9) * num11 + num12;
-										long num15 = (long)PosY;
-										long num16 = num15 - num11 * num10;
-										long num17 = ((long)Image.Height - num10) * num11 + num15;
+										long imageLeft = posX - factor * imageX;
+										long imageRight = ((long)Image.Width - imageX) * factor + posX;
+										long posY = (long)PosY;
+										long imageTop = posY - factor * imageY;
+										long imageBottom = ((long)Image.Height - imageY) * factor + posY;
 										// The area is clamped to the enlarged image as well, so
 										// the expanded drawer never reads outside the image. The
 										// casts back to int are in range because each bound only
 										// moves inward, past an int value already held.
-										if ((long)num5 < num13)
+										if ((long)startX < imageLeft)
 										{
-											num5 = (int)num13;
+											startX = (int)imageLeft;
 										}
-										if ((long)num6 > num14)
+										if ((long)endX > imageRight)
 										{
-											num6 = (int)num14;
+											endX = (int)imageRight;
 										}
-										if ((long)num7 < num16)
+										if ((long)startY < imageTop)
 										{
-											num7 = (int)num16;
+											startY = (int)imageTop;
 										}
-										if ((long)num8 > num17)
+										if ((long)endY > imageBottom)
 										{
-											num8 = (int)num17;
+											endY = (int)imageBottom;
 										}
 										// Clamping can leave an empty rectangle, and in that case
 										// no clip is built.
-										if (num6 - num5 >= 1 && num8 - num7 >= 1)
+										if (endX - startX >= 1 && endY - startY >= 1)
 										{
 											// The clip carries the destination buffer, its row
 											// stride, and the final half-open pixel bounds. The
 											// Pos and Image offsets still go to the drawer
 											// unchanged, so it can map each clipped pixel back to
 											// its source pixel.
-											EvreRaClip evreRaClip = new EvreRaClip((void*)this.pMem, (long)this.MyMemWidth, num5, num6, num7, num8);
+											EvreRaClip evreRaClip = new EvreRaClip((void*)this.pMem, (long)this.MyMemWidth, startX, endX, startY, endY);
 											EvreRaExpanded.DrawImageFactor(evreRaClip, Factor, PosX, PosY, Image, ImageX, ImageY);
 										}
 									}
@@ -142,55 +142,55 @@ public unsafe partial class EvreRaControl : ITDMessage, IDisposable
 			}
 			if (Image != null && Image.pMem != null && Width >= 1 && Height >= 1)
 			{
-				int num = this.MyMaxX;
-				if (PosX < num)
+				int maxX = this.MyMaxX;
+				if (PosX < maxX)
 				{
-					int num2 = this.MyBeginX;
-					if (Width + PosX > num2)
+					int beginX = this.MyBeginX;
+					if (Width + PosX > beginX)
 					{
-						int num3 = this.MyMaxY;
-						if (PosY < num3)
+						int maxY = this.MyMaxY;
+						if (PosY < maxY)
 						{
-							int num4 = this.MyBeginY;
-							if (Height + PosY > num4)
+							int beginY = this.MyBeginY;
+							if (Height + PosY > beginY)
 							{
-								int num5 = PosX;
-								int num6 = Width + PosX;
-								int num7 = PosY;
-								int num8 = Height + PosY;
-								if (PosX < num2)
+								int startX = PosX;
+								int endX = Width + PosX;
+								int startY = PosY;
+								int endY = Height + PosY;
+								if (PosX < beginX)
 								{
-									num5 = num2;
+									startX = beginX;
 								}
-								if (num6 > num)
+								if (endX > maxX)
 								{
-									num6 = num;
+									endX = maxX;
 								}
-								if (PosY < num4)
+								if (PosY < beginY)
 								{
-									num7 = num4;
+									startY = beginY;
 								}
-								if (num8 > num3)
+								if (endY > maxY)
 								{
-									num8 = num3;
+									endY = maxY;
 								}
-								long num9 = Factor;
+								long factor = Factor;
 								// Only the right and bottom edges need clamping to the image. The
 								// left and top already start at PosX/PosY, which is image column
 								// and row 0.
-								long num10 = Image.MyWidth * num9 + (long)PosX;
-								long num11 = Image.MyHeight * num9 + (long)PosY;
-								if ((long)num6 > num10)
+								long imageRight = Image.MyWidth * factor + (long)PosX;
+								long imageBottom = Image.MyHeight * factor + (long)PosY;
+								if ((long)endX > imageRight)
 								{
-									num6 = (int)num10;
+									endX = (int)imageRight;
 								}
-								if ((long)num8 > num11)
+								if ((long)endY > imageBottom)
 								{
-									num8 = (int)num11;
+									endY = (int)imageBottom;
 								}
-								if (num6 - num5 >= 1 && num8 - num7 >= 1)
+								if (endX - startX >= 1 && endY - startY >= 1)
 								{
-									EvreRaClip evreRaClip = new EvreRaClip((void*)this.pMem, (long)this.MyMemWidth, num5, num6, num7, num8);
+									EvreRaClip evreRaClip = new EvreRaClip((void*)this.pMem, (long)this.MyMemWidth, startX, endX, startY, endY);
 									EvreRaExpanded.DrawImageFactor(evreRaClip, Factor, PosX, PosY, Image, 0, 0);
 								}
 							}
@@ -218,44 +218,44 @@ public unsafe partial class EvreRaControl : ITDMessage, IDisposable
 			{
 				// This is the enlarged size in destination pixels. For a 16x12 image at Factor 2
 				// the result is 32x24.
-				int num = Image.MyWidth * Factor;
-				int num2 = Image.MyHeight * Factor;
-				int num3 = this.MyMaxX;
-				if (PosX < num3)
+				int expandedWidth = Image.MyWidth * Factor;
+				int expandedHeight = Image.MyHeight * Factor;
+				int maxX = this.MyMaxX;
+				if (PosX < maxX)
 				{
-					int num4 = this.MyBeginX;
-					if (PosX + num > num4)
+					int beginX = this.MyBeginX;
+					if (PosX + expandedWidth > beginX)
 					{
-						int num5 = this.MyMaxY;
-						if (PosY < num5)
+						int maxY = this.MyMaxY;
+						if (PosY < maxY)
 						{
-							int num6 = this.MyBeginY;
-							if (PosY + num2 > num6)
+							int beginY = this.MyBeginY;
+							if (PosY + expandedHeight > beginY)
 							{
-								int num7 = PosX;
-								int num8 = PosX + num;
-								int num9 = PosY;
-								int num10 = PosY + num2;
-								if (PosX < num4)
+								int startX = PosX;
+								int endX = PosX + expandedWidth;
+								int startY = PosY;
+								int endY = PosY + expandedHeight;
+								if (PosX < beginX)
 								{
-									num7 = num4;
+									startX = beginX;
 								}
-								if (num8 > num3)
+								if (endX > maxX)
 								{
-									num8 = num3;
+									endX = maxX;
 								}
-								if (PosY < num6)
+								if (PosY < beginY)
 								{
-									num9 = num6;
+									startY = beginY;
 								}
-								if (num10 > num5)
+								if (endY > maxY)
 								{
-									num10 = num5;
+									endY = maxY;
 								}
 								// No empty check is needed here. The four overlap tests above
 								// guarantee that the clamped rectangle has at least one column and
 								// one row.
-								EvreRaClip evreRaClip = new EvreRaClip((void*)this.pMem, (long)this.MyMemWidth, num7, num8, num9, num10);
+								EvreRaClip evreRaClip = new EvreRaClip((void*)this.pMem, (long)this.MyMemWidth, startX, endX, startY, endY);
 								EvreRaExpanded.DrawImageFactor(evreRaClip, Factor, PosX, PosY, Image, 0, 0);
 							}
 						}
@@ -280,17 +280,17 @@ public unsafe partial class EvreRaControl : ITDMessage, IDisposable
 			}
 			if (Image != null && Image.pMem != null && Width >= 1 && Height >= 1)
 			{
-				int num = this.MyMaxX;
-				if (PosX < num)
+				int maxX = this.MyMaxX;
+				if (PosX < maxX)
 				{
-					int num2 = this.MyBeginX;
-					if (Width + PosX > num2)
+					int beginX = this.MyBeginX;
+					if (Width + PosX > beginX)
 					{
-						int num3 = this.MyMaxY;
-						if (PosY < num3)
+						int maxY = this.MyMaxY;
+						if (PosY < maxY)
 						{
-							int num4 = this.MyBeginY;
-							if (Height + PosY > num4)
+							int beginY = this.MyBeginY;
+							if (Height + PosY > beginY)
 							{
 								int width = Image.MyWidth;
 								if (ImageX < width && width + ImageX > 0)
@@ -298,54 +298,54 @@ public unsafe partial class EvreRaControl : ITDMessage, IDisposable
 									int height = Image.MyHeight;
 									if (ImageY < height && height + ImageY > 0)
 									{
-										int num5 = PosX;
-										int num6 = Width + PosX;
-										int num7 = PosY;
-										int num8 = Height + PosY;
-										if (PosX < num2)
+										int startX = PosX;
+										int endX = Width + PosX;
+										int startY = PosY;
+										int endY = Height + PosY;
+										if (PosX < beginX)
 										{
-											num5 = num2;
+											startX = beginX;
 										}
-										if (num6 > num)
+										if (endX > maxX)
 										{
-											num6 = num;
+											endX = maxX;
 										}
-										if (PosY < num4)
+										if (PosY < beginY)
 										{
-											num7 = num4;
+											startY = beginY;
 										}
-										if (num8 > num3)
+										if (endY > maxY)
 										{
-											num8 = num3;
+											endY = maxY;
 										}
-										long num9 = (long)ImageX;
-										long num10 = (long)ImageY;
-										long num11 = (long)Factor;
-										long num12 = (long)PosX;
-										long num13 = num12 - num11 * num9;
-										long num14 = ((long)Image.Width - num9) * num11 + num12;
-										long num15 = (long)PosY;
-										long num16 = num15 - num11 * num10;
-										long num17 = ((long)Image.Height - num10) * num11 + num15;
-										if ((long)num5 < num13)
+										long imageX = (long)ImageX;
+										long imageY = (long)ImageY;
+										long factor = (long)Factor;
+										long posX = (long)PosX;
+										long imageLeft = posX - factor * imageX;
+										long imageRight = ((long)Image.Width - imageX) * factor + posX;
+										long posY = (long)PosY;
+										long imageTop = posY - factor * imageY;
+										long imageBottom = ((long)Image.Height - imageY) * factor + posY;
+										if ((long)startX < imageLeft)
 										{
-											num5 = (int)num13;
+											startX = (int)imageLeft;
 										}
-										if ((long)num6 > num14)
+										if ((long)endX > imageRight)
 										{
-											num6 = (int)num14;
+											endX = (int)imageRight;
 										}
-										if ((long)num7 < num16)
+										if ((long)startY < imageTop)
 										{
-											num7 = (int)num16;
+											startY = (int)imageTop;
 										}
-										if ((long)num8 > num17)
+										if ((long)endY > imageBottom)
 										{
-											num8 = (int)num17;
+											endY = (int)imageBottom;
 										}
-										if (num6 - num5 >= 1 && num8 - num7 >= 1)
+										if (endX - startX >= 1 && endY - startY >= 1)
 										{
-											EvreRaClip evreRaClip = new EvreRaClip((void*)this.pMem, (long)this.MyMemWidth, num5, num6, num7, num8);
+											EvreRaClip evreRaClip = new EvreRaClip((void*)this.pMem, (long)this.MyMemWidth, startX, endX, startY, endY);
 											EvreRaExpanded.DrawImageFactorAlpha(evreRaClip, Factor, PosX, PosY, Image, ImageX, ImageY);
 										}
 									}
@@ -373,52 +373,52 @@ public unsafe partial class EvreRaControl : ITDMessage, IDisposable
 			}
 			if (Image != null && Image.pMem != null && Width >= 1 && Height >= 1)
 			{
-				int num = this.MyMaxX;
-				if (PosX < num)
+				int maxX = this.MyMaxX;
+				if (PosX < maxX)
 				{
-					int num2 = this.MyBeginX;
-					if (Width + PosX > num2)
+					int beginX = this.MyBeginX;
+					if (Width + PosX > beginX)
 					{
-						int num3 = this.MyMaxY;
-						if (PosY < num3)
+						int maxY = this.MyMaxY;
+						if (PosY < maxY)
 						{
-							int num4 = this.MyBeginY;
-							if (Height + PosY > num4)
+							int beginY = this.MyBeginY;
+							if (Height + PosY > beginY)
 							{
-								int num5 = PosX;
-								int num6 = Width + PosX;
-								int num7 = PosY;
-								int num8 = Height + PosY;
-								if (PosX < num2)
+								int startX = PosX;
+								int endX = Width + PosX;
+								int startY = PosY;
+								int endY = Height + PosY;
+								if (PosX < beginX)
 								{
-									num5 = num2;
+									startX = beginX;
 								}
-								if (num6 > num)
+								if (endX > maxX)
 								{
-									num6 = num;
+									endX = maxX;
 								}
-								if (PosY < num4)
+								if (PosY < beginY)
 								{
-									num7 = num4;
+									startY = beginY;
 								}
-								if (num8 > num3)
+								if (endY > maxY)
 								{
-									num8 = num3;
+									endY = maxY;
 								}
-								long num9 = Factor;
-								long num10 = Image.MyWidth * num9 + (long)PosX;
-								long num11 = Image.MyHeight * num9 + (long)PosY;
-								if ((long)num6 > num10)
+								long factor = Factor;
+								long imageRight = Image.MyWidth * factor + (long)PosX;
+								long imageBottom = Image.MyHeight * factor + (long)PosY;
+								if ((long)endX > imageRight)
 								{
-									num6 = (int)num10;
+									endX = (int)imageRight;
 								}
-								if ((long)num8 > num11)
+								if ((long)endY > imageBottom)
 								{
-									num8 = (int)num11;
+									endY = (int)imageBottom;
 								}
-								if (num6 - num5 >= 1 && num8 - num7 >= 1)
+								if (endX - startX >= 1 && endY - startY >= 1)
 								{
-									EvreRaClip evreRaClip = new EvreRaClip((void*)this.pMem, (long)this.MyMemWidth, num5, num6, num7, num8);
+									EvreRaClip evreRaClip = new EvreRaClip((void*)this.pMem, (long)this.MyMemWidth, startX, endX, startY, endY);
 									EvreRaExpanded.DrawImageFactorAlpha(evreRaClip, Factor, PosX, PosY, Image, 0, 0);
 								}
 							}
@@ -443,41 +443,41 @@ public unsafe partial class EvreRaControl : ITDMessage, IDisposable
 			}
 			if (Image != null && Image.pMem != null)
 			{
-				int num = Image.MyWidth * Factor;
-				int num2 = Image.MyHeight * Factor;
-				int num3 = this.MyMaxX;
-				if (PosX < num3)
+				int expandedWidth = Image.MyWidth * Factor;
+				int expandedHeight = Image.MyHeight * Factor;
+				int maxX = this.MyMaxX;
+				if (PosX < maxX)
 				{
-					int num4 = this.MyBeginX;
-					if (PosX + num > num4)
+					int beginX = this.MyBeginX;
+					if (PosX + expandedWidth > beginX)
 					{
-						int num5 = this.MyMaxY;
-						if (PosY < num5)
+						int maxY = this.MyMaxY;
+						if (PosY < maxY)
 						{
-							int num6 = this.MyBeginY;
-							if (PosY + num2 > num6)
+							int beginY = this.MyBeginY;
+							if (PosY + expandedHeight > beginY)
 							{
-								int num7 = PosX;
-								int num8 = PosX + num;
-								int num9 = PosY;
-								int num10 = PosY + num2;
-								if (PosX < num4)
+								int startX = PosX;
+								int endX = PosX + expandedWidth;
+								int startY = PosY;
+								int endY = PosY + expandedHeight;
+								if (PosX < beginX)
 								{
-									num7 = num4;
+									startX = beginX;
 								}
-								if (num8 > num3)
+								if (endX > maxX)
 								{
-									num8 = num3;
+									endX = maxX;
 								}
-								if (PosY < num6)
+								if (PosY < beginY)
 								{
-									num9 = num6;
+									startY = beginY;
 								}
-								if (num10 > num5)
+								if (endY > maxY)
 								{
-									num10 = num5;
+									endY = maxY;
 								}
-								EvreRaClip evreRaClip = new EvreRaClip((void*)this.pMem, (long)this.MyMemWidth, num7, num8, num9, num10);
+								EvreRaClip evreRaClip = new EvreRaClip((void*)this.pMem, (long)this.MyMemWidth, startX, endX, startY, endY);
 								EvreRaExpanded.DrawImageFactorAlpha(evreRaClip, Factor, PosX, PosY, Image, 0, 0);
 							}
 						}
@@ -502,49 +502,49 @@ public unsafe partial class EvreRaControl : ITDMessage, IDisposable
 			}
 			if (Image != null && Image.pMem != null && BackImage != null && BackImage.pMem != null)
 			{
-				int num = Image.MyWidth;
+				int myWidth = Image.MyWidth;
 				// The size check comes first because the drawer walks both images with one set of
 				// coordinates.
-				if (num == BackImage.MyWidth)
+				if (myWidth == BackImage.MyWidth)
 				{
 					int myHeight = Image.MyHeight;
 					if (myHeight == BackImage.MyHeight)
 					{
-						int num2 = num * Factor;
-						int num3 = myHeight * Factor;
-						int num4 = this.MyMaxX;
-						if (PosX < num4)
+						int expandedWidth = myWidth * Factor;
+						int expandedHeight = myHeight * Factor;
+						int maxX = this.MyMaxX;
+						if (PosX < maxX)
 						{
-							int num5 = this.MyBeginX;
-							if (PosX + num2 > num5)
+							int beginX = this.MyBeginX;
+							if (PosX + expandedWidth > beginX)
 							{
-								int num6 = this.MyMaxY;
-								if (PosY < num6)
+								int maxY = this.MyMaxY;
+								if (PosY < maxY)
 								{
-									int num7 = this.MyBeginY;
-									if (PosY + num3 > num7)
+									int beginY = this.MyBeginY;
+									if (PosY + expandedHeight > beginY)
 									{
-										int num8 = PosX;
-										int num9 = PosX + num2;
-										int num10 = PosY;
-										int num11 = PosY + num3;
-										if (PosX < num5)
+										int startX = PosX;
+										int endX = PosX + expandedWidth;
+										int startY = PosY;
+										int endY = PosY + expandedHeight;
+										if (PosX < beginX)
 										{
-											num8 = num5;
+											startX = beginX;
 										}
-										if (num9 > num4)
+										if (endX > maxX)
 										{
-											num9 = num4;
+											endX = maxX;
 										}
-										if (PosY < num7)
+										if (PosY < beginY)
 										{
-											num10 = num7;
+											startY = beginY;
 										}
-										if (num11 > num6)
+										if (endY > maxY)
 										{
-											num11 = num6;
+											endY = maxY;
 										}
-										EvreRaClip evreRaClip = new EvreRaClip((void*)this.pMem, (long)this.MyMemWidth, num8, num9, num10, num11);
+										EvreRaClip evreRaClip = new EvreRaClip((void*)this.pMem, (long)this.MyMemWidth, startX, endX, startY, endY);
 										EvreRaExpanded.DrawImageFactorAlphaTransparentColor(evreRaClip, Factor, PosX, PosY, Image, BackImage, 0, 0, Color);
 									}
 								}
@@ -604,83 +604,83 @@ public unsafe partial class EvreRaControl : ITDMessage, IDisposable
 							}
 							if (Height >= 1)
 							{
-								int num = this.MyMaxX;
-								if (X < num)
+								int maxX = this.MyMaxX;
+								if (X < maxX)
 								{
-									int num2 = this.MyBeginX;
-									if (Width + X > num2)
+									int beginX = this.MyBeginX;
+									if (Width + X > beginX)
 									{
-										int num3 = this.MyMaxY;
-										if (Y < num3)
+										int maxY = this.MyMaxY;
+										if (Y < maxY)
 										{
-											int num4 = this.MyBeginY;
-											if (Height + Y > num4)
+											int beginY = this.MyBeginY;
+											if (Height + Y > beginY)
 											{
-												int num5 = X;
-												int num6 = Width + X;
-												int num7 = Y;
-												int num8 = Height + Y;
-												if (X < num2)
+												int startX = X;
+												int endX = Width + X;
+												int startY = Y;
+												int endY = Height + Y;
+												if (X < beginX)
 												{
-													num5 = num2;
+													startX = beginX;
 												}
-												if (num6 > num)
+												if (endX > maxX)
 												{
-													num6 = num;
+													endX = maxX;
 												}
-												if (Y < num4)
+												if (Y < beginY)
 												{
-													num7 = num4;
+													startY = beginY;
 												}
-												if (num8 > num3)
+												if (endY > maxY)
 												{
-													num8 = num3;
+													endY = maxY;
 												}
-												uint* ptr = this.pMem;
+												uint* dstBase = this.pMem;
 												long myMemWidth = (long)this.MyMemWidth;
-												uint* ptr2 = pMem;
-												long myMemWidth2 = (long)Image.MyMemWidth;
+												uint* srcBase = pMem;
+												long srcMemWidth = (long)Image.MyMemWidth;
 												// This fixed offset maps a destination coordinate to
 												// its source coordinate: source column = destination
 												// column + (PosX - X). Row mapping works the same
-												// way with num10.
-												long num9 = (long)(PosX - X);
-												long num10 = (long)(PosY - Y);
-												long num11 = (long)num7;
-												long num12 = (long)num8;
-												if (num11 < num12)
+												// way with offsetY.
+												long offsetX = (long)(PosX - X);
+												long offsetY = (long)(PosY - Y);
+												long row = (long)startY;
+												long bottom = (long)endY;
+												if (row < bottom)
 												{
-													long num13 = num10;
-													long num14 = (long)num5;
-													long num15 = (long)num6;
+													long srcOffsetY = offsetY;
+													long left = (long)startX;
+													long right = (long)endX;
 													do
 													{
 														// Addresses are built in bytes at 4 bytes per pixel,
 														// using each buffer's own MyMemWidth stride, not its
 														// visible width.
-														uint* ptr3 = (uint*)((long)(num11 * myMemWidth * 4L) + (long)ptr);
-														uint* ptr4 = (uint*)((long)((num13 + num11) * myMemWidth2 * 4L) + (long)ptr2);
-														long num16 = num14;
-														if (num16 < num15)
+														uint* dstRow = (uint*)((long)(row * myMemWidth * 4L) + (long)dstBase);
+														uint* srcRow = (uint*)((long)((srcOffsetY + row) * srcMemWidth * 4L) + (long)srcBase);
+														long column = left;
+														if (column < right)
 														{
-															int num17 = (int)(num9 * 4L);
-															int num18;
+															int offsetBytes = (int)(offsetX * 4L);
+															int columnBytes;
 															do
 															{
-																num18 = (int)(num16 * 4L);
+																columnBytes = (int)(column * 4L);
 																// Byte +3 of each 32-bit pixel is the alpha channel,
 																// the top byte of the little-endian uint.
-																if (*(byte*)((long)ptr4 + (long)(num17 + num18 + 3)) == 255)
+																if (*(byte*)((long)srcRow + (long)(offsetBytes + columnBytes + 3)) == 255)
 																{
-																	*(int*)((long)num18 + (long)ptr3) = (int)Color;
+																	*(int*)((long)columnBytes + (long)dstRow) = (int)Color;
 																}
-																num16 += 1L;
+																column += 1L;
 															}
-															while (num16 < num15);
+															while (column < right);
 														}
-														num11 += 1L;
+														row += 1L;
 													}
-													while (num11 < num12);
+													while (row < bottom);
 												}
 											}
 										}
@@ -705,78 +705,78 @@ public unsafe partial class EvreRaControl : ITDMessage, IDisposable
 			uint* pMem = Image.pMem;
 			if (pMem != null)
 			{
-				int num = this.MyMaxX;
-				if (PosX < num)
+				int maxX = this.MyMaxX;
+				if (PosX < maxX)
 				{
-					int num2 = PosX + Image.MyWidth;
-					int num3 = this.MyBeginX;
-					if (num2 > num3)
+					int imageRight = PosX + Image.MyWidth;
+					int beginX = this.MyBeginX;
+					if (imageRight > beginX)
 					{
-						int num4 = this.MyMaxY;
-						if (PosY < num4)
+						int maxY = this.MyMaxY;
+						if (PosY < maxY)
 						{
-							int num5 = PosY + Image.MyHeight;
-							int num6 = this.MyBeginY;
-							if (num5 > num6)
+							int imageBottom = PosY + Image.MyHeight;
+							int beginY = this.MyBeginY;
+							if (imageBottom > beginY)
 							{
-								int num7 = PosX;
-								int num8 = num2;
-								int num9 = PosY;
-								int num10 = num5;
-								if (PosX < num3)
+								int startX = PosX;
+								int endX = imageRight;
+								int startY = PosY;
+								int endY = imageBottom;
+								if (PosX < beginX)
 								{
-									num7 = num3;
+									startX = beginX;
 								}
-								if (num8 > num)
+								if (endX > maxX)
 								{
-									num8 = num;
+									endX = maxX;
 								}
-								if (PosY < num6)
+								if (PosY < beginY)
 								{
-									num9 = num6;
+									startY = beginY;
 								}
-								if (num10 > num4)
+								if (endY > maxY)
 								{
-									num10 = num4;
+									endY = maxY;
 								}
-								uint* ptr = this.pMem;
+								uint* dstBase = this.pMem;
 								long myMemWidth = (long)this.MyMemWidth;
-								uint* ptr2 = pMem;
-								long myMemWidth2 = (long)Image.MyMemWidth;
+								uint* srcBase = pMem;
+								long srcMemWidth = (long)Image.MyMemWidth;
 								// The source column is the destination column minus PosX, folded
 								// into the row pointer. It is safe to read at a destination index
 								// because the index is clipped to where the image lies.
-								long num11 = (long)(-(long)PosX);
-								long num12 = (long)(-(long)PosY);
-								long num13 = (long)num9;
-								long num14 = (long)num10;
-								if (num13 < num14)
+								long offsetX = (long)(-(long)PosX);
+								long offsetY = (long)(-(long)PosY);
+								long row = (long)startY;
+								long bottom = (long)endY;
+								if (row < bottom)
 								{
-									long num15 = num12;
-									long num16 = (long)num7;
-									long num17 = (long)num8;
+									long srcOffsetY = offsetY;
+									long left = (long)startX;
+									long right = (long)endX;
 									do
 									{
-										uint* ptr3 = (uint*)((long)(num13 * myMemWidth * 4L) + (long)ptr);
-										uint* ptr4 = (uint*)((long)(((num15 + num13) * myMemWidth2 + num11) * 4L) + (long)ptr2);
-										long num18 = num16;
-										if (num18 < num17)
+										uint* dstRow = (uint*)((long)(row * myMemWidth * 4L) + (long)dstBase);
+										uint* srcRow = (uint*)((long)(((srcOffsetY + row) * srcMemWidth + offsetX) * 4L) + (long)srcBase);
+										long column = left;
+										if (column < right)
 										{
-											int num19;
+											int columnBytes;
 											do
 											{
-												num19 = (int)(num18 * 4L);
-												if (*(byte*)((long)ptr4 + (long)num19 + 3L) == 255)
+												columnBytes = (int)(column * 4L);
+												if (*(byte*)((long)srcRow + (long)columnBytes + 3L) == 255)
 												{
-													*(int*)((long)num19 + (long)ptr3) = (int)Color;
+													*(int*)((long)columnBytes + (long)dstRow) = (int)Color;
 												}
-												num18 += 1L;
+												column += 1L;
 											}
-											while (num18 < num17);
+											while (column < right);
 										}
-										num13 += 1L;
+										row += 1L;
 									}
-									while (num13 < num14);
+									while (row < bottom);
 								}
 							}
 						}
@@ -862,78 +862,78 @@ public unsafe partial class EvreRaControl : ITDMessage, IDisposable
 			uint* pMem = Image.pMem;
 			if (pMem != null)
 			{
-				int num = this.MyMaxX;
-				if (PosX < num)
+				int maxX = this.MyMaxX;
+				if (PosX < maxX)
 				{
-					int num2 = PosX + Image.MyWidth;
-					int num3 = this.MyBeginX;
-					if (num2 > num3)
+					int imageRight = PosX + Image.MyWidth;
+					int beginX = this.MyBeginX;
+					if (imageRight > beginX)
 					{
-						int num4 = this.MyMaxY;
-						if (PosY < num4)
+						int maxY = this.MyMaxY;
+						if (PosY < maxY)
 						{
-							int num5 = PosY + Image.MyHeight;
-							int num6 = this.MyBeginY;
-							if (num5 > num6)
+							int imageBottom = PosY + Image.MyHeight;
+							int beginY = this.MyBeginY;
+							if (imageBottom > beginY)
 							{
-								int num7 = PosX;
-								int num8 = num2;
-								int num9 = PosY;
-								int num10 = num5;
-								if (PosX < num3)
+								int startX = PosX;
+								int endX = imageRight;
+								int startY = PosY;
+								int endY = imageBottom;
+								if (PosX < beginX)
 								{
-									num7 = num3;
+									startX = beginX;
 								}
-								if (num8 > num)
+								if (endX > maxX)
 								{
-									num8 = num;
+									endX = maxX;
 								}
-								if (PosY < num6)
+								if (PosY < beginY)
 								{
-									num9 = num6;
+									startY = beginY;
 								}
-								if (num10 > num4)
+								if (endY > maxY)
 								{
-									num10 = num4;
+									endY = maxY;
 								}
 								// This is the row length in pixels after clipping. It becomes a
 								// byte span for the end-of-row pointer.
-								long num11 = (long)num8 - (long)num7;
-								long num12 = (long)num9;
-								long num13 = (long)num10;
-								if (num12 < num13)
+								long rowLength = (long)endX - (long)startX;
+								long row = (long)startY;
+								long bottom = (long)endY;
+								if (row < bottom)
 								{
-									int num14 = (int)(num11 * 4L);
-									long num15 = (long)num7;
+									int rowBytes = (int)(rowLength * 4L);
+									long left = (long)startX;
 									long myMemWidth = (long)Image.MyMemWidth;
-									long num16 = (long)(-(long)PosX);
-									long num17 = (long)(-(long)PosY);
+									long offsetX = (long)(-(long)PosX);
+									long offsetY = (long)(-(long)PosY);
 									do
 									{
-										uint* ptr = (uint*)((long)this.pMem + (num12 * (long)this.MyMemWidth + num15) * 4L);
-										uint* ptr2 = ptr;
-										uint* ptr3 = (uint*)((long)ptr + (long)num14);
-										if (ptr2 < ptr3)
+										uint* dstRow = (uint*)((long)this.pMem + (row * (long)this.MyMemWidth + left) * 4L);
+										uint* dst = dstRow;
+										uint* dstEnd = (uint*)((long)dstRow + (long)rowBytes);
+										if (dst < dstEnd)
 										{
 											// The source pointer for this row starts at image
-											// column (num15 - PosX), which is the column under the
+											// column (left - PosX), which is the column under the
 											// first clipped destination pixel.
-											uint* ptr4 = (uint*)((long)pMem + ((num17 + num12) * myMemWidth + (num16 + num15)) * 4L);
+											uint* src = (uint*)((long)pMem + ((offsetY + row) * myMemWidth + (offsetX + left)) * 4L);
 											do
 											{
-												uint num18 = *ptr4;
-												if (num18 >= 4278190080u)
+												uint pixel = *src;
+												if (pixel >= 4278190080u)
 												{
-													*ptr2 = num18;
+													*dst = pixel;
 												}
-												ptr2 = ptr2 + 1;
-												ptr4 = ptr4 + 1;
+												dst = dst + 1;
+												src = src + 1;
 											}
-											while (ptr2 < ptr3);
+											while (dst < dstEnd);
 										}
-										num12 += 1L;
+										row += 1L;
 									}
-									while (num12 < num13);
+									while (row < bottom);
 								}
 							}
 						}
@@ -975,93 +975,93 @@ public unsafe partial class EvreRaControl : ITDMessage, IDisposable
 			uint* pMem = Image.pMem;
 			if (pMem != null)
 			{
-				int num = this.MyMaxX;
-				if (PosX < num)
+				int maxX = this.MyMaxX;
+				if (PosX < maxX)
 				{
-					int num2 = PosX + Image.MyWidth;
-					int num3 = this.MyBeginX;
-					if (num2 > num3)
+					int imageRight = PosX + Image.MyWidth;
+					int beginX = this.MyBeginX;
+					if (imageRight > beginX)
 					{
-						int num4 = this.MyMaxY;
-						if (PosY < num4)
+						int maxY = this.MyMaxY;
+						if (PosY < maxY)
 						{
-							int num5 = PosY + Image.MyHeight;
-							int num6 = this.MyBeginY;
-							if (num5 > num6)
+							int imageBottom = PosY + Image.MyHeight;
+							int beginY = this.MyBeginY;
+							if (imageBottom > beginY)
 							{
-								int num7 = PosX;
-								int num8 = num2;
-								int num9 = PosY;
-								int num10 = num5;
-								if (PosX < num3)
+								int startX = PosX;
+								int endX = imageRight;
+								int startY = PosY;
+								int endY = imageBottom;
+								if (PosX < beginX)
 								{
-									num7 = num3;
+									startX = beginX;
 								}
-								if (num8 > num)
+								if (endX > maxX)
 								{
-									num8 = num;
+									endX = maxX;
 								}
-								if (PosY < num6)
+								if (PosY < beginY)
 								{
-									num9 = num6;
+									startY = beginY;
 								}
-								if (num10 > num4)
+								if (endY > maxY)
 								{
-									num10 = num4;
+									endY = maxY;
 								}
-								byte* ptr = (byte*)this.pMem;
+								byte* dstBase = (byte*)this.pMem;
 								long myMemWidth = (long)this.MyMemWidth;
-								uint* ptr2 = pMem;
-								long myMemWidth2 = (long)Image.MyMemWidth;
-								long num11 = (long)(-(long)PosX);
-								long num12 = (long)(-(long)PosY);
-								long num13 = (long)(num8 - num7) << 2;
-								long num14 = (long)num9;
-								long num15 = (long)num10;
-								if (num14 < num15)
+								uint* srcBase = pMem;
+								long srcMemWidth = (long)Image.MyMemWidth;
+								long offsetX = (long)(-(long)PosX);
+								long offsetY = (long)(-(long)PosY);
+								long rowSpan = (long)(endX - startX) << 2;
+								long row = (long)startY;
+								long bottom = (long)endY;
+								if (row < bottom)
 								{
-									int num16 = (int)num13;
-									long num17 = (long)num7;
+									int rowBytes = (int)rowSpan;
+									long left = (long)startX;
 									do
 									{
-										long num19 = (num14 * myMemWidth + num17) * 4L;
-										byte* ptr3 = ptr + num19;
-										byte* ptr4 = ptr3 + num16;
-										if (ptr3 < ptr4)
+										long dstOffset = (row * myMemWidth + left) * 4L;
+										byte* dst = dstBase + dstOffset;
+										byte* dstEnd = dst + rowBytes;
+										if (dst < dstEnd)
 										{
 											// The source pointer sits on the alpha byte, so the
 											// blue, green and red channels are read at -3, -2 and
 											// -1.
-											byte* ptr5 = (byte*)ptr2 + ((num12 + num14) * myMemWidth2 + (num11 + num17)) * 4L + 3;
+											byte* src = (byte*)srcBase + ((offsetY + row) * srcMemWidth + (offsetX + left)) * 4L + 3;
 											do
 											{
-												byte b = *ptr5;
-												if (b == 255)
+												byte alpha = *src;
+												if (alpha == 255)
 												{
-													ptr3[0] = ptr5[-3];
-													ptr3[1] = ptr5[-2];
-													ptr3[2] = ptr5[-1];
+													dst[0] = src[-3];
+													dst[1] = src[-2];
+													dst[2] = src[-1];
 												}
-												else if (b != 0)
+												else if (alpha != 0)
 												{
-													uint num20 = (uint)b;
-													uint num21 = 255u - num20;
+													uint srcWeight = (uint)alpha;
+													uint dstWeight = 255u - srcWeight;
 													// This is integer blending: (src*a + dst*(255-a)) /
 													// 255. With a=128, src=200 and dst=100 it gives
 													// (25600+12700)/255 = 150. The sum is at most
 													// 255*255, so the value fits in a byte.
-													ptr3[2] = (byte)((ptr5[-1] * num20 + ptr3[2] * num21) / 255u);
-													ptr3[1] = (byte)((ptr5[-2] * num20 + ptr3[1] * num21) / 255u);
-													ptr3[0] = (byte)((ptr5[-3] * num20 + ptr3[0] * num21) / 255u);
+													dst[2] = (byte)((src[-1] * srcWeight + dst[2] * dstWeight) / 255u);
+													dst[1] = (byte)((src[-2] * srcWeight + dst[1] * dstWeight) / 255u);
+													dst[0] = (byte)((src[-3] * srcWeight + dst[0] * dstWeight) / 255u);
 												}
-												ptr3 = ptr3 + 4;
-												ptr5 = ptr5 + 4;
+												dst = dst + 4;
+												src = src + 4;
 											}
-											while (ptr3 < ptr4);
+											while (dst < dstEnd);
 										}
-										num14 += 1L;
+										row += 1L;
 									}
-									while (num14 < num15);
+									while (row < bottom);
 								}
 							}
 						}
