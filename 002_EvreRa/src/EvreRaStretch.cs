@@ -12,131 +12,131 @@ namespace EvreRa
 		/// </summary>
 		public static unsafe void CompressWidth4XToxXHeight4XToxXRGBArray(EvreRaClip Clip, int PosX, int PosY, int Width, int Height, EvreRaImage Image, int ImageX, int ImageY, int ImageWidth, int ImageHeight)
 		{
-			int num = Clip.MyXb;
-			int myXe = Clip.MyXe;
-			long num2 = Clip.MyYb;
-			long myYe = Clip.MyYe;
-			long myMemWidth = Clip.MyMemWidth;
-			long myMemWidth2 = Image.MyMemWidth;
-			uint* pMem = Clip.pMem;
-			uint* pMem2 = Image.pMem;
+			int x = Clip.MyXb;
+			int clipEndX = Clip.MyXe;
+			long y = Clip.MyYb;
+			long clipEndY = Clip.MyYe;
+			long dstStride = Clip.MyMemWidth;
+			long srcStride = Image.MyMemWidth;
+			uint* dstMem = Clip.pMem;
+			uint* srcMem = Image.pMem;
 			// Both tables are indexed by absolute target x, so they are sized to MyXe. Entries
 			// below MyXb are never written or read.
-			long[] array = new long[myXe];
-			long[] array2 = new long[myXe];
+			long[] srcStartX = new long[clipEndX];
+			long[] srcEndX = new long[clipEndX];
 			// Converts the source origin ImageX into target units so that it can be added to a
 			// target offset. For example, Width 100, ImageX 40 and ImageWidth 400 give 10.
-			long num3 = Width * ImageX / ImageWidth;
-			long num4 = Height * ImageY / ImageHeight;
-			num = Clip.MyXb;
-			if (num < myXe)
+			long originX = Width * ImageX / ImageWidth;
+			long originY = Height * ImageY / ImageHeight;
+			x = Clip.MyXb;
+			if (x < clipEndX)
 			{
-				long num5 = PosX;
-				long num6 = ImageWidth;
-				long num7 = Width;
+				long left = PosX;
+				long srcWidth = ImageWidth;
+				long dstWidth = Width;
 				do
 				{
 					// Target column offset within the drawn region, measured from the source
 					// origin.
-					long num8 = num - num5 + num3;
+					long col = x - left + originX;
 					// The block for a column is [floor(n*ImageWidth/Width),
 					// floor((n+1)*ImageWidth/Width)). For example, ImageWidth 400, Width 100 and n
 					// 5 give columns 20 to 24, so neighbouring blocks tile without gaps or
 					// overlap.
-					array[num] = num6 * num8 / num7;
+					srcStartX[x] = srcWidth * col / dstWidth;
 					// End column is exclusive. When ImageWidth/Width is at least 4, every block is
 					// at least 4 columns wide, so the divisor below is never zero on this path.
-					array2[num] = (num8 + 1) * num6 / num7;
-					num++;
+					srcEndX[x] = (col + 1) * srcWidth / dstWidth;
+					x++;
 				}
-				while (num < myXe);
+				while (x < clipEndX);
 			}
-			num2 = Clip.MyYb;
-			if (num2 >= myYe)
+			y = Clip.MyYb;
+			if (y >= clipEndY)
 			{
 				return;
 			}
-			long num9 = PosY;
-			long num10 = ImageHeight;
-			long num11 = Height;
+			long top = PosY;
+			long srcHeight = ImageHeight;
+			long dstHeight = Height;
 			do
 			{
 				// Row start in the target. MyMemWidth is a stride in pixels, so it is multiplied
 				// by 4 bytes.
-				uint* ptr = (uint*)((long)pMem + num2 * myMemWidth * 4);
-				long num12 = num2 - num9 + num4;
-				// Source row span [num13, num12) for this target row is computed the same way as
-				// the columns.
-				long num13 = num10 * num12 / num11;
-				num12 = (num12 + 1L) * num10 / num11;
-				uint* ptr2 = (uint*)((long)pMem2 + num13 * myMemWidth2 * 4);
-				// ptr3 is the exclusive end row of the block. The inner do-loop steps one source
-				// stride at a time until it reaches it.
-				uint* ptr3 = (uint*)((long)pMem2 + num12 * myMemWidth2 * 4);
-				num = Clip.MyXb;
-				if (num < myXe)
+				uint* dstRow = (uint*)((long)dstMem + y * dstStride * 4);
+				long srcEndY = y - top + originY;
+				// Source row span [srcStartY, srcEndY) for this target row is computed the same way
+				// as the columns.
+				long srcStartY = srcHeight * srcEndY / dstHeight;
+				srcEndY = (srcEndY + 1L) * srcHeight / dstHeight;
+				uint* srcRow = (uint*)((long)srcMem + srcStartY * srcStride * 4);
+				// srcEndRow is the exclusive end row of the block. The inner do-loop steps one
+				// source stride at a time until it reaches it.
+				uint* srcEndRow = (uint*)((long)srcMem + srcEndY * srcStride * 4);
+				x = Clip.MyXb;
+				if (x < clipEndX)
 				{
 					// Block height in source rows. Multiplied by the width, it gives the pixel
 					// count.
-					long num14 = num12 - num13;
+					long blockHeight = srcEndY - srcStartY;
 					// Points at byte 2 of the pixel, which is red in little-endian BGRA. The
 					// writes below reach bytes +1 (alpha) to -2 (blue).
-					byte* ptr4 = (byte*)ptr + num * 4 + 2;
+					byte* dstRed = (byte*)dstRow + x * 4 + 2;
 					do
 					{
-						uint* ptr6 = ptr2;
-						long num15 = array[num];
-						long num16 = array2[num];
+						uint* blockRow = srcRow;
+						long startX = srcStartX[x];
+						long endX = srcEndX[x];
 						// Number of source pixels averaged. For example, a 4 by 4 block gives 16.
-						long num17 = (num16 - num15) * num14;
-						ulong num18 = 0uL;
-						ulong num19 = 0uL;
-						ulong num20 = 0uL;
-						if (ptr2 < ptr3)
+						long count = (endX - startX) * blockHeight;
+						ulong red = 0uL;
+						ulong green = 0uL;
+						ulong blue = 0uL;
+						if (srcRow < srcEndRow)
 						{
 							// Source stride in bytes, added to all three row cursors on each block
 							// row.
-							int num21 = (int)(myMemWidth2 * 4);
+							int strideBytes = (int)(srcStride * 4);
 							// Exclusive end and start of the block's columns within the current
 							// source row.
-							uint* ptr7 = (uint*)((long)ptr2 + num16 * 4);
-							uint* ptr5 = (uint*)((long)ptr2 + num15 * 4);
+							uint* spanEnd = (uint*)((long)srcRow + endX * 4);
+							uint* spanStart = (uint*)((long)srcRow + startX * 4);
 							do
 							{
-								byte* ptr8 = (byte*)ptr5;
-								if (ptr5 < ptr7)
+								byte* pixel = (byte*)spanStart;
+								if (spanStart < spanEnd)
 								{
 									// Unrolled by four pixels. The end is tested after every
 									// pixel, so blocks whose width is not a multiple of 4 stop
-									// exactly at ptr7.
+									// exactly at spanEnd.
 									while (true)
 									{
-										num18 += *(ptr8 + 2);
-										num19 += *(ptr8 + 1);
-										num20 += *ptr8;
-										if (ptr8 + 4 >= ptr7)
+										red += *(pixel + 2);
+										green += *(pixel + 1);
+										blue += *pixel;
+										if (pixel + 4 >= spanEnd)
 										{
 											break;
 										}
-										num18 += *(ptr8 + 6);
-										num19 += *(ptr8 + 5);
-										num20 += *(ptr8 + 4);
-										if (ptr8 + 8 >= ptr7)
+										red += *(pixel + 6);
+										green += *(pixel + 5);
+										blue += *(pixel + 4);
+										if (pixel + 8 >= spanEnd)
 										{
 											break;
 										}
-										num18 += *(ptr8 + 10);
-										num19 += *(ptr8 + 9);
-										num20 += *(ptr8 + 8);
-										if (ptr8 + 12 >= ptr7)
+										red += *(pixel + 10);
+										green += *(pixel + 9);
+										blue += *(pixel + 8);
+										if (pixel + 12 >= spanEnd)
 										{
 											break;
 										}
-										num18 += *(ptr8 + 14);
-										num19 += *(ptr8 + 13);
-										num20 += *(ptr8 + 12);
-										ptr8 += 16;
-										if ((ulong)ptr8 >= (ulong)ptr7)
+										red += *(pixel + 14);
+										green += *(pixel + 13);
+										blue += *(pixel + 12);
+										pixel += 16;
+										if ((ulong)pixel >= (ulong)spanEnd)
 										{
 											break;
 										}
@@ -144,26 +144,26 @@ namespace EvreRa
 								}
 								// All three cursors advance by one stride together, keeping the
 								// column span fixed while moving down a row.
-								ptr6 = (uint*)((long)ptr6 + (long)num21);
-								ptr5 = (uint*)((long)ptr5 + (long)num21);
-								ptr7 = (uint*)((long)ptr7 + (long)num21);
+								blockRow = (uint*)((long)blockRow + (long)strideBytes);
+								spanStart = (uint*)((long)spanStart + (long)strideBytes);
+								spanEnd = (uint*)((long)spanEnd + (long)strideBytes);
 							}
-							while (ptr6 < ptr3);
+							while (blockRow < srcEndRow);
 						}
-						*(ptr4 + 1) = byte.MaxValue;
-						*ptr4 = (byte)(num18 / (ulong)num17);
+						*(dstRed + 1) = byte.MaxValue;
+						*dstRed = (byte)(red / (ulong)count);
 						// Integer mean, truncated. The sum of 8-bit values divided by the count
 						// stays within 0 to 255.
-						ptr4[-1] = (byte)(num19 / (ulong)num17);
-						ptr4[-2] = (byte)(num20 / (ulong)num17);
-						num++;
-						ptr4 += 4;
+						dstRed[-1] = (byte)(green / (ulong)count);
+						dstRed[-2] = (byte)(blue / (ulong)count);
+						x++;
+						dstRed += 4;
 					}
-					while (num < myXe);
+					while (x < clipEndX);
 				}
-				num2++;
+				y++;
 			}
-			while (num2 < myYe);
+			while (y < clipEndY);
 		}
 
 		/// <summary>
@@ -172,133 +172,133 @@ namespace EvreRa
 		/// </summary>
 		public static unsafe void CompressWidth4XToxXHeight4XToxXARGBArray(EvreRaClip Clip, int PosX, int PosY, int Width, int Height, EvreRaImage Image, int ImageX, int ImageY, int ImageWidth, int ImageHeight)
 		{
-			int num = Clip.MyXb;
-			int myXe = Clip.MyXe;
-			long num2 = Clip.MyYb;
-			long myYe = Clip.MyYe;
-			long myMemWidth = Clip.MyMemWidth;
-			long myMemWidth2 = Image.MyMemWidth;
-			uint* pMem = Clip.pMem;
-			uint* pMem2 = Image.pMem;
-			long[] array = new long[myXe];
-			long[] array2 = new long[myXe];
-			long num3 = Width * ImageX / ImageWidth;
-			long num4 = Height * ImageY / ImageHeight;
-			num = Clip.MyXb;
-			if (num < myXe)
+			int x = Clip.MyXb;
+			int clipEndX = Clip.MyXe;
+			long y = Clip.MyYb;
+			long clipEndY = Clip.MyYe;
+			long dstStride = Clip.MyMemWidth;
+			long srcStride = Image.MyMemWidth;
+			uint* dstMem = Clip.pMem;
+			uint* srcMem = Image.pMem;
+			long[] srcStartX = new long[clipEndX];
+			long[] srcEndX = new long[clipEndX];
+			long originX = Width * ImageX / ImageWidth;
+			long originY = Height * ImageY / ImageHeight;
+			x = Clip.MyXb;
+			if (x < clipEndX)
 			{
-				long num5 = PosX;
-				long num6 = ImageWidth;
-				long num7 = Width;
+				long left = PosX;
+				long srcWidth = ImageWidth;
+				long dstWidth = Width;
 				do
 				{
-					long num8 = num - num5 + num3;
-					array[num] = num6 * num8 / num7;
-					array2[num] = (num8 + 1) * num6 / num7;
-					num++;
+					long col = x - left + originX;
+					srcStartX[x] = srcWidth * col / dstWidth;
+					srcEndX[x] = (col + 1) * srcWidth / dstWidth;
+					x++;
 				}
-				while (num < myXe);
+				while (x < clipEndX);
 			}
-			num2 = Clip.MyYb;
-			if (num2 >= myYe)
+			y = Clip.MyYb;
+			if (y >= clipEndY)
 			{
 				return;
 			}
-			long num9 = PosY;
-			long num10 = ImageHeight;
-			long num11 = Height;
+			long top = PosY;
+			long srcHeight = ImageHeight;
+			long dstHeight = Height;
 			do
 			{
-				uint* ptr = (uint*)((long)pMem + num2 * myMemWidth * 4);
-				long num12 = num2 - num9 + num4;
-				long num13 = num10 * num12 / num11;
-				num12 = (num12 + 1L) * num10 / num11;
-				uint* ptr2 = (uint*)((long)pMem2 + num13 * myMemWidth2 * 4);
-				uint* ptr3 = (uint*)((long)pMem2 + num12 * myMemWidth2 * 4);
-				num = Clip.MyXb;
-				if (num < myXe)
+				uint* dstRow = (uint*)((long)dstMem + y * dstStride * 4);
+				long srcEndY = y - top + originY;
+				long srcStartY = srcHeight * srcEndY / dstHeight;
+				srcEndY = (srcEndY + 1L) * srcHeight / dstHeight;
+				uint* srcRow = (uint*)((long)srcMem + srcStartY * srcStride * 4);
+				uint* srcEndRow = (uint*)((long)srcMem + srcEndY * srcStride * 4);
+				x = Clip.MyXb;
+				if (x < clipEndX)
 				{
-					long num14 = num12 - num13;
-					byte* ptr4 = (byte*)ptr + num * 4 + 2;
+					long blockHeight = srcEndY - srcStartY;
+					byte* dstRed = (byte*)dstRow + x * 4 + 2;
 					do
 					{
-						uint* ptr6 = ptr2;
-						long num15 = array[num];
-						long num16 = array2[num];
+						uint* blockRow = srcRow;
+						long startX = srcStartX[x];
+						long endX = srcEndX[x];
 						// Pixel count of the block. It is unsigned, so the four channel sums
 						// divide without casts.
-						ulong num17 = (ulong)((num16 - num15) * num14);
-						ulong num18 = 0uL;
-						ulong num19 = 0uL;
-						ulong num20 = 0uL;
-						ulong num21 = 0uL;
-						if (ptr2 < ptr3)
+						ulong count = (ulong)((endX - startX) * blockHeight);
+						ulong alpha = 0uL;
+						ulong red = 0uL;
+						ulong green = 0uL;
+						ulong blue = 0uL;
+						if (srcRow < srcEndRow)
 						{
-							int num22 = (int)(myMemWidth2 * 4);
-							uint* ptr7 = (uint*)((long)ptr2 + num16 * 4);
-							uint* ptr5 = (uint*)((long)ptr2 + num15 * 4);
+							int strideBytes = (int)(srcStride * 4);
+							uint* spanEnd = (uint*)((long)srcRow + endX * 4);
+							uint* spanStart = (uint*)((long)srcRow + startX * 4);
 							do
 							{
-								byte* ptr8 = (byte*)ptr5;
-								if (ptr5 < ptr7)
+								byte* pixel = (byte*)spanStart;
+								if (spanStart < spanEnd)
 								{
 									while (true)
 									{
 										// Byte 3 is alpha, then red, green and blue at bytes 2, 1
 										// and 0.
-										num18 += *(ptr8 + 3);
-										num19 += *(ptr8 + 2);
-										num20 += *(ptr8 + 1);
-										num21 += *ptr8;
-										if (ptr8 + 4 >= ptr7)
+										alpha += *(pixel + 3);
+										red += *(pixel + 2);
+										green += *(pixel + 1);
+										blue += *pixel;
+										if (pixel + 4 >= spanEnd)
 										{
 											break;
 										}
-										num18 += *(ptr8 + 7);
-										num19 += *(ptr8 + 6);
-										num20 += *(ptr8 + 5);
-										num21 += *(ptr8 + 4);
-										if (ptr8 + 8 >= ptr7)
+										alpha += *(pixel + 7);
+										red += *(pixel + 6);
+										green += *(pixel + 5);
+										blue += *(pixel + 4);
+										if (pixel + 8 >= spanEnd)
 										{
 											break;
 										}
-										num18 += *(ptr8 + 11);
-										num19 += *(ptr8 + 10);
-										num20 += *(ptr8 + 9);
-										num21 += *(ptr8 + 8);
-										if (ptr8 + 12 >= ptr7)
+										alpha += *(pixel + 11);
+										red += *(pixel + 10);
+										green += *(pixel + 9);
+										blue += *(pixel + 8);
+										if (pixel + 12 >= spanEnd)
 										{
 											break;
 										}
-										num18 += *(ptr8 + 15);
-										num19 += *(ptr8 + 14);
-										num20 += *(ptr8 + 13);
-										num21 += *(ptr8 + 12);
-										ptr8 += 16;
-										if ((ulong)ptr8 >= (ulong)ptr7)
+										alpha += *(pixel + 15);
+										red += *(pixel + 14);
+										green += *(pixel + 13);
+										blue += *(pixel + 12);
+										pixel += 16;
+										if ((ulong)pixel >= (ulong)spanEnd)
 										{
 											break;
 										}
 									}
 								}
-								ptr6 = (uint*)((long)ptr6 + (long)num22);
-								ptr5 = (uint*)((long)ptr5 + (long)num22);
-								ptr7 = (uint*)((long)ptr7 + (long)num22);
+								blockRow = (uint*)((long)blockRow + (long)strideBytes);
+								spanStart = (uint*)((long)spanStart + (long)strideBytes);
+								spanEnd = (uint*)((long)spanEnd + (long)strideBytes);
 							}
-							while (ptr6 < ptr3);
+							while (blockRow < srcEndRow);
 						}
-						*ptr4 = (byte)(num19 / num17);
-						*(ptr4 + 1) = (byte)(num18 / num17);
-						ptr4[-1] = (byte)(num20 / num17);
-						ptr4[-2] = (byte)(num21 / num17);
-						num++;
-						ptr4 += 4;
+						*dstRed = (byte)(red / count);
+						*(dstRed + 1) = (byte)(alpha / count);
+						dstRed[-1] = (byte)(green / count);
+						dstRed[-2] = (byte)(blue / count);
+						x++;
+						dstRed += 4;
 					}
-					while (num < myXe);
+					while (x < clipEndX);
 				}
-				num2++;
+				y++;
 			}
-			while (num2 < myYe);
+			while (y < clipEndY);
 		}
 
 		public static void StretchWidthHeight2XARGB()
@@ -311,108 +311,108 @@ namespace EvreRa
 		/// </summary>
 		public static unsafe void DrawImageRGBArray(EvreRaClip Clip, int PosX, int PosY, int Width, int Height, EvreRaImage Image, int ImageX, int ImageY, int ImageWidth, int ImageHeight)
 		{
-			int num = Clip.MyXb;
-			int myXe = Clip.MyXe;
-			long num2 = Clip.MyYb;
-			long myYe = Clip.MyYe;
-			long myMemWidth = Clip.MyMemWidth;
-			long myMemWidth2 = Image.MyMemWidth;
-			uint* pMem = Clip.pMem;
-			uint* pMem2 = Image.pMem;
-			long[] array = new long[myXe];
-			long[] array2 = new long[myXe];
-			long num3 = Width * ImageX / ImageWidth;
-			long num4 = Height * ImageY / ImageHeight;
-			num = Clip.MyXb;
-			if (num < myXe)
+			int x = Clip.MyXb;
+			int clipEndX = Clip.MyXe;
+			long y = Clip.MyYb;
+			long clipEndY = Clip.MyYe;
+			long dstStride = Clip.MyMemWidth;
+			long srcStride = Image.MyMemWidth;
+			uint* dstMem = Clip.pMem;
+			uint* srcMem = Image.pMem;
+			long[] srcStartX = new long[clipEndX];
+			long[] srcEndX = new long[clipEndX];
+			long originX = Width * ImageX / ImageWidth;
+			long originY = Height * ImageY / ImageHeight;
+			x = Clip.MyXb;
+			if (x < clipEndX)
 			{
-				long num5 = PosX;
-				long num6 = ImageWidth;
-				long num7 = Width;
+				long left = PosX;
+				long srcWidth = ImageWidth;
+				long dstWidth = Width;
 				do
 				{
-					long num8 = num - num5 + num3;
-					array[num] = num6 * num8 / num7;
-					array2[num] = (num8 + 1) * num6 / num7;
-					num++;
+					long col = x - left + originX;
+					srcStartX[x] = srcWidth * col / dstWidth;
+					srcEndX[x] = (col + 1) * srcWidth / dstWidth;
+					x++;
 				}
-				while (num < myXe);
+				while (x < clipEndX);
 			}
-			num2 = Clip.MyYb;
-			if (num2 >= myYe)
+			y = Clip.MyYb;
+			if (y >= clipEndY)
 			{
 				return;
 			}
-			long num9 = PosY;
-			long num10 = ImageHeight;
-			long num11 = Height;
+			long top = PosY;
+			long srcHeight = ImageHeight;
+			long dstHeight = Height;
 			do
 			{
-				uint* ptr = (uint*)((long)pMem + num2 * myMemWidth * 4);
-				long num12 = num2 - num9 + num4;
-				long num13 = num10 * num12 / num11;
-				long num14 = (num12 + 1L) * num10 / num11;
-				uint* ptr2 = (uint*)((long)pMem2 + num13 * myMemWidth2 * 4);
-				uint* ptr3 = (uint*)((long)pMem2 + num14 * myMemWidth2 * 4);
-				num = Clip.MyXb;
-				if (num < myXe)
+				uint* dstRow = (uint*)((long)dstMem + y * dstStride * 4);
+				long row = y - top + originY;
+				long srcStartY = srcHeight * row / dstHeight;
+				long srcEndY = (row + 1L) * srcHeight / dstHeight;
+				uint* srcRow = (uint*)((long)srcMem + srcStartY * srcStride * 4);
+				uint* srcEndRow = (uint*)((long)srcMem + srcEndY * srcStride * 4);
+				x = Clip.MyXb;
+				if (x < clipEndX)
 				{
-					long num15 = num14 - num13;
+					long blockHeight = srcEndY - srcStartY;
 					do
 					{
-						uint* ptr5 = ptr2;
-						long num16 = array[num];
-						long num17 = array2[num];
+						uint* blockRow = srcRow;
+						long startX = srcStartX[x];
+						long endX = srcEndX[x];
 						// Block pixel count. When enlarging, this is 1, because each target column
 						// maps into a single source column.
-						long num18 = (num17 - num16) * num15;
+						long count = (endX - startX) * blockHeight;
 						// A single-pixel block is copied as a whole 32-bit value, including the
 						// source alpha.
-						if (num18 <= 1)
+						if (count <= 1)
 						{
-							*(int*)(num * 4 + (long)ptr) = *(int*)((long)ptr2 + num16 * 4);
+							*(int*)(x * 4 + (long)dstRow) = *(int*)((long)srcRow + startX * 4);
 						}
 						else
 						{
-							long num19 = 0L;
-							long num20 = 0L;
-							long num21 = 0L;
-							if (ptr2 < ptr3)
+							long red = 0L;
+							long green = 0L;
+							long blue = 0L;
+							if (srcRow < srcEndRow)
 							{
-								int num22 = (int)(myMemWidth2 * 4);
-								uint* ptr6 = (uint*)((long)ptr2 + num17 * 4);
-								uint* ptr4 = (uint*)((long)ptr2 + num16 * 4);
+								int strideBytes = (int)(srcStride * 4);
+								uint* spanEnd = (uint*)((long)srcRow + endX * 4);
+								uint* spanStart = (uint*)((long)srcRow + startX * 4);
 								do
 								{
-									byte* ptr7 = (byte*)ptr4;
-									if (ptr4 < ptr6)
+									byte* pixel = (byte*)spanStart;
+									if (spanStart < spanEnd)
 									{
 										do
 										{
-											num19 += *(ptr7 + 2);
-											num20 += *(ptr7 + 1);
-											num21 += *ptr7;
-											ptr7 += 4;
+											red += *(pixel + 2);
+											green += *(pixel + 1);
+											blue += *pixel;
+											pixel += 4;
 										}
-										while ((ulong)ptr7 < (ulong)ptr6);
+										while ((ulong)pixel < (ulong)spanEnd);
 									}
-									ptr5 = (uint*)((long)ptr5 + (long)num22);
-									ptr4 = (uint*)((long)ptr4 + (long)num22);
-									ptr6 = (uint*)((long)ptr6 + (long)num22);
+									blockRow = (uint*)((long)blockRow + (long)strideBytes);
+									spanStart = (uint*)((long)spanStart + (long)strideBytes);
+									spanEnd = (uint*)((long)spanEnd + (long)strideBytes);
 								}
-								while (ptr5 < ptr3);
+								while (blockRow < srcEndRow);
 							}
-							*((sbyte*)ptr + num * 4 + 1 + 1) = (sbyte)(num19 / num18);
-							*((sbyte*)ptr + num * 4 + 1) = (sbyte)(num20 / num18);
-							*(sbyte*)(num * 4 + (long)ptr) = (sbyte)(num21 / num18);
+							*((sbyte*)dstRow + x * 4 + 1 + 1) = (sbyte)(red / count);
+							*((sbyte*)dstRow + x * 4 + 1) = (sbyte)(green / count);
+							*(sbyte*)(x * 4 + (long)dstRow) = (sbyte)(blue / count);
 						}
-						num++;
+						x++;
 					}
-					while (num < myXe);
+					while (x < clipEndX);
 				}
-				num2++;
+				y++;
 			}
-			while (num2 < myYe);
+			while (y < clipEndY);
 		}
 
 		/// <summary>
@@ -421,111 +421,111 @@ namespace EvreRa
 		/// </summary>
 		public static unsafe void DrawImageARGBArray(EvreRaClip Clip, int PosX, int PosY, int Width, int Height, EvreRaImage Image, int ImageX, int ImageY, int ImageWidth, int ImageHeight)
 		{
-			int num = Clip.MyXb;
-			int myXe = Clip.MyXe;
-			long num2 = Clip.MyYb;
-			long myYe = Clip.MyYe;
-			long myMemWidth = Clip.MyMemWidth;
-			long myMemWidth2 = Image.MyMemWidth;
-			uint* pMem = Clip.pMem;
-			uint* pMem2 = Image.pMem;
-			long[] array = new long[myXe];
-			long[] array2 = new long[myXe];
-			long num3 = Width * ImageX / ImageWidth;
-			long num4 = Height * ImageY / ImageHeight;
-			num = Clip.MyXb;
-			if (num < myXe)
+			int x = Clip.MyXb;
+			int clipEndX = Clip.MyXe;
+			long y = Clip.MyYb;
+			long clipEndY = Clip.MyYe;
+			long dstStride = Clip.MyMemWidth;
+			long srcStride = Image.MyMemWidth;
+			uint* dstMem = Clip.pMem;
+			uint* srcMem = Image.pMem;
+			long[] srcStartX = new long[clipEndX];
+			long[] srcEndX = new long[clipEndX];
+			long originX = Width * ImageX / ImageWidth;
+			long originY = Height * ImageY / ImageHeight;
+			x = Clip.MyXb;
+			if (x < clipEndX)
 			{
-				long num5 = PosX;
-				long num6 = ImageWidth;
-				long num7 = Width;
+				long left = PosX;
+				long srcWidth = ImageWidth;
+				long dstWidth = Width;
 				do
 				{
-					long num8 = num - num5 + num3;
-					array[num] = num6 * num8 / num7;
-					array2[num] = (num8 + 1) * num6 / num7;
-					num++;
+					long col = x - left + originX;
+					srcStartX[x] = srcWidth * col / dstWidth;
+					srcEndX[x] = (col + 1) * srcWidth / dstWidth;
+					x++;
 				}
-				while (num < myXe);
+				while (x < clipEndX);
 			}
-			num2 = Clip.MyYb;
-			if (num2 >= myYe)
+			y = Clip.MyYb;
+			if (y >= clipEndY)
 			{
 				return;
 			}
-			long num9 = PosY;
-			long num10 = ImageHeight;
-			long num11 = Height;
+			long top = PosY;
+			long srcHeight = ImageHeight;
+			long dstHeight = Height;
 			do
 			{
-				uint* ptr = (uint*)((long)pMem + num2 * myMemWidth * 4);
-				long num12 = num2 - num9 + num4;
-				long num13 = num10 * num12 / num11;
-				long num14 = (num12 + 1L) * num10 / num11;
-				uint* ptr2 = (uint*)((long)pMem2 + num13 * myMemWidth2 * 4);
-				uint* ptr3 = (uint*)((long)pMem2 + num14 * myMemWidth2 * 4);
-				num = Clip.MyXb;
-				if (num < myXe)
+				uint* dstRow = (uint*)((long)dstMem + y * dstStride * 4);
+				long row = y - top + originY;
+				long srcStartY = srcHeight * row / dstHeight;
+				long srcEndY = (row + 1L) * srcHeight / dstHeight;
+				uint* srcRow = (uint*)((long)srcMem + srcStartY * srcStride * 4);
+				uint* srcEndRow = (uint*)((long)srcMem + srcEndY * srcStride * 4);
+				x = Clip.MyXb;
+				if (x < clipEndX)
 				{
-					long num15 = num14 - num13;
-					byte* ptr6 = (byte*)ptr + num * 4 + 2;
+					long blockHeight = srcEndY - srcStartY;
+					byte* dstRed = (byte*)dstRow + x * 4 + 2;
 					do
 					{
-						uint* ptr8 = ptr2;
-						long num16 = array[num];
-						long num17 = array2[num];
+						uint* blockRow = srcRow;
+						long startX = srcStartX[x];
+						long endX = srcEndX[x];
 						// Block pixel count. At 1 or less, the nearest source pixel is copied
 						// unchanged.
-						long num18 = (num17 - num16) * num15;
-						if (num18 <= 1)
+						long count = (endX - startX) * blockHeight;
+						if (count <= 1)
 						{
-							*(int*)(ptr6 - 2) = *(int*)((long)ptr2 + num16 * 4);
+							*(int*)(dstRed - 2) = *(int*)((long)srcRow + startX * 4);
 						}
 						else
 						{
-							long num19 = 0L;
-							long num20 = 0L;
-							long num21 = 0L;
-							long num22 = 0L;
-							if (ptr2 < ptr3)
+							long alpha = 0L;
+							long red = 0L;
+							long green = 0L;
+							long blue = 0L;
+							if (srcRow < srcEndRow)
 							{
-								int num23 = (int)(myMemWidth2 * 4);
-								uint* ptr9 = (uint*)((long)ptr2 + num17 * 4);
-								uint* ptr7 = (uint*)((long)ptr2 + num16 * 4);
+								int strideBytes = (int)(srcStride * 4);
+								uint* spanEnd = (uint*)((long)srcRow + endX * 4);
+								uint* spanStart = (uint*)((long)srcRow + startX * 4);
 								do
 								{
-									byte* ptr10 = (byte*)ptr7;
-									if (ptr7 < ptr9)
+									byte* pixel = (byte*)spanStart;
+									if (spanStart < spanEnd)
 									{
 										do
 										{
-											num19 += *(ptr10 + 3);
-											num20 += *(ptr10 + 2);
-											num21 += *(ptr10 + 1);
-											num22 += *ptr10;
-											ptr10 += 4;
+											alpha += *(pixel + 3);
+											red += *(pixel + 2);
+											green += *(pixel + 1);
+											blue += *pixel;
+											pixel += 4;
 										}
-										while ((ulong)ptr10 < (ulong)ptr9);
+										while ((ulong)pixel < (ulong)spanEnd);
 									}
-									ptr8 = (uint*)((long)ptr8 + (long)num23);
-									ptr7 = (uint*)((long)ptr7 + (long)num23);
-									ptr9 = (uint*)((long)ptr9 + (long)num23);
+									blockRow = (uint*)((long)blockRow + (long)strideBytes);
+									spanStart = (uint*)((long)spanStart + (long)strideBytes);
+									spanEnd = (uint*)((long)spanEnd + (long)strideBytes);
 								}
-								while (ptr8 < ptr3);
+								while (blockRow < srcEndRow);
 							}
-							*(ptr6 + 1) = (byte)(num19 / num18);
-							*ptr6 = (byte)(num20 / num18);
-							ptr6[-1] = (byte)(num21 / num18);
-							ptr6[-2] = (byte)(num22 / num18);
+							*(dstRed + 1) = (byte)(alpha / count);
+							*dstRed = (byte)(red / count);
+							dstRed[-1] = (byte)(green / count);
+							dstRed[-2] = (byte)(blue / count);
 						}
-						num++;
-						ptr6 += 4;
+						x++;
+						dstRed += 4;
 					}
-					while (num < myXe);
+					while (x < clipEndX);
 				}
-				num2++;
+				y++;
 			}
-			while (num2 < myYe);
+			while (y < clipEndY);
 		}
 
 		/// <summary>
@@ -534,130 +534,130 @@ namespace EvreRa
 		/// </summary>
 		public static unsafe void DrawImageTransparentARGBArray(EvreRaClip Clip, int PosX, int PosY, int Width, int Height, EvreRaImage Image, int ImageX, int ImageY, int ImageWidth, int ImageHeight, uint Color)
 		{
-			int num = Clip.MyXb;
-			int myXe = Clip.MyXe;
-			long num2 = Clip.MyYb;
-			long myYe = Clip.MyYe;
-			long myMemWidth = Clip.MyMemWidth;
-			long myMemWidth2 = Image.MyMemWidth;
-			uint* pMem = Clip.pMem;
-			uint* pMem2 = Image.pMem;
-			long[] array = new long[myXe];
-			long[] array2 = new long[myXe];
-			long num3 = Width * ImageX / ImageWidth;
-			long num4 = Height * ImageY / ImageHeight;
-			num = Clip.MyXb;
-			if (num < myXe)
+			int x = Clip.MyXb;
+			int clipEndX = Clip.MyXe;
+			long y = Clip.MyYb;
+			long clipEndY = Clip.MyYe;
+			long dstStride = Clip.MyMemWidth;
+			long srcStride = Image.MyMemWidth;
+			uint* dstMem = Clip.pMem;
+			uint* srcMem = Image.pMem;
+			long[] srcStartX = new long[clipEndX];
+			long[] srcEndX = new long[clipEndX];
+			long originX = Width * ImageX / ImageWidth;
+			long originY = Height * ImageY / ImageHeight;
+			x = Clip.MyXb;
+			if (x < clipEndX)
 			{
-				long num5 = PosX;
-				long num6 = ImageWidth;
-				long num7 = Width;
+				long left = PosX;
+				long srcWidth = ImageWidth;
+				long dstWidth = Width;
 				do
 				{
-					long num8 = num - num5 + num3;
-					array[num] = num6 * num8 / num7;
-					array2[num] = (num8 + 1) * num6 / num7;
-					num++;
+					long col = x - left + originX;
+					srcStartX[x] = srcWidth * col / dstWidth;
+					srcEndX[x] = (col + 1) * srcWidth / dstWidth;
+					x++;
 				}
-				while (num < myXe);
+				while (x < clipEndX);
 			}
-			num2 = Clip.MyYb;
-			if (num2 >= myYe)
+			y = Clip.MyYb;
+			if (y >= clipEndY)
 			{
 				return;
 			}
-			long num9 = PosY;
-			long num10 = ImageHeight;
-			long num11 = Height;
+			long top = PosY;
+			long srcHeight = ImageHeight;
+			long dstHeight = Height;
 			do
 			{
-				uint* ptr = (uint*)((long)pMem + num2 * myMemWidth * 4);
-				long num12 = num2 - num9 + num4;
-				long num13 = num10 * num12 / num11;
-				long num14 = (num12 + 1L) * num10 / num11;
-				uint* ptr2 = (uint*)((long)pMem2 + num13 * myMemWidth2 * 4);
-				uint* ptr3 = (uint*)((long)pMem2 + num14 * myMemWidth2 * 4);
-				num = Clip.MyXb;
-				if (num < myXe)
+				uint* dstRow = (uint*)((long)dstMem + y * dstStride * 4);
+				long row = y - top + originY;
+				long srcStartY = srcHeight * row / dstHeight;
+				long srcEndY = (row + 1L) * srcHeight / dstHeight;
+				uint* srcRow = (uint*)((long)srcMem + srcStartY * srcStride * 4);
+				uint* srcEndRow = (uint*)((long)srcMem + srcEndY * srcStride * 4);
+				x = Clip.MyXb;
+				if (x < clipEndX)
 				{
-					long num15 = num14 - num13;
-					byte* ptr6 = (byte*)ptr + num * 4 + 2;
+					long blockHeight = srcEndY - srcStartY;
+					byte* dstRed = (byte*)dstRow + x * 4 + 2;
 					do
 					{
-						uint* ptr8 = ptr2;
-						long num16 = array[num];
-						long num17 = array2[num];
+						uint* blockRow = srcRow;
+						long startX = srcStartX[x];
+						long endX = srcEndX[x];
 						// Single-pixel block: the pixel is copied only when it differs from the
 						// key colour, comparing all 32 bits including alpha.
-						if ((num17 - num16) * num15 <= 1)
+						if ((endX - startX) * blockHeight <= 1)
 						{
-							uint num18 = *(uint*)((long)ptr2 + num16 * 4);
-							if (num18 != Color)
+							uint srcValue = *(uint*)((long)srcRow + startX * 4);
+							if (srcValue != Color)
 							{
-								*(int*)(ptr6 - 2) = (int)num18;
+								*(int*)(dstRed - 2) = (int)srcValue;
 							}
 						}
 						else
 						{
-							long num19 = 0L;
-							long num20 = 0L;
-							long num21 = 0L;
-							long num22 = 0L;
+							long alpha = 0L;
+							long red = 0L;
+							long green = 0L;
+							long blue = 0L;
 							// Counts only the non-key pixels, so the mean is taken over the
 							// visible pixels alone. For example, with 3 of 4 pixels visible, the
 							// sums are divided by 3.
-							long num23 = 0L;
-							if (ptr2 < ptr3)
+							long visible = 0L;
+							if (srcRow < srcEndRow)
 							{
-								int num24 = (int)(myMemWidth2 * 4);
-								uint* ptr9 = (uint*)((long)ptr2 + num17 * 4);
-								uint* ptr7 = (uint*)((long)ptr2 + num16 * 4);
+								int strideBytes = (int)(srcStride * 4);
+								uint* spanEnd = (uint*)((long)srcRow + endX * 4);
+								uint* spanStart = (uint*)((long)srcRow + startX * 4);
 								do
 								{
-									byte* ptr10 = (byte*)ptr7;
-									if (ptr7 < ptr9)
+									byte* pixel = (byte*)spanStart;
+									if (spanStart < spanEnd)
 									{
 										do
 										{
 											// The match must be exact, including alpha. A
 											// key-coloured pixel with any other alpha counts as
 											// visible.
-											if (*(uint*)ptr10 != Color)
+											if (*(uint*)pixel != Color)
 											{
-												num19 += *(ptr10 + 3);
-												num20 += *(ptr10 + 2);
-												num21 += *(ptr10 + 1);
-												num22 += *ptr10;
-												num23++;
+												alpha += *(pixel + 3);
+												red += *(pixel + 2);
+												green += *(pixel + 1);
+												blue += *pixel;
+												visible++;
 											}
-											ptr10 += 4;
+											pixel += 4;
 										}
-										while ((ulong)ptr10 < (ulong)ptr9);
+										while ((ulong)pixel < (ulong)spanEnd);
 									}
-									ptr8 = (uint*)((long)ptr8 + (long)num24);
-									ptr7 = (uint*)((long)ptr7 + (long)num24);
-									ptr9 = (uint*)((long)ptr9 + (long)num24);
+									blockRow = (uint*)((long)blockRow + (long)strideBytes);
+									spanStart = (uint*)((long)spanStart + (long)strideBytes);
+									spanEnd = (uint*)((long)spanEnd + (long)strideBytes);
 								}
-								while (ptr8 < ptr3);
+								while (blockRow < srcEndRow);
 								// When every pixel in the block was the key colour, the count is
 								// 0. No division happens and the target is left as it was.
-								if (num23 > 0)
+								if (visible > 0)
 								{
-									*(ptr6 + 1) = (byte)(num19 / num23);
-									*ptr6 = (byte)(num20 / num23);
-									ptr6[-1] = (byte)(num21 / num23);
-									ptr6[-2] = (byte)(num22 / num23);
+									*(dstRed + 1) = (byte)(alpha / visible);
+									*dstRed = (byte)(red / visible);
+									dstRed[-1] = (byte)(green / visible);
+									dstRed[-2] = (byte)(blue / visible);
 								}
 							}
 						}
-						num++;
-						ptr6 += 4;
+						x++;
+						dstRed += 4;
 					}
-					while (num < myXe);
+					while (x < clipEndX);
 				}
-				num2++;
+				y++;
 			}
-			while (num2 < myYe);
+			while (y < clipEndY);
 		}
 
 		/// <summary>
@@ -677,21 +677,21 @@ namespace EvreRa
 			}
 			// Integer ratios: 0 means that axis is being enlarged. For example, ImageWidth 250 and
 			// Width 100 give 2, which selects the 2X-to-3X routines.
-			int num = ImageWidth / Width;
-			int num2 = ImageHeight / Height;
+			int ratioX = ImageWidth / Width;
+			int ratioY = ImageHeight / Height;
 			// Both axes shrinking by 4 or more use the unrolled block averager.
-			if (num > 3 && num2 > 3)
+			if (ratioX > 3 && ratioY > 3)
 			{
-				int myXe;
-				int num3 = (myXe = Clip.MyXe);
+				int unusedEndX;
+				int clipEndX = (unusedEndX = Clip.MyXe);
 				// MyXe, the right edge of the clip, selects the Array, Large or Small variant.
 				// Above 16000 uses the Array routines, above 1000 the Large ones, and anything
 				// else the Small ones.
-				if (num3 > 16000)
+				if (clipEndX > 16000)
 				{
 					CompressWidth4XToxXHeight4XToxXARGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 				}
-				else if (num3 > 1000)
+				else if (clipEndX > 1000)
 				{
 					CompressWidth4XToxXHeight4XToxXARGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 				}
@@ -703,15 +703,15 @@ namespace EvreRa
 			}
 			// Any enlarging axis goes to the general resampler, which handles ratio 0 through
 			// single-pixel copies.
-			if (num == 0 || num2 == 0)
+			if (ratioX == 0 || ratioY == 0)
 			{
-				int myXe2;
-				int num4 = (myXe2 = Clip.MyXe);
-				if (num4 > 16000)
+				int unusedEndX;
+				int clipEndX = (unusedEndX = Clip.MyXe);
+				if (clipEndX > 16000)
 				{
 					DrawImageARGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 				}
-				else if (num4 > 1000)
+				else if (clipEndX > 1000)
 				{
 					DrawImageARGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 				}
@@ -721,17 +721,17 @@ namespace EvreRa
 				}
 				return;
 			}
-			// Holds when num is outside 1 to 3 and num2 is outside 1 to 3. Both ratios are at
+			// Holds when ratioX is outside 1 to 3 and ratioY is outside 1 to 3. Both ratios are at
 			// least 1 here.
-			if ((num <= 0 || num > 3) && (uint)(num2 - 1) > 2u)
+			if ((ratioX <= 0 || ratioX > 3) && (uint)(ratioY - 1) > 2u)
 			{
-				int myXe3;
-				int num5 = (myXe3 = Clip.MyXe);
-				if (num5 > 16000)
+				int unusedEndX;
+				int clipEndX = (unusedEndX = Clip.MyXe);
+				if (clipEndX > 16000)
 				{
 					DrawImageARGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 				}
-				else if (num5 > 1000)
+				else if (clipEndX > 1000)
 				{
 					DrawImageARGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 				}
@@ -744,19 +744,19 @@ namespace EvreRa
 			{
 				// From here on, at least one ratio is 1, 2 or 3. The routine is picked from the
 				// pair, and a ratio of 4 or more uses the "4XToxX" form for that axis.
-				if (num2 == 1)
+				if (ratioY == 1)
 				{
-					switch (num)
+					switch (ratioX)
 					{
 					case 1:
 					{
-						int myXe9;
-						int num9 = (myXe9 = Clip.MyXe);
-						if (num9 > 16000)
+						int unusedEndX;
+						int clipEndX = (unusedEndX = Clip.MyXe);
+						if (clipEndX > 16000)
 						{
 							CompressWidth1XTo2XHeight1XTo2XARGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
-						else if (num9 > 1000)
+						else if (clipEndX > 1000)
 						{
 							CompressWidth1XTo2XHeight1XTo2XARGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
@@ -768,13 +768,13 @@ namespace EvreRa
 					}
 					case 2:
 					{
-						int myXe10;
-						int num10 = (myXe10 = Clip.MyXe);
-						if (num10 > 16000)
+						int unusedEndX;
+						int clipEndX = (unusedEndX = Clip.MyXe);
+						if (clipEndX > 16000)
 						{
 							CompressWidth2XTo3XHeight1XTo2XARGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
-						else if (num10 > 1000)
+						else if (clipEndX > 1000)
 						{
 							CompressWidth2XTo3XHeight1XTo2XARGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
@@ -786,13 +786,13 @@ namespace EvreRa
 					}
 					case 3:
 					{
-						int myXe11;
-						int num11 = (myXe11 = Clip.MyXe);
-						if (num11 > 16000)
+						int unusedEndX;
+						int clipEndX = (unusedEndX = Clip.MyXe);
+						if (clipEndX > 16000)
 						{
 							CompressWidth3XTo4XHeight1XTo2XARGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
-						else if (num11 > 1000)
+						else if (clipEndX > 1000)
 						{
 							CompressWidth3XTo4XHeight1XTo2XARGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
@@ -804,13 +804,13 @@ namespace EvreRa
 					}
 					default:
 					{
-						int myXe8;
-						int num8 = (myXe8 = Clip.MyXe);
-						if (num8 > 16000)
+						int unusedEndX;
+						int clipEndX = (unusedEndX = Clip.MyXe);
+						if (clipEndX > 16000)
 						{
 							CompressWidth4XToxXHeight1XTo2XARGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
-						else if (num8 > 1000)
+						else if (clipEndX > 1000)
 						{
 							CompressWidth4XToxXHeight1XTo2XARGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
@@ -823,19 +823,19 @@ namespace EvreRa
 					}
 					return;
 				}
-				if (num2 == 2)
+				if (ratioY == 2)
 				{
-					switch (num)
+					switch (ratioX)
 					{
 					case 1:
 					{
-						int myXe15;
-						int num15 = (myXe15 = Clip.MyXe);
-						if (num15 > 16000)
+						int unusedEndX;
+						int clipEndX = (unusedEndX = Clip.MyXe);
+						if (clipEndX > 16000)
 						{
 							CompressWidth1XTo2XHeight2XTo3XARGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
-						else if (num15 > 1000)
+						else if (clipEndX > 1000)
 						{
 							CompressWidth1XTo2XHeight2XTo3XARGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
@@ -847,13 +847,13 @@ namespace EvreRa
 					}
 					case 2:
 					{
-						int myXe16;
-						int num16 = (myXe16 = Clip.MyXe);
-						if (num16 > 16000)
+						int unusedEndX;
+						int clipEndX = (unusedEndX = Clip.MyXe);
+						if (clipEndX > 16000)
 						{
 							CompressWidth2XTo3XHeight2XTo3XARGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
-						else if (num16 > 1000)
+						else if (clipEndX > 1000)
 						{
 							CompressWidth2XTo3XHeight2XTo3XARGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
@@ -865,13 +865,13 @@ namespace EvreRa
 					}
 					case 3:
 					{
-						int myXe17;
-						int num17 = (myXe17 = Clip.MyXe);
-						if (num17 > 16000)
+						int unusedEndX;
+						int clipEndX = (unusedEndX = Clip.MyXe);
+						if (clipEndX > 16000)
 						{
 							CompressWidth3XTo4XHeight2XTo3XARGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
-						else if (num17 > 1000)
+						else if (clipEndX > 1000)
 						{
 							CompressWidth3XTo4XHeight2XTo3XARGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
@@ -883,13 +883,13 @@ namespace EvreRa
 					}
 					default:
 					{
-						int myXe14;
-						int num14 = (myXe14 = Clip.MyXe);
-						if (num14 > 16000)
+						int unusedEndX;
+						int clipEndX = (unusedEndX = Clip.MyXe);
+						if (clipEndX > 16000)
 						{
 							CompressWidth4XToxXHeight2XTo3XARGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
-						else if (num14 > 1000)
+						else if (clipEndX > 1000)
 						{
 							CompressWidth4XToxXHeight2XTo3XARGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
@@ -901,19 +901,19 @@ namespace EvreRa
 					}
 					}
 				}
-				else if (num == 1)
+				else if (ratioX == 1)
 				{
-					switch (num2)
+					switch (ratioY)
 					{
 					case 3:
 					{
-						int myXe12;
-						int num12 = (myXe12 = Clip.MyXe);
-						if (num12 > 16000)
+						int unusedEndX;
+						int clipEndX = (unusedEndX = Clip.MyXe);
+						if (clipEndX > 16000)
 						{
 							CompressWidth1XTo2XHeight3XTo4XARGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
-						else if (num12 > 1000)
+						else if (clipEndX > 1000)
 						{
 							CompressWidth1XTo2XHeight3XTo4XARGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
@@ -925,13 +925,13 @@ namespace EvreRa
 					}
 					default:
 					{
-						int myXe13;
-						int num13 = (myXe13 = Clip.MyXe);
-						if (num13 > 16000)
+						int unusedEndX;
+						int clipEndX = (unusedEndX = Clip.MyXe);
+						if (clipEndX > 16000)
 						{
 							CompressWidth1XTo2XHeight4XToxXARGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
-						else if (num13 > 1000)
+						else if (clipEndX > 1000)
 						{
 							CompressWidth1XTo2XHeight4XToxXARGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
@@ -943,19 +943,19 @@ namespace EvreRa
 					}
 					}
 				}
-				else if (num == 2)
+				else if (ratioX == 2)
 				{
-					switch (num2)
+					switch (ratioY)
 					{
 					case 3:
 					{
-						int myXe9;
-						int num9 = (myXe9 = Clip.MyXe);
-						if (num9 > 16000)
+						int unusedEndX;
+						int clipEndX = (unusedEndX = Clip.MyXe);
+						if (clipEndX > 16000)
 						{
 							CompressWidth2XTo3XHeight3XTo4XARGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
-						else if (num9 > 1000)
+						else if (clipEndX > 1000)
 						{
 							CompressWidth2XTo3XHeight3XTo4XARGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
@@ -967,13 +967,13 @@ namespace EvreRa
 					}
 					default:
 					{
-						int myXe10;
-						int num10 = (myXe10 = Clip.MyXe);
-						if (num10 > 16000)
+						int unusedEndX;
+						int clipEndX = (unusedEndX = Clip.MyXe);
+						if (clipEndX > 16000)
 						{
 							CompressWidth2XTo3XHeight4XToxXARGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
-						else if (num10 > 1000)
+						else if (clipEndX > 1000)
 						{
 							CompressWidth2XTo3XHeight4XToxXARGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
@@ -985,15 +985,15 @@ namespace EvreRa
 					}
 					}
 				}
-				else if (num == 3 && num2 == 3)
+				else if (ratioX == 3 && ratioY == 3)
 				{
-					int myXe2;
-					int num3 = (myXe2 = Clip.MyXe);
-					if (num3 > 16000)
+					int unusedEndX;
+					int clipEndX = (unusedEndX = Clip.MyXe);
+					if (clipEndX > 16000)
 					{
 						CompressWidth3XTo4XHeight3XTo4XARGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 					}
-					else if (num3 > 1000)
+					else if (clipEndX > 1000)
 					{
 						CompressWidth3XTo4XHeight3XTo4XARGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 					}
@@ -1004,13 +1004,13 @@ namespace EvreRa
 				}
 				else
 				{
-					int myXe5;
-					int num5 = (myXe5 = Clip.MyXe);
-					if (num5 > 16000)
+					int unusedEndX;
+					int clipEndX = (unusedEndX = Clip.MyXe);
+					if (clipEndX > 16000)
 					{
 						DrawImageARGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 					}
-					else if (num5 > 1000)
+					else if (clipEndX > 1000)
 					{
 						DrawImageARGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 					}
@@ -1037,12 +1037,12 @@ namespace EvreRa
 				DrawImageTransparentARGB(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, Color);
 				return;
 			}
-			int myXe = Clip.MyXe;
-			if (myXe > 16000)
+			int clipEndX = Clip.MyXe;
+			if (clipEndX > 16000)
 			{
 				DrawImageTransparentARGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight, Color);
 			}
-			else if (myXe > 1000)
+			else if (clipEndX > 1000)
 			{
 				DrawImageTransparentARGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight, Color);
 			}
@@ -1058,40 +1058,40 @@ namespace EvreRa
 		/// </summary>
 		public static unsafe void DrawImageTransparentARGB(EvreRaClip Clip, int X, int Y, int Width, int Height, EvreRaImage Image, int PosX, int PosY, uint Color)
 		{
-			int myXb = Clip.MyXb;
-			int myXe = Clip.MyXe;
-			int myYe = Clip.MyYe;
-			uint* pMem = Clip.pMem;
-			long myMemWidth = Clip.MyMemWidth;
-			uint* pMem2 = Image.pMem;
-			long myMemWidth2 = Image.MyMemWidth;
+			int clipStartX = Clip.MyXb;
+			int clipEndX = Clip.MyXe;
+			int clipEndY = Clip.MyYe;
+			uint* dstMem = Clip.pMem;
+			long dstStride = Clip.MyMemWidth;
+			uint* srcMem = Image.pMem;
+			long srcStride = Image.MyMemWidth;
 			// Source offset added to target coordinates. For example, X 10 and PosX 0 give -10, so
 			// target column 10 reads source column 0.
-			long num = PosX - X;
-			long num2 = PosY - Y;
-			for (int i = Clip.MyYb; i < myYe; i++)
+			long offsetX = PosX - X;
+			long offsetY = PosY - Y;
+			for (int i = Clip.MyYb; i < clipEndY; i++)
 			{
-				long num3 = i;
-				uint* ptr = (uint*)((long)pMem + num3 * myMemWidth * 4);
-				uint* ptr2 = (uint*)((long)pMem2 + (num3 + num2) * myMemWidth2 * 4 + num * 4);
-				if (myXb >= myXe)
+				long y = i;
+				uint* dstRow = (uint*)((long)dstMem + y * dstStride * 4);
+				uint* srcRow = (uint*)((long)srcMem + (y + offsetY) * srcStride * 4 + offsetX * 4);
+				if (clipStartX >= clipEndX)
 				{
 					continue;
 				}
-				uint* ptr3 = (uint*)((long)ptr2 + (long)(myXb * 4));
+				uint* pixel = (uint*)((long)srcRow + (long)(clipStartX * 4));
 				// Byte distance from the source row to the target row. Adding it to a source
 				// address gives the matching target pixel, so a single cursor serves both.
-				int num4 = (int)((long)ptr - (long)ptr2);
-				for (int num5 = myXe - myXb; num5 > 0; num5--)
+				int dstDelta = (int)((long)dstRow - (long)srcRow);
+				for (int remaining = clipEndX - clipStartX; remaining > 0; remaining--)
 				{
-					uint num6 = *(uint*)((long)ptr3 + 0L);
+					uint srcValue = *(uint*)((long)pixel + 0L);
 					// Key-coloured pixels are skipped and the target keeps its value. All other
 					// pixels are copied whole.
-					if (num6 != Color)
+					if (srcValue != Color)
 					{
-						*(uint*)((long)ptr3 + (long)num4) = *ptr3;
+						*(uint*)((long)pixel + (long)dstDelta) = *pixel;
 					}
-					ptr3++;
+					pixel++;
 				}
 			}
 		}
@@ -1111,17 +1111,17 @@ namespace EvreRa
 				DrawImageAlpha(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY);
 				return;
 			}
-			int num = ImageWidth / Width;
-			int num2 = ImageHeight / Height;
-			if (num > 3 && num2 > 3)
+			int ratioX = ImageWidth / Width;
+			int ratioY = ImageHeight / Height;
+			if (ratioX > 3 && ratioY > 3)
 			{
-				int myXe;
-				int num3 = (myXe = Clip.MyXe);
-				if (num3 > 16000)
+				int unusedEndX;
+				int clipEndX = (unusedEndX = Clip.MyXe);
+				if (clipEndX > 16000)
 				{
 					CompressAlphaWidth4XToxXHeight4XToxXARGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 				}
-				else if (num3 > 1000)
+				else if (clipEndX > 1000)
 				{
 					CompressAlphaWidth4XToxXHeight4XToxXARGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 				}
@@ -1132,15 +1132,15 @@ namespace EvreRa
 				return;
 			}
 			// An enlarging axis gives a ratio of 0 and goes to the general alpha resampler.
-			if (num == 0 || num2 == 0)
+			if (ratioX == 0 || ratioY == 0)
 			{
-				int myXe2;
-				int num4 = (myXe2 = Clip.MyXe);
-				if (num4 > 16000)
+				int unusedEndX;
+				int clipEndX = (unusedEndX = Clip.MyXe);
+				if (clipEndX > 16000)
 				{
 					DrawImageAlphaArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 				}
-				else if (num4 > 1000)
+				else if (clipEndX > 1000)
 				{
 					DrawImageAlphaLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 				}
@@ -1150,15 +1150,15 @@ namespace EvreRa
 				}
 				return;
 			}
-			if ((num <= 0 || num > 3) && (uint)(num2 - 1) > 2u)
+			if ((ratioX <= 0 || ratioX > 3) && (uint)(ratioY - 1) > 2u)
 			{
-				int myXe3;
-				int num5 = (myXe3 = Clip.MyXe);
-				if (num5 > 16000)
+				int unusedEndX;
+				int clipEndX = (unusedEndX = Clip.MyXe);
+				if (clipEndX > 16000)
 				{
 					DrawImageAlphaArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 				}
-				else if (num5 > 1000)
+				else if (clipEndX > 1000)
 				{
 					DrawImageAlphaLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 				}
@@ -1169,19 +1169,19 @@ namespace EvreRa
 			}
 			else
 			{
-				if (num2 == 1)
+				if (ratioY == 1)
 				{
-					switch (num)
+					switch (ratioX)
 					{
 					case 1:
 					{
-						int myXe9;
-						int num9 = (myXe9 = Clip.MyXe);
-						if (num9 > 16000)
+						int unusedEndX;
+						int clipEndX = (unusedEndX = Clip.MyXe);
+						if (clipEndX > 16000)
 						{
 							CompressAlphaWidth1XTo2XHeight1XTo2XARGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
-						else if (num9 > 1000)
+						else if (clipEndX > 1000)
 						{
 							CompressAlphaWidth1XTo2XHeight1XTo2XARGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
@@ -1193,13 +1193,13 @@ namespace EvreRa
 					}
 					case 2:
 					{
-						int myXe10;
-						int num10 = (myXe10 = Clip.MyXe);
-						if (num10 > 16000)
+						int unusedEndX;
+						int clipEndX = (unusedEndX = Clip.MyXe);
+						if (clipEndX > 16000)
 						{
 							CompressAlphaWidth2XTo3XHeight1XTo2XARGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
-						else if (num10 > 1000)
+						else if (clipEndX > 1000)
 						{
 							CompressAlphaWidth2XTo3XHeight1XTo2XARGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
@@ -1211,13 +1211,13 @@ namespace EvreRa
 					}
 					case 3:
 					{
-						int myXe11;
-						int num11 = (myXe11 = Clip.MyXe);
-						if (num11 > 16000)
+						int unusedEndX;
+						int clipEndX = (unusedEndX = Clip.MyXe);
+						if (clipEndX > 16000)
 						{
 							CompressAlphaWidth3XTo4XHeight1XTo2XARGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
-						else if (num11 > 1000)
+						else if (clipEndX > 1000)
 						{
 							CompressAlphaWidth3XTo4XHeight1XTo2XARGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
@@ -1229,13 +1229,13 @@ namespace EvreRa
 					}
 					default:
 					{
-						int myXe8;
-						int num8 = (myXe8 = Clip.MyXe);
-						if (num8 > 16000)
+						int unusedEndX;
+						int clipEndX = (unusedEndX = Clip.MyXe);
+						if (clipEndX > 16000)
 						{
 							CompressAlphaWidth4XToxXHeight1XTo2XARGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
-						else if (num8 > 1000)
+						else if (clipEndX > 1000)
 						{
 							CompressAlphaWidth4XToxXHeight1XTo2XARGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
@@ -1247,19 +1247,19 @@ namespace EvreRa
 					}
 					}
 				}
-				else if (num2 == 2)
+				else if (ratioY == 2)
 				{
-					switch (num)
+					switch (ratioX)
 					{
 					case 1:
 					{
-						int myXe15;
-						int num15 = (myXe15 = Clip.MyXe);
-						if (num15 > 16000)
+						int unusedEndX;
+						int clipEndX = (unusedEndX = Clip.MyXe);
+						if (clipEndX > 16000)
 						{
 							CompressAlphaWidth1XTo2XHeight2XTo3XARGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
-						else if (num15 > 1000)
+						else if (clipEndX > 1000)
 						{
 							CompressAlphaWidth1XTo2XHeight2XTo3XARGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
@@ -1271,13 +1271,13 @@ namespace EvreRa
 					}
 					case 2:
 					{
-						int myXe16;
-						int num16 = (myXe16 = Clip.MyXe);
-						if (num16 > 16000)
+						int unusedEndX;
+						int clipEndX = (unusedEndX = Clip.MyXe);
+						if (clipEndX > 16000)
 						{
 							CompressAlphaWidth2XTo3XHeight2XTo3XARGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
-						else if (num16 > 1000)
+						else if (clipEndX > 1000)
 						{
 							CompressAlphaWidth2XTo3XHeight2XTo3XARGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
@@ -1289,13 +1289,13 @@ namespace EvreRa
 					}
 					case 3:
 					{
-						int myXe17;
-						int num17 = (myXe17 = Clip.MyXe);
-						if (num17 > 16000)
+						int unusedEndX;
+						int clipEndX = (unusedEndX = Clip.MyXe);
+						if (clipEndX > 16000)
 						{
 							CompressAlphaWidth3XTo4XHeight2XTo3XARGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
-						else if (num17 > 1000)
+						else if (clipEndX > 1000)
 						{
 							CompressAlphaWidth3XTo4XHeight2XTo3XARGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
@@ -1307,13 +1307,13 @@ namespace EvreRa
 					}
 					default:
 					{
-						int myXe14;
-						int num14 = (myXe14 = Clip.MyXe);
-						if (num14 > 16000)
+						int unusedEndX;
+						int clipEndX = (unusedEndX = Clip.MyXe);
+						if (clipEndX > 16000)
 						{
 							CompressAlphaWidth4XToxXHeight2XTo3XARGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
-						else if (num14 > 1000)
+						else if (clipEndX > 1000)
 						{
 							CompressAlphaWidth4XToxXHeight2XTo3XARGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
@@ -1325,19 +1325,19 @@ namespace EvreRa
 					}
 					}
 				}
-				else if (num == 1)
+				else if (ratioX == 1)
 				{
-					switch (num2)
+					switch (ratioY)
 					{
 					case 3:
 					{
-						int myXe12;
-						int num12 = (myXe12 = Clip.MyXe);
-						if (num12 > 16000)
+						int unusedEndX;
+						int clipEndX = (unusedEndX = Clip.MyXe);
+						if (clipEndX > 16000)
 						{
 							CompressAlphaWidth1XTo2XHeight3XTo4XARGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
-						else if (num12 > 1000)
+						else if (clipEndX > 1000)
 						{
 							CompressAlphaWidth1XTo2XHeight3XTo4XARGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
@@ -1349,13 +1349,13 @@ namespace EvreRa
 					}
 					default:
 					{
-						int myXe13;
-						int num13 = (myXe13 = Clip.MyXe);
-						if (num13 > 16000)
+						int unusedEndX;
+						int clipEndX = (unusedEndX = Clip.MyXe);
+						if (clipEndX > 16000)
 						{
 							CompressAlphaWidth1XTo2XHeight4XToxXARGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
-						else if (num13 > 1000)
+						else if (clipEndX > 1000)
 						{
 							CompressAlphaWidth1XTo2XHeight4XToxXARGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
@@ -1367,19 +1367,19 @@ namespace EvreRa
 					}
 					}
 				}
-				else if (num == 2)
+				else if (ratioX == 2)
 				{
-					switch (num2)
+					switch (ratioY)
 					{
 					case 3:
 					{
-						int myXe9;
-						int num9 = (myXe9 = Clip.MyXe);
-						if (num9 > 16000)
+						int unusedEndX;
+						int clipEndX = (unusedEndX = Clip.MyXe);
+						if (clipEndX > 16000)
 						{
 							CompressAlphaWidth2XTo3XHeight3XTo4XARGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
-						else if (num9 > 1000)
+						else if (clipEndX > 1000)
 						{
 							CompressAlphaWidth2XTo3XHeight3XTo4XARGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
@@ -1391,13 +1391,13 @@ namespace EvreRa
 					}
 					default:
 					{
-						int myXe10;
-						int num10 = (myXe10 = Clip.MyXe);
-						if (num10 > 16000)
+						int unusedEndX;
+						int clipEndX = (unusedEndX = Clip.MyXe);
+						if (clipEndX > 16000)
 						{
 							CompressAlphaWidth2XTo3XHeight4XToxXARGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
-						else if (num10 > 1000)
+						else if (clipEndX > 1000)
 						{
 							CompressAlphaWidth2XTo3XHeight4XToxXARGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
@@ -1409,15 +1409,15 @@ namespace EvreRa
 					}
 					}
 				}
-				else if (num == 3 && num2 == 3)
+				else if (ratioX == 3 && ratioY == 3)
 				{
-					int myXe2;
-					int num3 = (myXe2 = Clip.MyXe);
-					if (num3 > 16000)
+					int unusedEndX;
+					int clipEndX = (unusedEndX = Clip.MyXe);
+					if (clipEndX > 16000)
 					{
 						CompressAlphaWidth3XTo4XHeight3XTo4XARGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 					}
-					else if (num3 > 1000)
+					else if (clipEndX > 1000)
 					{
 						CompressAlphaWidth3XTo4XHeight3XTo4XARGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 					}
@@ -1428,13 +1428,13 @@ namespace EvreRa
 				}
 				else
 				{
-					int myXe5;
-					int num5 = (myXe5 = Clip.MyXe);
-					if (num5 > 16000)
+					int unusedEndX;
+					int clipEndX = (unusedEndX = Clip.MyXe);
+					if (clipEndX > 16000)
 					{
 						DrawImageAlphaArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 					}
-					else if (num5 > 1000)
+					else if (clipEndX > 1000)
 					{
 						DrawImageAlphaLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 					}
@@ -1461,17 +1461,17 @@ namespace EvreRa
 				DrawImageAlphaBG(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY);
 				return;
 			}
-			int num = ImageWidth / Width;
-			int num2 = ImageHeight / Height;
-			if (num > 3 && num2 > 3)
+			int ratioX = ImageWidth / Width;
+			int ratioY = ImageHeight / Height;
+			if (ratioX > 3 && ratioY > 3)
 			{
-				int myXe;
-				int num3 = (myXe = Clip.MyXe);
-				if (num3 > 16000)
+				int unusedEndX;
+				int clipEndX = (unusedEndX = Clip.MyXe);
+				if (clipEndX > 16000)
 				{
 					CompressAlphaBGWidth4XToxXHeight4XToxXARGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 				}
-				else if (num3 > 1000)
+				else if (clipEndX > 1000)
 				{
 					CompressAlphaBGWidth4XToxXHeight4XToxXARGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 				}
@@ -1481,15 +1481,15 @@ namespace EvreRa
 				}
 				return;
 			}
-			if (num == 0 || num2 == 0)
+			if (ratioX == 0 || ratioY == 0)
 			{
-				int myXe2;
-				int num4 = (myXe2 = Clip.MyXe);
-				if (num4 > 16000)
+				int unusedEndX;
+				int clipEndX = (unusedEndX = Clip.MyXe);
+				if (clipEndX > 16000)
 				{
 					DrawImageAlphaBGArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 				}
-				else if (num4 > 1000)
+				else if (clipEndX > 1000)
 				{
 					DrawImageAlphaBGLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 				}
@@ -1499,15 +1499,15 @@ namespace EvreRa
 				}
 				return;
 			}
-			if ((num <= 0 || num > 3) && (uint)(num2 - 1) > 2u)
+			if ((ratioX <= 0 || ratioX > 3) && (uint)(ratioY - 1) > 2u)
 			{
-				int myXe3;
-				int num5 = (myXe3 = Clip.MyXe);
-				if (num5 > 16000)
+				int unusedEndX;
+				int clipEndX = (unusedEndX = Clip.MyXe);
+				if (clipEndX > 16000)
 				{
 					DrawImageAlphaBGArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 				}
-				else if (num5 > 1000)
+				else if (clipEndX > 1000)
 				{
 					DrawImageAlphaBGLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 				}
@@ -1518,19 +1518,19 @@ namespace EvreRa
 			}
 			else
 			{
-				if (num2 == 1)
+				if (ratioY == 1)
 				{
-					switch (num)
+					switch (ratioX)
 					{
 					case 1:
 					{
-						int myXe9;
-						int num9 = (myXe9 = Clip.MyXe);
-						if (num9 > 16000)
+						int unusedEndX;
+						int clipEndX = (unusedEndX = Clip.MyXe);
+						if (clipEndX > 16000)
 						{
 							CompressAlphaBGWidth1XTo2XHeight1XTo2XARGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
-						else if (num9 > 1000)
+						else if (clipEndX > 1000)
 						{
 							CompressAlphaBGWidth1XTo2XHeight1XTo2XARGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
@@ -1542,13 +1542,13 @@ namespace EvreRa
 					}
 					case 2:
 					{
-						int myXe10;
-						int num10 = (myXe10 = Clip.MyXe);
-						if (num10 > 16000)
+						int unusedEndX;
+						int clipEndX = (unusedEndX = Clip.MyXe);
+						if (clipEndX > 16000)
 						{
 							CompressAlphaBGWidth2XTo3XHeight1XTo2XARGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
-						else if (num10 > 1000)
+						else if (clipEndX > 1000)
 						{
 							CompressAlphaBGWidth2XTo3XHeight1XTo2XARGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
@@ -1560,13 +1560,13 @@ namespace EvreRa
 					}
 					case 3:
 					{
-						int myXe11;
-						int num11 = (myXe11 = Clip.MyXe);
-						if (num11 > 16000)
+						int unusedEndX;
+						int clipEndX = (unusedEndX = Clip.MyXe);
+						if (clipEndX > 16000)
 						{
 							CompressAlphaBGWidth3XTo4XHeight1XTo2XARGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
-						else if (num11 > 1000)
+						else if (clipEndX > 1000)
 						{
 							CompressAlphaBGWidth3XTo4XHeight1XTo2XARGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
@@ -1578,13 +1578,13 @@ namespace EvreRa
 					}
 					default:
 					{
-						int myXe8;
-						int num8 = (myXe8 = Clip.MyXe);
-						if (num8 > 16000)
+						int unusedEndX;
+						int clipEndX = (unusedEndX = Clip.MyXe);
+						if (clipEndX > 16000)
 						{
 							CompressAlphaBGWidth4XToxXHeight1XTo2XARGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
-						else if (num8 > 1000)
+						else if (clipEndX > 1000)
 						{
 							CompressAlphaBGWidth4XToxXHeight1XTo2XARGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
@@ -1597,19 +1597,19 @@ namespace EvreRa
 					}
 					return;
 				}
-				if (num2 == 2)
+				if (ratioY == 2)
 				{
-					switch (num)
+					switch (ratioX)
 					{
 					case 1:
 					{
-						int myXe15;
-						int num15 = (myXe15 = Clip.MyXe);
-						if (num15 > 16000)
+						int unusedEndX;
+						int clipEndX = (unusedEndX = Clip.MyXe);
+						if (clipEndX > 16000)
 						{
 							CompressAlphaBGWidth1XTo2XHeight2XTo3XARGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
-						else if (num15 > 1000)
+						else if (clipEndX > 1000)
 						{
 							CompressAlphaBGWidth1XTo2XHeight2XTo3XARGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
@@ -1621,13 +1621,13 @@ namespace EvreRa
 					}
 					case 2:
 					{
-						int myXe16;
-						int num16 = (myXe16 = Clip.MyXe);
-						if (num16 > 16000)
+						int unusedEndX;
+						int clipEndX = (unusedEndX = Clip.MyXe);
+						if (clipEndX > 16000)
 						{
 							CompressAlphaBGWidth2XTo3XHeight2XTo3XARGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
-						else if (num16 > 1000)
+						else if (clipEndX > 1000)
 						{
 							CompressAlphaBGWidth2XTo3XHeight2XTo3XARGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
@@ -1639,13 +1639,13 @@ namespace EvreRa
 					}
 					case 3:
 					{
-						int myXe17;
-						int num17 = (myXe17 = Clip.MyXe);
-						if (num17 > 16000)
+						int unusedEndX;
+						int clipEndX = (unusedEndX = Clip.MyXe);
+						if (clipEndX > 16000)
 						{
 							CompressAlphaBGWidth3XTo4XHeight2XTo3XARGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
-						else if (num17 > 1000)
+						else if (clipEndX > 1000)
 						{
 							CompressAlphaBGWidth3XTo4XHeight2XTo3XARGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
@@ -1657,13 +1657,13 @@ namespace EvreRa
 					}
 					default:
 					{
-						int myXe14;
-						int num14 = (myXe14 = Clip.MyXe);
-						if (num14 > 16000)
+						int unusedEndX;
+						int clipEndX = (unusedEndX = Clip.MyXe);
+						if (clipEndX > 16000)
 						{
 							CompressAlphaBGWidth4XToxXHeight2XTo3XARGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
-						else if (num14 > 1000)
+						else if (clipEndX > 1000)
 						{
 							CompressAlphaBGWidth4XToxXHeight2XTo3XARGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
@@ -1676,20 +1676,20 @@ namespace EvreRa
 					}
 					return;
 				}
-				// Here num2 is 3 or more, since num2 of 1 and 2 have already returned.
-				if (num == 1)
+				// Here ratioY is 3 or more, since ratioY of 1 and 2 have already returned.
+				if (ratioX == 1)
 				{
-					switch (num2)
+					switch (ratioY)
 					{
 					case 3:
 					{
-						int myXe12;
-						int num12 = (myXe12 = Clip.MyXe);
-						if (num12 > 16000)
+						int unusedEndX;
+						int clipEndX = (unusedEndX = Clip.MyXe);
+						if (clipEndX > 16000)
 						{
 							CompressAlphaBGWidth1XTo2XHeight3XTo4XARGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
-						else if (num12 > 1000)
+						else if (clipEndX > 1000)
 						{
 							CompressAlphaBGWidth1XTo2XHeight3XTo4XARGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
@@ -1701,13 +1701,13 @@ namespace EvreRa
 					}
 					default:
 					{
-						int myXe13;
-						int num13 = (myXe13 = Clip.MyXe);
-						if (num13 > 16000)
+						int unusedEndX;
+						int clipEndX = (unusedEndX = Clip.MyXe);
+						if (clipEndX > 16000)
 						{
 							CompressAlphaBGWidth1XTo2XHeight4XToxXARGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
-						else if (num13 > 1000)
+						else if (clipEndX > 1000)
 						{
 							CompressAlphaBGWidth1XTo2XHeight4XToxXARGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
@@ -1720,19 +1720,19 @@ namespace EvreRa
 					}
 					return;
 				}
-				if (num == 2)
+				if (ratioX == 2)
 				{
-					switch (num2)
+					switch (ratioY)
 					{
 					case 3:
 					{
-						int myXe9;
-						int num9 = (myXe9 = Clip.MyXe);
-						if (num9 > 16000)
+						int unusedEndX;
+						int clipEndX = (unusedEndX = Clip.MyXe);
+						if (clipEndX > 16000)
 						{
 							CompressAlphaBGWidth2XTo3XHeight3XTo4XARGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
-						else if (num9 > 1000)
+						else if (clipEndX > 1000)
 						{
 							CompressAlphaBGWidth2XTo3XHeight3XTo4XARGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
@@ -1744,13 +1744,13 @@ namespace EvreRa
 					}
 					default:
 					{
-						int myXe10;
-						int num10 = (myXe10 = Clip.MyXe);
-						if (num10 > 16000)
+						int unusedEndX;
+						int clipEndX = (unusedEndX = Clip.MyXe);
+						if (clipEndX > 16000)
 						{
 							CompressAlphaBGWidth2XTo3XHeight4XToxXARGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
-						else if (num10 > 1000)
+						else if (clipEndX > 1000)
 						{
 							CompressAlphaBGWidth2XTo3XHeight4XToxXARGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
@@ -1762,15 +1762,15 @@ namespace EvreRa
 					}
 					}
 				}
-				else if (num == 3 && num2 == 3)
+				else if (ratioX == 3 && ratioY == 3)
 				{
-					int myXe2;
-					int num3 = (myXe2 = Clip.MyXe);
-					if (num3 > 16000)
+					int unusedEndX;
+					int clipEndX = (unusedEndX = Clip.MyXe);
+					if (clipEndX > 16000)
 					{
 						CompressAlphaBGWidth3XTo4XHeight3XTo4XARGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 					}
-					else if (num3 > 1000)
+					else if (clipEndX > 1000)
 					{
 						CompressAlphaBGWidth3XTo4XHeight3XTo4XARGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 					}
@@ -1781,13 +1781,13 @@ namespace EvreRa
 				}
 				else
 				{
-					int myXe5;
-					int num5 = (myXe5 = Clip.MyXe);
-					if (num5 > 16000)
+					int unusedEndX;
+					int clipEndX = (unusedEndX = Clip.MyXe);
+					if (clipEndX > 16000)
 					{
 						DrawImageAlphaBGArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 					}
-					else if (num5 > 1000)
+					else if (clipEndX > 1000)
 					{
 						DrawImageAlphaBGLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 					}
@@ -1814,18 +1814,18 @@ namespace EvreRa
 				DrawImageARGB(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY);
 				return;
 			}
-			int num = ImageWidth / Width;
-			int num2 = ImageHeight / Height;
+			int ratioX = ImageWidth / Width;
+			int ratioY = ImageHeight / Height;
 			// Both ratios of at least 4 take the RGB block averager, which writes alpha 255.
-			if (num > 3 && num2 > 3)
+			if (ratioX > 3 && ratioY > 3)
 			{
-				int myXe;
-				int num3 = (myXe = Clip.MyXe);
-				if (num3 > 16000)
+				int unusedEndX;
+				int clipEndX = (unusedEndX = Clip.MyXe);
+				if (clipEndX > 16000)
 				{
 					CompressWidth4XToxXHeight4XToxXRGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 				}
-				else if (num3 > 1000)
+				else if (clipEndX > 1000)
 				{
 					CompressWidth4XToxXHeight4XToxXRGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 				}
@@ -1836,15 +1836,15 @@ namespace EvreRa
 				return;
 			}
 			// An enlarging axis goes to DrawImageRGBArray and its Large and Small forms.
-			if (num == 0 || num2 == 0)
+			if (ratioX == 0 || ratioY == 0)
 			{
-				int myXe2;
-				int num4 = (myXe2 = Clip.MyXe);
-				if (num4 > 16000)
+				int unusedEndX;
+				int clipEndX = (unusedEndX = Clip.MyXe);
+				if (clipEndX > 16000)
 				{
 					DrawImageRGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 				}
-				else if (num4 > 1000)
+				else if (clipEndX > 1000)
 				{
 					DrawImageRGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 				}
@@ -1854,15 +1854,15 @@ namespace EvreRa
 				}
 				return;
 			}
-			if ((num <= 0 || num > 3) && (uint)(num2 - 1) > 2u)
+			if ((ratioX <= 0 || ratioX > 3) && (uint)(ratioY - 1) > 2u)
 			{
-				int myXe3;
-				int num5 = (myXe3 = Clip.MyXe);
-				if (num5 > 16000)
+				int unusedEndX;
+				int clipEndX = (unusedEndX = Clip.MyXe);
+				if (clipEndX > 16000)
 				{
 					DrawImageRGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 				}
-				else if (num5 > 1000)
+				else if (clipEndX > 1000)
 				{
 					DrawImageRGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 				}
@@ -1873,19 +1873,19 @@ namespace EvreRa
 			}
 			else
 			{
-				if (num2 == 1)
+				if (ratioY == 1)
 				{
-					switch (num)
+					switch (ratioX)
 					{
 					case 1:
 					{
-						int myXe9;
-						int num9 = (myXe9 = Clip.MyXe);
-						if (num9 > 16000)
+						int unusedEndX;
+						int clipEndX = (unusedEndX = Clip.MyXe);
+						if (clipEndX > 16000)
 						{
 							CompressWidth1XTo2XHeight1XTo2XRGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
-						else if (num9 > 1000)
+						else if (clipEndX > 1000)
 						{
 							CompressWidth1XTo2XHeight1XTo2XRGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
@@ -1897,13 +1897,13 @@ namespace EvreRa
 					}
 					case 2:
 					{
-						int myXe10;
-						int num10 = (myXe10 = Clip.MyXe);
-						if (num10 > 16000)
+						int unusedEndX;
+						int clipEndX = (unusedEndX = Clip.MyXe);
+						if (clipEndX > 16000)
 						{
 							CompressWidth2XTo3XHeight1XTo2XRGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
-						else if (num10 > 1000)
+						else if (clipEndX > 1000)
 						{
 							CompressWidth2XTo3XHeight1XTo2XRGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
@@ -1915,13 +1915,13 @@ namespace EvreRa
 					}
 					case 3:
 					{
-						int myXe11;
-						int num11 = (myXe11 = Clip.MyXe);
-						if (num11 > 16000)
+						int unusedEndX;
+						int clipEndX = (unusedEndX = Clip.MyXe);
+						if (clipEndX > 16000)
 						{
 							CompressWidth3XTo4XHeight1XTo2XRGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
-						else if (num11 > 1000)
+						else if (clipEndX > 1000)
 						{
 							CompressWidth3XTo4XHeight1XTo2XRGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
@@ -1933,13 +1933,13 @@ namespace EvreRa
 					}
 					default:
 					{
-						int myXe8;
-						int num8 = (myXe8 = Clip.MyXe);
-						if (num8 > 16000)
+						int unusedEndX;
+						int clipEndX = (unusedEndX = Clip.MyXe);
+						if (clipEndX > 16000)
 						{
 							CompressWidth4XToxXHeight1XTo2XRGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
-						else if (num8 > 1000)
+						else if (clipEndX > 1000)
 						{
 							CompressWidth4XToxXHeight1XTo2XRGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
@@ -1951,19 +1951,19 @@ namespace EvreRa
 					}
 					}
 				}
-				else if (num2 == 2)
+				else if (ratioY == 2)
 				{
-					switch (num)
+					switch (ratioX)
 					{
 					case 1:
 					{
-						int myXe15;
-						int num15 = (myXe15 = Clip.MyXe);
-						if (num15 > 16000)
+						int unusedEndX;
+						int clipEndX = (unusedEndX = Clip.MyXe);
+						if (clipEndX > 16000)
 						{
 							CompressWidth1XTo2XHeight2XTo3XRGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
-						else if (num15 > 1000)
+						else if (clipEndX > 1000)
 						{
 							CompressWidth1XTo2XHeight2XTo3XRGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
@@ -1975,13 +1975,13 @@ namespace EvreRa
 					}
 					case 2:
 					{
-						int myXe16;
-						int num16 = (myXe16 = Clip.MyXe);
-						if (num16 > 16000)
+						int unusedEndX;
+						int clipEndX = (unusedEndX = Clip.MyXe);
+						if (clipEndX > 16000)
 						{
 							CompressWidth2XTo3XHeight2XTo3XRGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
-						else if (num16 > 1000)
+						else if (clipEndX > 1000)
 						{
 							CompressWidth2XTo3XHeight2XTo3XRGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
@@ -1993,13 +1993,13 @@ namespace EvreRa
 					}
 					case 3:
 					{
-						int myXe17;
-						int num17 = (myXe17 = Clip.MyXe);
-						if (num17 > 16000)
+						int unusedEndX;
+						int clipEndX = (unusedEndX = Clip.MyXe);
+						if (clipEndX > 16000)
 						{
 							CompressWidth3XTo4XHeight2XTo3XRGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
-						else if (num17 > 1000)
+						else if (clipEndX > 1000)
 						{
 							CompressWidth3XTo4XHeight2XTo3XRGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
@@ -2011,13 +2011,13 @@ namespace EvreRa
 					}
 					default:
 					{
-						int myXe14;
-						int num14 = (myXe14 = Clip.MyXe);
-						if (num14 > 16000)
+						int unusedEndX;
+						int clipEndX = (unusedEndX = Clip.MyXe);
+						if (clipEndX > 16000)
 						{
 							CompressWidth4XToxXHeight2XTo3XRGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
-						else if (num14 > 1000)
+						else if (clipEndX > 1000)
 						{
 							CompressWidth4XToxXHeight2XTo3XRGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
@@ -2029,19 +2029,19 @@ namespace EvreRa
 					}
 					}
 				}
-				else if (num == 1)
+				else if (ratioX == 1)
 				{
-					switch (num2)
+					switch (ratioY)
 					{
 					case 3:
 					{
-						int myXe12;
-						int num12 = (myXe12 = Clip.MyXe);
-						if (num12 > 16000)
+						int unusedEndX;
+						int clipEndX = (unusedEndX = Clip.MyXe);
+						if (clipEndX > 16000)
 						{
 							CompressWidth1XTo2XHeight3XTo4XRGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
-						else if (num12 > 1000)
+						else if (clipEndX > 1000)
 						{
 							CompressWidth1XTo2XHeight3XTo4XRGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
@@ -2053,13 +2053,13 @@ namespace EvreRa
 					}
 					default:
 					{
-						int myXe13;
-						int num13 = (myXe13 = Clip.MyXe);
-						if (num13 > 16000)
+						int unusedEndX;
+						int clipEndX = (unusedEndX = Clip.MyXe);
+						if (clipEndX > 16000)
 						{
 							CompressWidth1XTo2XHeight4XToxXRGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
-						else if (num13 > 1000)
+						else if (clipEndX > 1000)
 						{
 							CompressWidth1XTo2XHeight4XToxXRGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
@@ -2071,19 +2071,19 @@ namespace EvreRa
 					}
 					}
 				}
-				else if (num == 2)
+				else if (ratioX == 2)
 				{
-					switch (num2)
+					switch (ratioY)
 					{
 					case 3:
 					{
-						int myXe9;
-						int num9 = (myXe9 = Clip.MyXe);
-						if (num9 > 16000)
+						int unusedEndX;
+						int clipEndX = (unusedEndX = Clip.MyXe);
+						if (clipEndX > 16000)
 						{
 							CompressWidth2XTo3XHeight3XTo4XRGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
-						else if (num9 > 1000)
+						else if (clipEndX > 1000)
 						{
 							CompressWidth2XTo3XHeight3XTo4XRGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
@@ -2095,13 +2095,13 @@ namespace EvreRa
 					}
 					default:
 					{
-						int myXe10;
-						int num10 = (myXe10 = Clip.MyXe);
-						if (num10 > 16000)
+						int unusedEndX;
+						int clipEndX = (unusedEndX = Clip.MyXe);
+						if (clipEndX > 16000)
 						{
 							CompressWidth2XTo3XHeight4XToxXRGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
-						else if (num10 > 1000)
+						else if (clipEndX > 1000)
 						{
 							CompressWidth2XTo3XHeight4XToxXRGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 						}
@@ -2113,15 +2113,15 @@ namespace EvreRa
 					}
 					}
 				}
-				else if (num == 3 && num2 == 3)
+				else if (ratioX == 3 && ratioY == 3)
 				{
-					int myXe2;
-					int num3 = (myXe2 = Clip.MyXe);
-					if (num3 > 16000)
+					int unusedEndX;
+					int clipEndX = (unusedEndX = Clip.MyXe);
+					if (clipEndX > 16000)
 					{
 						CompressWidth3XTo4XHeight3XTo4XRGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 					}
-					else if (num3 > 1000)
+					else if (clipEndX > 1000)
 					{
 						CompressWidth3XTo4XHeight3XTo4XRGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 					}
@@ -2132,13 +2132,13 @@ namespace EvreRa
 				}
 				else
 				{
-					int myXe5;
-					int num5 = (myXe5 = Clip.MyXe);
-					if (num5 > 16000)
+					int unusedEndX;
+					int clipEndX = (unusedEndX = Clip.MyXe);
+					if (clipEndX > 16000)
 					{
 						DrawImageRGBArray(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 					}
-					else if (num5 > 1000)
+					else if (clipEndX > 1000)
 					{
 						DrawImageRGBLarge(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
 					}
