@@ -18,80 +18,80 @@ namespace EvreRa
             // pointer depends on PosY being inside that range.
             if (Width >= 1 && PosY >= MyBeginY && PosY < this.MyMaxY)
             {
-                int num3 = this.MyMaxX;
-                if (PosX < num3)
+                int MaxX = this.MyMaxX;
+                if (PosX < MaxX)
                 {
-                    int num2 = this.MyBeginX;
+                    int BeginX = this.MyBeginX;
                     // Width + PosX is the exclusive end column. If it does not reach MyBeginX, the
                     // row lies entirely left of the visible area.
-                    if ((Width + PosX) > num2)
+                    if ((Width + PosX) > BeginX)
                     {
-                        int num6;
-                        int num = this.MyMaxX;
+                        int MeEndX;
+                        int MaxEndX = this.MyMaxX;
                         // Clamps the exclusive end to MyMaxX, so the loop never writes past the
                         // right edge of the visible area.
-                        if ((Width + PosX) >= num)
+                        if ((Width + PosX) >= MaxEndX)
                         {
-                            num6 = num;
+                            MeEndX = MaxEndX;
                         }
                         else
                         {
-                            num6 = Width + PosX;
+                            MeEndX = Width + PosX;
                         }
                         // The start is clamped only after the end has been computed from the
                         // unclamped PosX. Reversing the order would shorten the row by the amount
                         // clipped on the left.
-                        if (PosX < num2)
+                        if (PosX < BeginX)
                         {
-                            PosX = num2;
+                            PosX = BeginX;
                         }
                         // Each pixel is 4 bytes, stored row by row MyMemWidth pixels wide. For
                         // example, MyMemWidth 800, PosY 2, PosX 10 gives byte offset (1600 + 10) *
                         // 4 = 6440. The long cast keeps the byte offset from overflowing int on
                         // large buffers.
-                        byte* numPtr2 = (byte*) (((((long)(this.MyMemWidth * PosY)) + PosX) * 4L) + ((long) this.pMem));
+                        byte* PMemAddrBegin = (byte*) (((((long)(this.MyMemWidth * PosY)) + PosX) * 4L) + ((long) this.pMem));
                         // Exclusive end pointer, (end - start) pixels past the start. The clipping
                         // above guarantees end > start, so at least one pixel is written.
-                        byte* numPtr = (byte* )(((((long)(num6 - PosX)) * 4L) + numPtr2));
+                        byte* PMemAddrEnd = (byte* )(((((long)(MeEndX - PosX)) * 4L) + PMemAddrBegin));
                         // Premultiplies the fixed grey by Alpha once, outside the loop. For
                         // example, Alpha 128 and Light 255 give 128 * 255 / 255 = 128.
-                        int num12 = (Alpha * Light) / 0xff;
-                        byte num11 = (byte)num12;
-                        byte num10 = (byte)num12;
-                        byte num9 = (byte)num12;
-                        num12 = (Alpha * Dark) / 0xff;
-                        byte num8 = (byte)num12;
-                        byte num7 = (byte)num12;
-                        byte num5 = (byte)num12;
+                        int Grey = (Alpha * Light) / 0xff;
+                        byte LightBlue = (byte)Grey;
+                        byte LightGreen = (byte)Grey;
+                        byte LightRed = (byte)Grey;
+                        Grey = (Alpha * Dark) / 0xff;
+                        byte DarkRed = (byte)Grey;
+                        byte DarkGreen = (byte)Grey;
+                        byte DarkBlue = (byte)Grey;
                         // Weight kept from the existing pixel. The kept part plus the
                         // premultiplied grey is at most (255 * (255 - Alpha) + Alpha * 255) / 255
                         // = 255, so the byte casts below cannot wrap.
-                        int num4 = 0xff - Alpha;
-                        while (numPtr2 < numPtr)
+                        int CheckAlpha = 0xff - Alpha;
+                        while (PMemAddrBegin < PMemAddrEnd)
                         {
                             // In this 32-bit layout byte 0 is blue, byte 1 green and byte 2 red;
                             // the alpha byte 3 is never touched. The three values are read before
                             // any write, so the brightness test sees the original pixel.
-                            byte num17 = *((byte* )(numPtr2 + 2));
-                            byte num16 = *((byte* )(numPtr2 + 1));
-                            byte num15 = *numPtr2;
+                            byte Red = *((byte* )(PMemAddrBegin + 2));
+                            byte Green = *((byte* )(PMemAddrBegin + 1));
+                            byte Blue = *PMemAddrBegin;
                             // Integer average of the three channels. Averages 128 and above count
                             // as light and take the Dark blend; 127 and below take the Light
                             // blend.
-                            if ((((num15 + num16) + num17) / 3) > 0x7f)
+                            if ((((Blue + Green) + Red) / 3) > 0x7f)
                             {
-                                *((sbyte*) numPtr2) = (sbyte) (((num15 * num4) / 0xff) + num5);
-                                *((sbyte*) (numPtr2 + 1)) = (sbyte) (((num16 * num4) / 0xff) + num7);
-                                *((sbyte*) (numPtr2 + 2)) = (sbyte) (((num17 * num4) / 0xff) + num8);
+                                *((sbyte*) PMemAddrBegin) = (sbyte) (((Blue * CheckAlpha) / 0xff) + DarkBlue);
+                                *((sbyte*) (PMemAddrBegin + 1)) = (sbyte) (((Green * CheckAlpha) / 0xff) + DarkGreen);
+                                *((sbyte*) (PMemAddrBegin + 2)) = (sbyte) (((Red * CheckAlpha) / 0xff) + DarkRed);
                             }
                             else
                             {
-                                *((sbyte*) numPtr2) = (sbyte) (((num15 * num4) / 0xff) + num11);
-                                *((sbyte*) (numPtr2 + 1)) = (sbyte) (((num16 * num4) / 0xff) + num10);
-                                *((sbyte*) (numPtr2 + 2)) = (sbyte) (((num17 * num4) / 0xff) + num9);
+                                *((sbyte*) PMemAddrBegin) = (sbyte) (((Blue * CheckAlpha) / 0xff) + LightBlue);
+                                *((sbyte*) (PMemAddrBegin + 1)) = (sbyte) (((Green * CheckAlpha) / 0xff) + LightGreen);
+                                *((sbyte*) (PMemAddrBegin + 2)) = (sbyte) (((Red * CheckAlpha) / 0xff) + LightRed);
                             }
                             // Steps one 4-byte pixel to the right.
-                            numPtr2 += 4;
+                            PMemAddrBegin += 4;
                         }
                     }
                 }
@@ -109,59 +109,59 @@ namespace EvreRa
             // visible rows all make the call a no-op. This happens before any pointer is formed.
             if (((Width >= 1) && (Light != null)) && (((Light.pMem != null) && (Dark != null)) && ((Dark.pMem != null) && ((PosY >= this.MyBeginY) && (PosY < this.MyMaxY)))))
             {
-                int num3 = this.MyMaxX;
-                if (PosX < num3)
+                int MaxX = this.MyMaxX;
+                if (PosX < MaxX)
                 {
-                    int num2 = this.MyBeginX;
-                    if ((Width + PosX) > num2)
+                    int BeginX = this.MyBeginX;
+                    if ((Width + PosX) > BeginX)
                     {
-                        int num5;
-                        int num = this.MyMaxX;
+                        int MeEndX;
+                        int MaxEndX = this.MyMaxX;
                         // Same horizontal clipping as the grid blend: clamp the exclusive end to
                         // MyMaxX first, then move the start up to MyBeginX.
-                        if ((Width + PosX) >= num)
+                        if ((Width + PosX) >= MaxEndX)
                         {
-                            num5 = num;
+                            MeEndX = MaxEndX;
                         }
                         else
                         {
-                            num5 = Width + PosX;
+                            MeEndX = Width + PosX;
                         }
-                        if (PosX < num2)
+                        if (PosX < BeginX)
                         {
-                            PosX = num2;
+                            PosX = BeginX;
                         }
-                        byte* numPtr = (byte*) (((((long)(this.MyMemWidth * PosY)) + PosX) * 4L) + ((long) this.pMem));
-                        byte* numPtr2 = (byte* )(((((long)(num5 - PosX)) * 4L) + numPtr));
+                        byte* PMemAddrBegin = (byte*) (((((long)(this.MyMemWidth * PosY)) + PosX) * 4L) + ((long) this.pMem));
+                        byte* PMemAddrEnd = (byte* )(((((long)(MeEndX - PosX)) * 4L) + PMemAddrBegin));
                         // Table pointers are fetched once per row. Each table is indexed by an
                         // original channel byte, so it must hold at least 256 entries.
                         byte* pGreen = Light.pGreen;
                         byte* pBlue = Light.pBlue;
                         byte* pRed = Dark.pRed;
-                        byte* numPtr3 = Dark.pGreen;
-                        byte* numPtr4 = Dark.pBlue;
-                        while (numPtr < numPtr2)
+                        byte* pDarkGreen = Dark.pGreen;
+                        byte* pDarkBlue = Dark.pBlue;
+                        while (PMemAddrBegin < PMemAddrEnd)
                         {
                             // Byte 2 feeds the red table, byte 1 the green table and byte 0 the
                             // blue table, matching the blue-green-red byte order of the buffer.
-                            byte num7 = *((byte* )(numPtr + 2));
-                            byte num6 = *((byte* )(numPtr + 1));
-                            byte num4 = *numPtr;
+                            byte Red = *((byte* )(PMemAddrBegin + 2));
+                            byte Green = *((byte* )(PMemAddrBegin + 1));
+                            byte Blue = *PMemAddrBegin;
                             // The original channels are read before any write, so the choice of
                             // table does not depend on partly written values.
-                            if ((((num6 + num7) + num4) / 3) > 0x7f)
+                            if ((((Green + Red) + Blue) / 3) > 0x7f)
                             {
-                                *numPtr = (byte) numPtr4[num4];
-                                *((byte*)(numPtr + 1)) = (byte) numPtr3[num6];
-                                *((byte*)(numPtr + 2)) = (byte) pRed[num7];
+                                *PMemAddrBegin = (byte) pDarkBlue[Blue];
+                                *((byte*)(PMemAddrBegin + 1)) = (byte) pDarkGreen[Green];
+                                *((byte*)(PMemAddrBegin + 2)) = (byte) pRed[Red];
                             }
                             else
                             {
-                                *numPtr = (byte) pBlue[num4];
-                                *((byte*)(numPtr + 1)) = (byte) pGreen[num6];
-                                *((byte*)(numPtr + 2)) = (byte) Light.pRed[num7];
+                                *PMemAddrBegin = (byte) pBlue[Blue];
+                                *((byte*)(PMemAddrBegin + 1)) = (byte) pGreen[Green];
+                                *((byte*)(PMemAddrBegin + 2)) = (byte) Light.pRed[Red];
                             }
-                            numPtr += 4;
+                            PMemAddrBegin += 4;
                         }
                     }
                 }
@@ -442,8 +442,8 @@ namespace EvreRa
                                     Int64 MyWidthLong = (Int64)MyWidth << 2;
                                     UInt32* PMemAddrBegin = ((UInt32*)((MyWidth * PosY + PosX) * 4 + (Int64)pMem));
                                     UInt32* PMemAddrEnd = (UInt32*)((UInt64)PMemAddrBegin + (UInt64)((MeEndY - PosY) * MyWidthLong));
-                                    byte* Light2 = pMemLight;
-                                    byte* Dark2 = pMemDark;
+                                    byte* LightTable = pMemLight;
+                                    byte* DarkTable = pMemDark;
                                     while (PMemAddrBegin < PMemAddrEnd)
                                     {
                                         // The three bytes are read before any write, so the
@@ -455,15 +455,15 @@ namespace EvreRa
                                         Byte RedMr = *((Byte*)PMemAddrBegin + 0);
                                         if (((RedMr + GreenMr + BlueMr) / 3) > 0x7F)
                                         {
-                                            *((Byte*)PMemAddrBegin + 0) = Dark2[RedMr];
-                                            *((Byte*)PMemAddrBegin + 1) = Dark2[GreenMr];
-                                            *((Byte*)PMemAddrBegin + 2) = Dark2[BlueMr];
+                                            *((Byte*)PMemAddrBegin + 0) = DarkTable[RedMr];
+                                            *((Byte*)PMemAddrBegin + 1) = DarkTable[GreenMr];
+                                            *((Byte*)PMemAddrBegin + 2) = DarkTable[BlueMr];
                                         }
                                         else
                                         {
-                                            *((Byte*)PMemAddrBegin + 0) = Light2[RedMr];
-                                            *((Byte*)PMemAddrBegin + 1) = Light2[GreenMr];
-                                            *((Byte*)PMemAddrBegin + 2) = Light2[BlueMr];
+                                            *((Byte*)PMemAddrBegin + 0) = LightTable[RedMr];
+                                            *((Byte*)PMemAddrBegin + 1) = LightTable[GreenMr];
+                                            *((Byte*)PMemAddrBegin + 2) = LightTable[BlueMr];
                                         }
                                         PMemAddrBegin = (UInt32*)(MyWidthLong + (Int64)PMemAddrBegin);
                                     }
@@ -512,12 +512,12 @@ namespace EvreRa
                                 Int64 MyWidthLong = (Int64)MyWidth << 2;
                                 UInt32* PMemAddrBegin = ((UInt32*)((MyWidth * PosY + PosX) * 4 + (Int64)pMem));
                                 UInt32* PMemAddrEnd = (UInt32*)((UInt64)PMemAddrBegin + (UInt64)((MeEndY - PosY) * MyWidthLong));
-                                byte* Read0 = pMemDark;
+                                byte* Table = pMemDark;
                                 while (PMemAddrBegin < PMemAddrEnd)
                                 {
-                                    *((Byte*)PMemAddrBegin + 0) = Read0[*((Byte*)PMemAddrBegin + 0)];
-                                    *((Byte*)PMemAddrBegin + 1) = Read0[*((Byte*)PMemAddrBegin + 1)];
-                                    *((Byte*)PMemAddrBegin + 2) = Read0[*((Byte*)PMemAddrBegin + 2)];
+                                    *((Byte*)PMemAddrBegin + 0) = Table[*((Byte*)PMemAddrBegin + 0)];
+                                    *((Byte*)PMemAddrBegin + 1) = Table[*((Byte*)PMemAddrBegin + 1)];
+                                    *((Byte*)PMemAddrBegin + 2) = Table[*((Byte*)PMemAddrBegin + 2)];
                                     PMemAddrBegin = (UInt32*)(MyWidthLong + (Int64)PMemAddrBegin);
                                 }
                             }
@@ -536,64 +536,64 @@ namespace EvreRa
         {
             if (Height >= 1 && PosX >= MyBeginX && PosX < MyMaxX)
             {
-                int num3 = this.MyMaxY;
-                if (PosY < num3)
+                int MaxY = this.MyMaxY;
+                if (PosY < MaxY)
                 {
-                    int num2 = this.MyBeginY;
-                    if ((Height + PosY) > num2)
+                    int BeginY = this.MyBeginY;
+                    if ((Height + PosY) > BeginY)
                     {
-                        int num6;
-                        int num = this.MyMaxY;
-                        if ((Height + PosY) >= num)
+                        int MeEndY;
+                        int MaxEndY = this.MyMaxY;
+                        if ((Height + PosY) >= MaxEndY)
                         {
-                            num6 = num;
+                            MeEndY = MaxEndY;
                         }
                         else
                         {
-                            num6 = Height + PosY;
+                            MeEndY = Height + PosY;
                         }
-                        if (PosY < num2)
+                        if (PosY < BeginY)
                         {
-                            PosY = num2;
+                            PosY = BeginY;
                         }
-                        int num7 = this.MyMemWidth;
+                        int MyWidth = this.MyMemWidth;
                         // Stride in bytes as a long, so both the end-pointer offset and each step
                         // are 64-bit.
-                        long num8 = ((long)num7) << 2;
-                        byte* numPtr2 = (byte*) ((((long)(num7 * PosY)) + PosX) * 4L + ((long) this.pMem));
+                        long MyWidthLong = ((long)MyWidth) << 2;
+                        byte* PMemAddrBegin = (byte*) ((((long)(MyWidth * PosY)) + PosX) * 4L + ((long) this.pMem));
                         // Exclusive end: the start plus (rows * stride) bytes.
-                        byte* numPtr = (byte*) ((((long)((num6 - PosY) * num8)) + numPtr2));
+                        byte* PMemAddrEnd = (byte*) ((((long)((MeEndY - PosY) * MyWidthLong)) + PMemAddrBegin));
 
-                        int num15 = (Alpha * Light) / 0xff;
-                        byte num14 = (byte)num15;
-                        byte num13 = (byte)num15;
-                        byte num12 = (byte)num15;
+                        int Grey = (Alpha * Light) / 0xff;
+                        byte LightBlue = (byte)Grey;
+                        byte LightGreen = (byte)Grey;
+                        byte LightRed = (byte)Grey;
                         // Dark grey premultiplied by Alpha. For example, Alpha 255 and Dark 0 give
                         // 0, which turns light pixels fully black.
-                        num15 = (Alpha * Dark) / 0xff;
-                        byte num11 = (byte)num15;
-                        byte num10 = (byte)num15;
-                        byte num5 = (byte)num15;
-                        int num4 = 0xff - Alpha;
-                        while (numPtr2 < numPtr)
+                        Grey = (Alpha * Dark) / 0xff;
+                        byte DarkBlue = (byte)Grey;
+                        byte DarkGreen = (byte)Grey;
+                        byte DarkRed = (byte)Grey;
+                        int CheckAlpha = 0xff - Alpha;
+                        while (PMemAddrBegin < PMemAddrEnd)
                         {
-                            byte num19 = *((byte* )(numPtr2 + 2));
-                            byte num18 = *((byte* )(numPtr2 + 1));
-                            byte num17 = *numPtr2;
-                            if ((((num17 + num18) + num19) / 3) > 0x7f)
+                            byte Red = *((byte* )(PMemAddrBegin + 2));
+                            byte Green = *((byte* )(PMemAddrBegin + 1));
+                            byte Blue = *PMemAddrBegin;
+                            if ((((Blue + Green) + Red) / 3) > 0x7f)
                             {
-                                *((sbyte*) numPtr2) = (sbyte) (((num17 * num4) / 0xff) + num11);
-                                *((sbyte*) (numPtr2 + 1)) = (sbyte) (((num18 * num4) / 0xff) + num10);
-                                *((sbyte*) (numPtr2 + 2)) = (sbyte) (((num19 * num4) / 0xff) + num5);
+                                *((sbyte*) PMemAddrBegin) = (sbyte) (((Blue * CheckAlpha) / 0xff) + DarkBlue);
+                                *((sbyte*) (PMemAddrBegin + 1)) = (sbyte) (((Green * CheckAlpha) / 0xff) + DarkGreen);
+                                *((sbyte*) (PMemAddrBegin + 2)) = (sbyte) (((Red * CheckAlpha) / 0xff) + DarkRed);
                             }
                             else
                             {
-                                *((sbyte*) numPtr2) = (sbyte) (((num17 * num4) / 0xff) + num14);
-                                *((sbyte*) (numPtr2 + 1)) = (sbyte) (((num18 * num4) / 0xff) + num13);
-                                *((sbyte*) (numPtr2 + 2)) = (sbyte) (((num19 * num4) / 0xff) + num12);
+                                *((sbyte*) PMemAddrBegin) = (sbyte) (((Blue * CheckAlpha) / 0xff) + LightBlue);
+                                *((sbyte*) (PMemAddrBegin + 1)) = (sbyte) (((Green * CheckAlpha) / 0xff) + LightGreen);
+                                *((sbyte*) (PMemAddrBegin + 2)) = (sbyte) (((Red * CheckAlpha) / 0xff) + LightRed);
                             }
                             // Moves to the same column on the next row.
-                            numPtr2 = (byte*)(num8 + numPtr2);
+                            PMemAddrBegin = (byte*)(MyWidthLong + PMemAddrBegin);
                         }
                     }
                 }
@@ -608,56 +608,56 @@ namespace EvreRa
         {
             if (((Height >= 1) && (Light != null)) && (((Light.pMem != null) && (Dark != null)) && ((Dark.pMem != null) && ((PosX >= this.MyBeginX) && (PosX < this.MyMaxX)))))
             {
-                int num3 = this.MyMaxY;
-                if (PosY < num3)
+                int MaxY = this.MyMaxY;
+                if (PosY < MaxY)
                 {
-                    int num2 = this.MyBeginY;
-                    if ((Height + PosY) > num2)
+                    int BeginY = this.MyBeginY;
+                    if ((Height + PosY) > BeginY)
                     {
-                        int num6;
-                        int num = this.MyMaxY;
+                        int MeEndY;
+                        int MaxEndY = this.MyMaxY;
                         // Clamp the exclusive end row to MyMaxY before moving the start to
                         // MyBeginY.
-                        if ((Height + PosY) >= num)
+                        if ((Height + PosY) >= MaxEndY)
                         {
-                            num6 = num;
+                            MeEndY = MaxEndY;
                         }
                         else
                         {
-                            num6 = Height + PosY;
+                            MeEndY = Height + PosY;
                         }
-                        if (PosY < num2)
+                        if (PosY < BeginY)
                         {
-                            PosY = num2;
+                            PosY = BeginY;
                         }
-                        int num7 = this.MyMemWidth;
-                        long num8 = ((long)num7) << 2;
-                        byte* numPtr = (byte*)((((long)(num7 * PosY)) + PosX) * 4L + ((long)this.pMem));
-                        byte* numPtr2 = (byte*)((((long)((num6 - PosY) * num8)) + numPtr));
+                        int MyWidth = this.MyMemWidth;
+                        long MyWidthLong = ((long)MyWidth) << 2;
+                        byte* PMemAddrBegin = (byte*)((((long)(MyWidth * PosY)) + PosX) * 4L + ((long)this.pMem));
+                        byte* PMemAddrEnd = (byte*)((((long)((MeEndY - PosY) * MyWidthLong)) + PMemAddrBegin));
                         byte* pBlue = Light.pBlue;
                         byte* pGreen = Light.pGreen;
                         byte* pRed = Dark.pRed;
-                        byte* numPtr3 = Dark.pGreen;
-                        byte* numPtr4 = Dark.pBlue;
-                        while (numPtr < numPtr2)
+                        byte* pDarkGreen = Dark.pGreen;
+                        byte* pDarkBlue = Dark.pBlue;
+                        while (PMemAddrBegin < PMemAddrEnd)
                         {
-                            byte num12 = *((byte*)(numPtr + 2));
-                            byte num11 = *((byte*)(numPtr + 1));
-                            byte num10 = *numPtr;
-                            if ((((num10 + num11) + num12) / 3) > 0x7f)
+                            byte Red = *((byte*)(PMemAddrBegin + 2));
+                            byte Green = *((byte*)(PMemAddrBegin + 1));
+                            byte Blue = *PMemAddrBegin;
+                            if ((((Blue + Green) + Red) / 3) > 0x7f)
                             {
-                                *((byte*)(numPtr + 0)) = (byte)numPtr4[num10];
-                                *((byte*)(numPtr + 1)) = (byte)numPtr3[num11];
-                                *((byte*)(numPtr + 2)) = (byte)pRed[num12];
+                                *((byte*)(PMemAddrBegin + 0)) = (byte)pDarkBlue[Blue];
+                                *((byte*)(PMemAddrBegin + 1)) = (byte)pDarkGreen[Green];
+                                *((byte*)(PMemAddrBegin + 2)) = (byte)pRed[Red];
                             }
                             else
                             {
-                                *((byte*)(numPtr + 0)) = (byte)pBlue[num10];
-                                *((byte*)(numPtr + 1)) = (byte)pGreen[num11];
-                                *((byte*)(numPtr + 2)) = (byte)Light.pRed[num12];
+                                *((byte*)(PMemAddrBegin + 0)) = (byte)pBlue[Blue];
+                                *((byte*)(PMemAddrBegin + 1)) = (byte)pGreen[Green];
+                                *((byte*)(PMemAddrBegin + 2)) = (byte)Light.pRed[Red];
                             }
                             // Advances one row using the 64-bit byte stride.
-                            numPtr = (byte*)(num8 + numPtr);
+                            PMemAddrBegin = (byte*)(MyWidthLong + PMemAddrBegin);
                         }
                     }
                 }
