@@ -10,12 +10,12 @@ namespace EvreRa
       /// <summary>
       /// Draws the leftover right column and bottom row that an image whose size is not a multiple
       /// of Mode leaves after a Mode-times reduction, plus the corner where they meet. Example: a
-      /// 101 x 50 image at x2 reduces to 50 x 25, leaving n00 = 1 spare column and n01 = 0 spare
+      /// 101 x 50 image at x2 reduces to 50 x 25, leaving SpareCols = 1 spare column and SpareRows = 0 spare
       /// rows, so only the right edge is drawn.
       /// </summary>
       protected unsafe void DrawImageCompressBorder([MarshalAs(UnmanagedType.U1)] bool Alpha, EvreRaCompressMode Mode, EvreRaImage Image)
       {
-         Int32 n00, n01, n02, n03, n04, iTop, iCenterPosY, iCenterPosX, iCenterWidth, iCenterHeight, iQW, iQH, Width, Height;
+         Int32 SpareCols, SpareRows, MaxX, BeginX, BottomRows, iTop, iCenterPosY, iCenterPosX, iCenterWidth, iCenterHeight, iQW, iQH, Width, Height;
          // Mode is used as the integer reduction factor, so values below 2 have no remainder to
          // draw and are rejected.
          if (Image != null && Image.pMem != null && (int)Mode >= 2)
@@ -31,27 +31,27 @@ namespace EvreRa
                Width = MyWidth;
                Height = MyHeight;
 
-               n00 = iW - (iQW * (int)Mode);
-               n01 = iH - (iQH * (int)Mode);
+               SpareCols = iW - (iQW * (int)Mode);
+               SpareRows = iH - (iQH * (int)Mode);
                
                // When the surface is narrower than the reduced image, the reduced right edge falls
                // outside the surface and the spare column is dropped; the same holds for rows
                // below.
-               if (Width < iQW) { n00 = 0; }
-               if (Height < iQH) { n01 = 0; }
+               if (Width < iQW) { SpareCols = 0; }
+               if (Height < iQH) { SpareRows = 0; }
 
-               if (n00 != 0 || n01 != 0)
+               if (SpareCols != 0 || SpareRows != 0)
                {
                   // The edge is drawn at the last column and row of the reduced image, so width
                   // and height are capped to the reduced size before clipping.
                   if (Width > iQW) { Width = iQW; }
                   if (Height > iQH) { Height = iQH; }
 
-                  n02 = MyMaxX;
-                  if (n02 > 0)
+                  MaxX = MyMaxX;
+                  if (MaxX > 0)
                   {
-                     n03 = MyBeginX;
-                     if (n03 < Width)
+                     BeginX = MyBeginX;
+                     if (BeginX < Width)
                      {
                         iCenterPosX = MyMaxY;
                         if (iCenterPosX > 0)
@@ -70,8 +70,8 @@ namespace EvreRa
                               // The names here are reused: iCenterHeight holds the clipped left x
                               // and iCenterWidth the clipped right x of the bottom row; iTop and
                               // iH hold the clipped top and bottom y of the right column.
-                              if (0 < n03) { iCenterHeight = n03; }
-                              if (Width > n02) { iCenterWidth = n02; }
+                              if (0 < BeginX) { iCenterHeight = BeginX; }
+                              if (Width > MaxX) { iCenterWidth = MaxX; }
 
                               if (0 < iCenterPosY) { iTop = iCenterPosY; }
                               if (Height > iCenterPosX) { iH = iCenterPosX; }
@@ -82,19 +82,19 @@ namespace EvreRa
                               switch (Mode)
                               {
                                  case EvreRaCompressMode.x2:
-                                    if (n00 > 0)
+                                    if (SpareCols > 0)
                                     {
                                        if (Alpha) { DrawImageCompressRight2XAlpha(iCenterWidth - 1, iTop, iH, Image); }
                                        else { DrawImageCompressRight2X(iCenterWidth - 1, iTop, iH, Image); }
                                     }
 
-                                    if (n01 > 0)
+                                    if (SpareRows > 0)
                                     {
                                        if (Alpha)
                                        {
                                           iCenterPosY = iH - 1;
                                           DrawImageCompressBottom2XAlpha(iCenterHeight, iCenterWidth, iCenterPosY, Image);
-                                          if (n00 > 0) { DrawImageCompressCorner2XAlpha(iCenterWidth - 1, iCenterPosY, Image); }
+                                          if (SpareCols > 0) { DrawImageCompressCorner2XAlpha(iCenterWidth - 1, iCenterPosY, Image); }
                                           // The break leaves the switch after the alpha path so
                                           // the opaque calls below are not run as well.
                                           break;
@@ -102,62 +102,62 @@ namespace EvreRa
 
                                        iCenterPosY = iH - 1;
                                        DrawImageCompressBottom2X(iCenterHeight, iCenterWidth, iCenterPosY, Image);
-                                       if (n00 > 0) { DrawImageCompressCorner2X(iCenterWidth - 1, iCenterPosY, Image); }
+                                       if (SpareCols > 0) { DrawImageCompressCorner2X(iCenterWidth - 1, iCenterPosY, Image); }
                                     }
                                     break;
 
                                  case EvreRaCompressMode.x3:
-                                    if (n00 > 0)
+                                    if (SpareCols > 0)
                                     {
-                                       if (Alpha) { DrawImageCompressRight3XAlpha(iCenterWidth - 1, n00, iTop, iH, Image); }
-                                       else { DrawImageCompressRight3X(iCenterWidth - 1, n00, iTop, iH, Image); }
+                                       if (Alpha) { DrawImageCompressRight3XAlpha(iCenterWidth - 1, SpareCols, iTop, iH, Image); }
+                                       else { DrawImageCompressRight3X(iCenterWidth - 1, SpareCols, iTop, iH, Image); }
                                     }
 
-                                    if (n01 > 0)
+                                    if (SpareRows > 0)
                                     {
                                        if (Alpha)
                                        {
                                           iCenterPosY = iH - 1;
-                                          DrawImageCompressBottom3XAlpha(iCenterHeight, iCenterWidth, iCenterPosY, n01, Image);
-                                          if (n00 > 0) { DrawImageCompressCorner3XAlpha(iCenterWidth - 1, n00, iCenterPosY, n01, Image); }
+                                          DrawImageCompressBottom3XAlpha(iCenterHeight, iCenterWidth, iCenterPosY, SpareRows, Image);
+                                          if (SpareCols > 0) { DrawImageCompressCorner3XAlpha(iCenterWidth - 1, SpareCols, iCenterPosY, SpareRows, Image); }
                                           break;
                                        }
 
                                        iCenterPosY = iH - 1;
-                                       DrawImageCompressBottom3X(iCenterHeight, iCenterWidth, iCenterPosY, n01, Image);
-                                       if (n00 > 0) { DrawImageCompressCorner3X(iCenterWidth - 1, n00, iCenterPosY, n01, Image); }
+                                       DrawImageCompressBottom3X(iCenterHeight, iCenterWidth, iCenterPosY, SpareRows, Image);
+                                       if (SpareCols > 0) { DrawImageCompressCorner3X(iCenterWidth - 1, SpareCols, iCenterPosY, SpareRows, Image); }
                                     }
                                     break;
 
                                  case EvreRaCompressMode.x4:
-                                    if (n00 > 0)
+                                    if (SpareCols > 0)
                                     {
-                                       // At x4 the leftover count is passed as n00 + 4 together
+                                       // At x4 the leftover count is passed as SpareCols + 4 together
                                        // with the factor 4, so the general routines receive the
                                        // remainder plus one full block. Example: a 103-wide image
-                                       // has n00 = 3, passed as 7.
-                                       if (Alpha) { DrawImageCompressRightAlpha(iCenterWidth - 1, n00 + 4, iTop, iH, 4, Image); }
-                                       else { DrawImageCompressRight(iCenterWidth - 1, n00 + 4, iTop, iH, 4, Image); }
+                                       // has SpareCols = 3, passed as 7.
+                                       if (Alpha) { DrawImageCompressRightAlpha(iCenterWidth - 1, SpareCols + 4, iTop, iH, 4, Image); }
+                                       else { DrawImageCompressRight(iCenterWidth - 1, SpareCols + 4, iTop, iH, 4, Image); }
                                     }
 
-                                    if (n01 > 0)
+                                    if (SpareRows > 0)
                                     {
                                        if (Alpha)
                                        {
                                           // The same remainder-plus-one-block count is used for
-                                          // rows; n04 is shared by the bottom row and the corner
+                                          // rows; BottomRows is shared by the bottom row and the corner
                                           // so both use the same height.
-                                          n04 = n01 + 4;
+                                          BottomRows = SpareRows + 4;
                                           iCenterPosY = iH - 1;
-                                          DrawImageCompressBottomAlpha(iCenterHeight, iCenterWidth, iCenterPosY, n04, 4, Image);
-                                          if (n00 > 0) { DrawImageCompressCornerAlpha(iCenterWidth - 1, n00 + 4, iCenterPosY, n04, 4, Image); }
+                                          DrawImageCompressBottomAlpha(iCenterHeight, iCenterWidth, iCenterPosY, BottomRows, 4, Image);
+                                          if (SpareCols > 0) { DrawImageCompressCornerAlpha(iCenterWidth - 1, SpareCols + 4, iCenterPosY, BottomRows, 4, Image); }
                                           break;
                                        }
 
-                                       n04 = n01 + 4;
+                                       BottomRows = SpareRows + 4;
                                        iCenterPosY = iH - 1;
-                                       DrawImageCompressBottom(iCenterHeight, iCenterWidth, iCenterPosY, n04, 4, Image);
-                                       if (n00 > 0) { DrawImageCompressCorner(iCenterWidth - 1, n00 + 4, iCenterPosY, n04, 4, Image); }
+                                       DrawImageCompressBottom(iCenterHeight, iCenterWidth, iCenterPosY, BottomRows, 4, Image);
+                                       if (SpareCols > 0) { DrawImageCompressCorner(iCenterWidth - 1, SpareCols + 4, iCenterPosY, BottomRows, 4, Image); }
                                     }
                                     break;
                               }
@@ -177,7 +177,7 @@ namespace EvreRa
       /// </summary>
       protected unsafe void DrawImageCompressRegion(EvreRaMode DrawMode, EvreRaCompressMode Mode, Int32 PosX, Int32 PosY, Int32 Width, Int32 Height, EvreRaImage Image)
       {
-         Int32 Xb, Beg, Yb, e;
+         Int32 Xb, Xe, Yb, Ye;
 
          if (Image != null && Image.pMem != null && Width >= 1 && Height >= 1)
          {
@@ -203,27 +203,27 @@ namespace EvreRa
                   // image.
                   if (Width >= 1 && Height >= 1)
                   {
-                     Int32 Width2 = MyMaxX;
-                     if (PosX < Width2)
+                     Int32 MaxX = MyMaxX;
+                     if (PosX < MaxX)
                      {
-                        Int32 Beg2 = MyBeginX;
-                        if (Width + PosX > Beg2)
+                        Int32 BeginX = MyBeginX;
+                        if (Width + PosX > BeginX)
                         {
-                           Int32 Height2 = MyMaxY;
-                           if (PosY < Height2)
+                           Int32 MaxY = MyMaxY;
+                           if (PosY < MaxY)
                            {
-                              Int32 iBeg2 = MyBeginY;
-                              if (Height + PosY > iBeg2)
+                              Int32 BeginY = MyBeginY;
+                              if (Height + PosY > BeginY)
                               {
                                  Xb = PosX;
-                                 Beg = Width + PosX;
+                                 Xe = Width + PosX;
                                  Yb = PosY;
-                                 e = Height + PosY;
+                                 Ye = Height + PosY;
 
-                                 if (PosX < Beg2) { Xb = Beg2; }
-                                 if (Beg > Width2) { Beg = Width2; }
-                                 if (PosY < iBeg2) { Yb = iBeg2; }
-                                 if (e > Height2) { e = Height2; }
+                                 if (PosX < BeginX) { Xb = BeginX; }
+                                 if (Xe > MaxX) { Xe = MaxX; }
+                                 if (PosY < BeginY) { Yb = BeginY; }
+                                 if (Ye > MaxY) { Ye = MaxY; }
 
                                  switch (Mode)
                                  {
@@ -232,52 +232,52 @@ namespace EvreRa
                                     case EvreRaCompressMode.x1:
                                        if (DrawMode == EvreRaMode.RGB)
                                        {
-                                          EvreRaClip evreRaClip = new EvreRaClip(pMem, MyMemWidth, Xb, Beg, Yb, e);
-                                          EvreRaStretch.DrawImageRGB(evreRaClip, 0, 0, iW, iH, Image, 0, 0, iW, iH);
+                                          EvreRaClip Clip = new EvreRaClip(pMem, MyMemWidth, Xb, Xe, Yb, Ye);
+                                          EvreRaStretch.DrawImageRGB(Clip, 0, 0, iW, iH, Image, 0, 0, iW, iH);
                                        }
                                        else
                                        {
-                                          EvreRaClip evreRaClip2 = new EvreRaClip(pMem, MyMemWidth, Xb, Beg, Yb, e);
-                                          EvreRaStretch.DrawImageARGB(evreRaClip2, 0, 0, iW, iH, Image, 0, 0, iW, iH);
+                                          EvreRaClip Clip = new EvreRaClip(pMem, MyMemWidth, Xb, Xe, Yb, Ye);
+                                          EvreRaStretch.DrawImageARGB(Clip, 0, 0, iW, iH, Image, 0, 0, iW, iH);
                                        }
                                        break;
 
                                     case EvreRaCompressMode.x2:
                                        if (DrawMode == EvreRaMode.RGB)
                                        {
-                                          EvreRaClip evreRaClip7 = new EvreRaClip(pMem, MyMemWidth, Xb, Beg, Yb, e);
-                                          EvreRaStretch.Compress2XRGB(evreRaClip7, Image);
+                                          EvreRaClip Clip = new EvreRaClip(pMem, MyMemWidth, Xb, Xe, Yb, Ye);
+                                          EvreRaStretch.Compress2XRGB(Clip, Image);
                                        }
                                        else
                                        {
-                                          EvreRaClip evreRaClip8 = new EvreRaClip(pMem, MyMemWidth, Xb, Beg, Yb, e);
-                                          EvreRaStretch.Compress2XARGB(evreRaClip8, Image);
+                                          EvreRaClip Clip = new EvreRaClip(pMem, MyMemWidth, Xb, Xe, Yb, Ye);
+                                          EvreRaStretch.Compress2XARGB(Clip, Image);
                                        }
                                        break;
 
                                     case EvreRaCompressMode.x3:
                                        if (DrawMode == EvreRaMode.RGB)
                                        {
-                                          EvreRaClip evreRaClip3 = new EvreRaClip(pMem, MyMemWidth, Xb, Beg, Yb, e);
-                                          EvreRaStretch.Compress3XRGB(evreRaClip3, Image);
+                                          EvreRaClip Clip = new EvreRaClip(pMem, MyMemWidth, Xb, Xe, Yb, Ye);
+                                          EvreRaStretch.Compress3XRGB(Clip, Image);
                                        }
                                        else
                                        {
-                                          EvreRaClip evreRaClip4 = new EvreRaClip(pMem, MyMemWidth, Xb, Beg, Yb, e);
-                                          EvreRaStretch.Compress3XARGB(evreRaClip4, Image);
+                                          EvreRaClip Clip = new EvreRaClip(pMem, MyMemWidth, Xb, Xe, Yb, Ye);
+                                          EvreRaStretch.Compress3XARGB(Clip, Image);
                                        }
                                        break;
 
                                     case EvreRaCompressMode.x4:
                                        if (DrawMode == EvreRaMode.RGB)
                                        {
-                                          EvreRaClip evreRaClip5 = new EvreRaClip(pMem, MyMemWidth, Xb, Beg, Yb, e);
-                                          EvreRaStretch.Compress4XRGB(evreRaClip5, Image);
+                                          EvreRaClip Clip = new EvreRaClip(pMem, MyMemWidth, Xb, Xe, Yb, Ye);
+                                          EvreRaStretch.Compress4XRGB(Clip, Image);
                                        }
                                        else
                                        {
-                                          EvreRaClip evreRaClip6 = new EvreRaClip(pMem, MyMemWidth, Xb, Beg, Yb, e);
-                                          EvreRaStretch.Compress4XARGB(evreRaClip6, Image);
+                                          EvreRaClip Clip = new EvreRaClip(pMem, MyMemWidth, Xb, Xe, Yb, Ye);
+                                          EvreRaStretch.Compress4XARGB(Clip, Image);
                                        }
                                        break;
                                  }
@@ -297,7 +297,7 @@ namespace EvreRa
       /// </summary>
       protected unsafe void DrawImageCompressRegion(EvreRaMode DrawMode, Int32 X, Int32 Y, Int32 Width, Int32 Height, EvreRaImage Image, Int32 ImageX, Int32 ImageY, Int32 ImageWidth, Int32 ImageHeight)
       {
-         Int32 Xb, Beg, Yb, Xe;
+         Int32 Xb, Xe, Yb, Ye;
 
          if (Image != null && Image.pMem != null && MyWidth >= 1 && MyHeight >= 1 && ImageWidth >= 1 && ImageHeight >= 1)
          {
@@ -323,57 +323,57 @@ namespace EvreRa
             if (ImageY + ImageHeight > iMaxY) { ImageY = iMaxY - ImageHeight; }
 
             Xb = X;
-            Beg = X + Width;
+            Xe = X + Width;
             Yb = Y;
-            Xe = Y + Height;
+            Ye = Y + Height;
 
-            Int32 beg2 = MyBeginX;
-            if (X < beg2) { Xb = beg2; }
+            Int32 BeginX = MyBeginX;
+            if (X < BeginX) { Xb = BeginX; }
 
-            Int32 e2 = MyMaxX;
-            if (Beg > e2) { Beg = e2; }
+            Int32 MaxX = MyMaxX;
+            if (Xe > MaxX) { Xe = MaxX; }
 
-            Int32 iBeg2 = MyBeginY;
-            if (Y < iBeg2) { Yb = iBeg2; }
+            Int32 BeginY = MyBeginY;
+            if (Y < BeginY) { Yb = BeginY; }
 
-            Int32 iE2 = MyMaxY;
-            if (Xe > iE2) { Xe = iE2; }
+            Int32 MaxY = MyMaxY;
+            if (Ye > MaxY) { Ye = MaxY; }
 
             // The reduction routine is chosen by the right limit of the visible region: above
             // 16000, above 1000, or otherwise. Both the RGB and ARGB paths use the same
             // thresholds.
             if (DrawMode == EvreRaMode.RGB)
             {
-               if (e2 > 16000)
+               if (MaxX > 16000)
                {
-                  EvreRaClip evreRaClip = new EvreRaClip(pMem, MyMemWidth, Xb, Beg, Yb, Xe);
-                  EvreRaStretch.CompressRGBArray(evreRaClip, e2, iE2, Image, ImageX, ImageY, ImageWidth, ImageHeight);
+                  EvreRaClip Clip = new EvreRaClip(pMem, MyMemWidth, Xb, Xe, Yb, Ye);
+                  EvreRaStretch.CompressRGBArray(Clip, MaxX, MaxY, Image, ImageX, ImageY, ImageWidth, ImageHeight);
                }
-               else if (e2 > 1000)
+               else if (MaxX > 1000)
                {
-                  EvreRaClip evreRaClip2 = new EvreRaClip(pMem, MyMemWidth, Xb, Beg, Yb, Xe);
-                  EvreRaStretch.CompressRGBLarge(evreRaClip2, e2, iE2, Image, ImageX, ImageY, ImageWidth, ImageHeight);
+                  EvreRaClip Clip = new EvreRaClip(pMem, MyMemWidth, Xb, Xe, Yb, Ye);
+                  EvreRaStretch.CompressRGBLarge(Clip, MaxX, MaxY, Image, ImageX, ImageY, ImageWidth, ImageHeight);
                }
                else
                {
-                  EvreRaClip evreRaClip3 = new EvreRaClip(pMem, MyMemWidth, Xb, Beg, Yb, Xe);
-                  EvreRaStretch.CompressRGBSmall(evreRaClip3, e2, iE2, Image, ImageX, ImageY, ImageWidth, ImageHeight);
+                  EvreRaClip Clip = new EvreRaClip(pMem, MyMemWidth, Xb, Xe, Yb, Ye);
+                  EvreRaStretch.CompressRGBSmall(Clip, MaxX, MaxY, Image, ImageX, ImageY, ImageWidth, ImageHeight);
                }
             }
-            else if (e2 > 16000)
+            else if (MaxX > 16000)
             {
-               EvreRaClip evreRaClip4 = new EvreRaClip(pMem, MyMemWidth, Xb, Beg, Yb, Xe);
-               EvreRaStretch.CompressARGBArray(evreRaClip4, e2, iE2, Image, ImageX, ImageY, ImageWidth, ImageHeight);
+               EvreRaClip Clip = new EvreRaClip(pMem, MyMemWidth, Xb, Xe, Yb, Ye);
+               EvreRaStretch.CompressARGBArray(Clip, MaxX, MaxY, Image, ImageX, ImageY, ImageWidth, ImageHeight);
             }
-            else if (e2 > 1000)
+            else if (MaxX > 1000)
             {
-               EvreRaClip evreRaClip5 = new EvreRaClip(pMem, MyMemWidth, Xb, Beg, Yb, Xe);
-               EvreRaStretch.CompressARGBLarge(evreRaClip5, e2, iE2, Image, ImageX, ImageY, ImageWidth, ImageHeight);
+               EvreRaClip Clip = new EvreRaClip(pMem, MyMemWidth, Xb, Xe, Yb, Ye);
+               EvreRaStretch.CompressARGBLarge(Clip, MaxX, MaxY, Image, ImageX, ImageY, ImageWidth, ImageHeight);
             }
             else
             {
-               EvreRaClip evreRaClip6 = new EvreRaClip(pMem, MyMemWidth, Xb, Beg, Yb, Xe);
-               EvreRaStretch.CompressARGBSmall(evreRaClip6, e2, iE2, Image, ImageX, ImageY, ImageWidth, ImageHeight);
+               EvreRaClip Clip = new EvreRaClip(pMem, MyMemWidth, Xb, Xe, Yb, Ye);
+               EvreRaStretch.CompressARGBSmall(Clip, MaxX, MaxY, Image, ImageX, ImageY, ImageWidth, ImageHeight);
             }
          }
       }
@@ -387,17 +387,17 @@ namespace EvreRa
       {
          if (Image != null && Image.pMem != null && Width >= 1 && Height >= 1 && ImageWidth >= 1 && ImageHeight >= 1)
          {
-            Int32 Width2 = MyMaxX;
-            if (PosX < Width2)
+            Int32 MaxX = MyMaxX;
+            if (PosX < MaxX)
             {
-               Int32 Beg = MyBeginX;
-               if (Width + PosX > Beg)
+               Int32 BeginX = MyBeginX;
+               if (Width + PosX > BeginX)
                {
-                  Int32 i = MyMaxY;
-                  if (PosY < i)
+                  Int32 MaxY = MyMaxY;
+                  if (PosY < MaxY)
                   {
-                     Int32 Height2 = MyBeginY;
-                     if (Height + PosY > Height2)
+                     Int32 BeginY = MyBeginY;
+                     if (Height + PosY > BeginY)
                      {
                         // Negative source offsets are moved to zero first, so the shift below
                         // works from a non-negative start.
@@ -421,20 +421,20 @@ namespace EvreRa
                         Int32 Yb = PosY;
                         Int32 Ye = Height + PosY;
 
-                        if (PosX < Beg) { Xb = Beg; }
-                        if (Xe > Width2) { Xe = Width2; }
-                        if (PosY < Height2) { Yb = Height2; }
-                        if (Ye > i) { Ye = i; }
+                        if (PosX < BeginX) { Xb = BeginX; }
+                        if (Xe > MaxX) { Xe = MaxX; }
+                        if (PosY < BeginY) { Yb = BeginY; }
+                        if (Ye > MaxY) { Ye = MaxY; }
 
                         if (DrawMode == EvreRaMode.RGB)
                         {
-                           EvreRaClip evreRaClip = new EvreRaClip(pMem, MyMemWidth, Xb, Xe, Yb, Ye);
-                           EvreRaStretch.DrawImageRGB(evreRaClip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
+                           EvreRaClip Clip = new EvreRaClip(pMem, MyMemWidth, Xb, Xe, Yb, Ye);
+                           EvreRaStretch.DrawImageRGB(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
                         }
                         else
                         {
-                           EvreRaClip evreRaClip2 = new EvreRaClip(pMem, MyMemWidth, Xb, Xe, Yb, Ye);
-                           EvreRaStretch.DrawImageARGB(evreRaClip2, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
+                           EvreRaClip Clip = new EvreRaClip(pMem, MyMemWidth, Xb, Xe, Yb, Ye);
+                           EvreRaStretch.DrawImageARGB(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
                         }
                      }
                   }
@@ -450,37 +450,37 @@ namespace EvreRa
       {
          if (Image != null && Image.pMem != null && Width >= 1 && Height >= 1)
          {
-            Int32 Width2 = MyMaxX;
-            if (PosX < Width2)
+            Int32 MaxX = MyMaxX;
+            if (PosX < MaxX)
             {
-               Int32 Beg = MyBeginX;
-               if (Width + PosX > Beg)
+               Int32 BeginX = MyBeginX;
+               if (Width + PosX > BeginX)
                {
-                  Int32 i = MyMaxY;
-                  if (PosY < i)
+                  Int32 MaxY = MyMaxY;
+                  if (PosY < MaxY)
                   {
-                     Int32 iBeg = MyBeginY;
-                     if (Height + PosY > iBeg)
+                     Int32 BeginY = MyBeginY;
+                     if (Height + PosY > BeginY)
                      {
                         Int32 Xb = PosX;
                         Int32 Xe = Width + PosX;
                         Int32 Yb = PosY;
-                        Int32 e = Height + PosY;
+                        Int32 Ye = Height + PosY;
 
-                        if (PosX < Beg) { Xb = Beg; }
-                        if (Xe > Width2) { Xe = Width2; }
-                        if (PosY < iBeg) { Yb = iBeg; }
-                        if (e > i) { e = i; }
+                        if (PosX < BeginX) { Xb = BeginX; }
+                        if (Xe > MaxX) { Xe = MaxX; }
+                        if (PosY < BeginY) { Yb = BeginY; }
+                        if (Ye > MaxY) { Ye = MaxY; }
 
                         if (DrawMode == EvreRaMode.RGB)
                         {
-                           EvreRaClip evreRaClip = new EvreRaClip(pMem, MyMemWidth, Xb, Xe, Yb, e);
-                           EvreRaStretch.DrawImageRGB(evreRaClip, PosX, PosY, Width, Height, Image, 0, 0, Image.MyWidth, Image.MyHeight);
+                           EvreRaClip Clip = new EvreRaClip(pMem, MyMemWidth, Xb, Xe, Yb, Ye);
+                           EvreRaStretch.DrawImageRGB(Clip, PosX, PosY, Width, Height, Image, 0, 0, Image.MyWidth, Image.MyHeight);
                         }
                         else
                         {
-                           EvreRaClip evreRaClip2 = new EvreRaClip(pMem, MyMemWidth, Xb, Xe, Yb, e);
-                           EvreRaStretch.DrawImageARGB(evreRaClip2, PosX, PosY, Width, Height, Image, 0, 0, Image.MyWidth, Image.MyHeight);
+                           EvreRaClip Clip = new EvreRaClip(pMem, MyMemWidth, Xb, Xe, Yb, Ye);
+                           EvreRaStretch.DrawImageARGB(Clip, PosX, PosY, Width, Height, Image, 0, 0, Image.MyWidth, Image.MyHeight);
                         }
                      }
                   }
@@ -497,21 +497,21 @@ namespace EvreRa
       {
          if (Image != null && Image.pMem != null)
          {
-            Int32 i;
-            Int32 Height2;
+            Int32 MaxX;
+            Int32 MaxY;
             if (DrawMode == EvreRaMode.RGB)
             {
-               Height2 = MyMaxY;
-               i = MyMaxX;
-               EvreRaClip evreRaClip = new EvreRaClip(pMem, MyMemWidth, MyBeginX, i, MyBeginY, Height2);
-               EvreRaStretch.DrawImageRGB(evreRaClip, 0, 0, i, Height2, Image, 0, 0, Image.MyWidth, Image.MyHeight);
+               MaxY = MyMaxY;
+               MaxX = MyMaxX;
+               EvreRaClip Clip = new EvreRaClip(pMem, MyMemWidth, MyBeginX, MaxX, MyBeginY, MaxY);
+               EvreRaStretch.DrawImageRGB(Clip, 0, 0, MaxX, MaxY, Image, 0, 0, Image.MyWidth, Image.MyHeight);
             }
             else
             {
-               Height2 = MyMaxY;
-               i = MyMaxX;
-               EvreRaClip evreRaClip2 = new EvreRaClip(pMem, MyMemWidth, MyBeginX, i, MyBeginY, Height2);
-               EvreRaStretch.DrawImageARGB(evreRaClip2, 0, 0, i, Height2, Image, 0, 0, Image.MyWidth, Image.MyHeight);
+               MaxY = MyMaxY;
+               MaxX = MyMaxX;
+               EvreRaClip Clip = new EvreRaClip(pMem, MyMemWidth, MyBeginX, MaxX, MyBeginY, MaxY);
+               EvreRaStretch.DrawImageARGB(Clip, 0, 0, MaxX, MaxY, Image, 0, 0, Image.MyWidth, Image.MyHeight);
             }
          }
       }
@@ -524,17 +524,17 @@ namespace EvreRa
       {
          if (Image != null && Image.pMem != null && Width >= 1 && Height >= 1 && ImageWidth >= 1 && ImageHeight >= 1)
          {
-            Int32 Width2 = MyMaxX;
-            if (PosX < Width2)
+            Int32 MaxX = MyMaxX;
+            if (PosX < MaxX)
             {
-               Int32 Beg = MyBeginX;
-               if (Width + PosX > Beg)
+               Int32 BeginX = MyBeginX;
+               if (Width + PosX > BeginX)
                {
-                  Int32 i = MyMaxY;
-                  if (PosY < i)
+                  Int32 MaxY = MyMaxY;
+                  if (PosY < MaxY)
                   {
-                     Int32 Height2 = MyBeginY;
-                     if (Height + PosY > Height2)
+                     Int32 BeginY = MyBeginY;
+                     if (Height + PosY > BeginY)
                      {
                         if (ImageX < 0) { ImageX = 0; }
                         if (ImageY < 0) { ImageY = 0; }
@@ -553,13 +553,13 @@ namespace EvreRa
                         Int32 Yb = PosY;
                         Int32 Ye = Height + PosY;
 
-                        if (PosX < Beg) { Xb = Beg; }
-                        if (Xe > Width2) { Xe = Width2; }
-                        if (PosY < Height2) { Yb = Height2; }
-                        if (Ye > i) { Ye = i; }
+                        if (PosX < BeginX) { Xb = BeginX; }
+                        if (Xe > MaxX) { Xe = MaxX; }
+                        if (PosY < BeginY) { Yb = BeginY; }
+                        if (Ye > MaxY) { Ye = MaxY; }
 
-                        EvreRaClip evreRaClip = new EvreRaClip(pMem, MyMemWidth, Xb, Xe, Yb, Ye);
-                        EvreRaStretch.DrawImageAlpha(evreRaClip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
+                        EvreRaClip Clip = new EvreRaClip(pMem, MyMemWidth, Xb, Xe, Yb, Ye);
+                        EvreRaStretch.DrawImageAlpha(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
                      }
                   }
                }
@@ -571,30 +571,30 @@ namespace EvreRa
       {
          if (Image != null && Image.pMem != null && Width >= 1 && Height >= 1)
          {
-            Int32 Width2 = MyMaxX;
-            if (PosX < Width2)
+            Int32 MaxX = MyMaxX;
+            if (PosX < MaxX)
             {
-               Int32 Beg = MyBeginX;
-               if (Width + PosX > Beg)
+               Int32 BeginX = MyBeginX;
+               if (Width + PosX > BeginX)
                {
-                  Int32 i = MyMaxY;
-                  if (PosY < i)
+                  Int32 MaxY = MyMaxY;
+                  if (PosY < MaxY)
                   {
-                     Int32 iBeg = MyBeginY;
-                     if (Height + PosY > iBeg)
+                     Int32 BeginY = MyBeginY;
+                     if (Height + PosY > BeginY)
                      {
                         Int32 Xb = PosX;
                         Int32 Xe = Width + PosX;
                         Int32 Yb = PosY;
-                        Int32 e = Height + PosY;
+                        Int32 Ye = Height + PosY;
 
-                        if (PosX < Beg) { Xb = Beg; }
-                        if (Xe > Width2) { Xe = Width2; }
-                        if (PosY < iBeg) { Yb = iBeg; }
-                        if (e > i) { e = i; }
+                        if (PosX < BeginX) { Xb = BeginX; }
+                        if (Xe > MaxX) { Xe = MaxX; }
+                        if (PosY < BeginY) { Yb = BeginY; }
+                        if (Ye > MaxY) { Ye = MaxY; }
 
-                        EvreRaClip evreRaClip = new EvreRaClip(pMem, MyMemWidth, Xb, Xe, Yb, e);
-                        EvreRaStretch.DrawImageAlpha(evreRaClip, PosX, PosY, Width, Height, Image, 0, 0, Image.MyWidth, Image.MyHeight);
+                        EvreRaClip Clip = new EvreRaClip(pMem, MyMemWidth, Xb, Xe, Yb, Ye);
+                        EvreRaStretch.DrawImageAlpha(Clip, PosX, PosY, Width, Height, Image, 0, 0, Image.MyWidth, Image.MyHeight);
                      }
                   }
                }
@@ -612,14 +612,14 @@ namespace EvreRa
          {
             Int32 MaxX = MyMaxX;
             Int32 MaxY = MyMaxY;
-            EvreRaClip evreRaClip;
-            evreRaClip.pMem = pMem;
-            evreRaClip.MyMemWidth = MyMemWidth;
-            evreRaClip.MyXb = MyBeginX;
-            evreRaClip.MyXe = MaxX;
-            evreRaClip.MyYb = MyBeginY;
-            evreRaClip.MyYe = MaxY;
-            EvreRaStretch.DrawImageAlpha(evreRaClip, 0, 0, MaxX, MaxY, Image, 0, 0, Image.MyWidth, Image.MyHeight);
+            EvreRaClip Clip;
+            Clip.pMem = pMem;
+            Clip.MyMemWidth = MyMemWidth;
+            Clip.MyXb = MyBeginX;
+            Clip.MyXe = MaxX;
+            Clip.MyYb = MyBeginY;
+            Clip.MyYe = MaxY;
+            EvreRaStretch.DrawImageAlpha(Clip, 0, 0, MaxX, MaxY, Image, 0, 0, Image.MyWidth, Image.MyHeight);
          }
       }
 
@@ -631,17 +631,17 @@ namespace EvreRa
       {
          if (Image != null && Image.pMem != null && Width >= 1 && Height >= 1 && ImageWidth >= 1 && ImageHeight >= 1)
          {
-            Int32 Width2 = MyMaxX;
-            if (PosX < Width2)
+            Int32 MaxX = MyMaxX;
+            if (PosX < MaxX)
             {
-               Int32 Beg = MyBeginX;
-               if (Width + PosX > Beg)
+               Int32 BeginX = MyBeginX;
+               if (Width + PosX > BeginX)
                {
-                  Int32 i = MyMaxY;
-                  if (PosY < i)
+                  Int32 MaxY = MyMaxY;
+                  if (PosY < MaxY)
                   {
-                     Int32 Height2 = MyBeginY;
-                     if (Height + PosY > Height2)
+                     Int32 BeginY = MyBeginY;
+                     if (Height + PosY > BeginY)
                      {
                         if (ImageX < 0) { ImageX = 0; }
                         if (ImageY < 0) { ImageY = 0; }
@@ -660,13 +660,13 @@ namespace EvreRa
                         Int32 Yb = PosY;
                         Int32 Ye = Height + PosY;
 
-                        if (PosX < Beg) { Xb = Beg; }
-                        if (Xe > Width2) { Xe = Width2; }
-                        if (PosY < Height2) { Yb = Height2; }
-                        if (Ye > i) { Ye = i; }
+                        if (PosX < BeginX) { Xb = BeginX; }
+                        if (Xe > MaxX) { Xe = MaxX; }
+                        if (PosY < BeginY) { Yb = BeginY; }
+                        if (Ye > MaxY) { Ye = MaxY; }
 
-                        EvreRaClip evreRaClip = new EvreRaClip(pMem, MyMemWidth, Xb, Xe, Yb, Ye);
-                        EvreRaStretch.DrawImageAlphaBG(evreRaClip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
+                        EvreRaClip Clip = new EvreRaClip(pMem, MyMemWidth, Xb, Xe, Yb, Ye);
+                        EvreRaStretch.DrawImageAlphaBG(Clip, PosX, PosY, Width, Height, Image, ImageX, ImageY, ImageWidth, ImageHeight);
                      }
                   }
                }
@@ -678,30 +678,30 @@ namespace EvreRa
       {
          if (Image != null && Image.pMem != null && Width >= 1 && Height >= 1)
          {
-            Int32 Width2 = MyMaxX;
-            if (PosX < Width2)
+            Int32 MaxX = MyMaxX;
+            if (PosX < MaxX)
             {
-               Int32 Beg = MyBeginX;
-               if (Width + PosX > Beg)
+               Int32 BeginX = MyBeginX;
+               if (Width + PosX > BeginX)
                {
-                  Int32 i = MyMaxY;
-                  if (PosY < i)
+                  Int32 MaxY = MyMaxY;
+                  if (PosY < MaxY)
                   {
-                     Int32 iBeg = MyBeginY;
-                     if (Height + PosY > iBeg)
+                     Int32 BeginY = MyBeginY;
+                     if (Height + PosY > BeginY)
                      {
                         Int32 Xb = PosX;
                         Int32 Xe = Width + PosX;
                         Int32 Yb = PosY;
-                        Int32 e = Height + PosY;
+                        Int32 Ye = Height + PosY;
 
-                        if (PosX < Beg) { Xb = Beg; }
-                        if (Xe > Width2) { Xe = Width2; }
-                        if (PosY < iBeg) { Yb = iBeg; }
-                        if (e > i) { e = i; }
+                        if (PosX < BeginX) { Xb = BeginX; }
+                        if (Xe > MaxX) { Xe = MaxX; }
+                        if (PosY < BeginY) { Yb = BeginY; }
+                        if (Ye > MaxY) { Ye = MaxY; }
 
-                        EvreRaClip evreRaClip = new EvreRaClip(pMem, MyMemWidth, Xb, Xe, Yb, e);
-                        EvreRaStretch.DrawImageAlphaBG(evreRaClip, PosX, PosY, Width, Height, Image, 0, 0, Image.MyWidth, Image.MyHeight);
+                        EvreRaClip Clip = new EvreRaClip(pMem, MyMemWidth, Xb, Xe, Yb, Ye);
+                        EvreRaStretch.DrawImageAlphaBG(Clip, PosX, PosY, Width, Height, Image, 0, 0, Image.MyWidth, Image.MyHeight);
                      }
                   }
                }
@@ -718,14 +718,14 @@ namespace EvreRa
          {
             Int32 MaxX = MyMaxX;
             Int32 MaxY = MyMaxY;
-            EvreRaClip evreRaClip;
-            evreRaClip.pMem = pMem;
-            evreRaClip.MyMemWidth = MyMemWidth;
-            evreRaClip.MyXb = MyBeginX;
-            evreRaClip.MyXe = MaxX;
-            evreRaClip.MyYb = MyBeginY;
-            evreRaClip.MyYe = MaxY;
-            EvreRaStretch.DrawImageAlphaBG(evreRaClip, 0, 0, MaxX, MaxY, Image, 0, 0, Image.MyWidth, Image.MyHeight);
+            EvreRaClip Clip;
+            Clip.pMem = pMem;
+            Clip.MyMemWidth = MyMemWidth;
+            Clip.MyXb = MyBeginX;
+            Clip.MyXe = MaxX;
+            Clip.MyYb = MyBeginY;
+            Clip.MyYe = MaxY;
+            EvreRaStretch.DrawImageAlphaBG(Clip, 0, 0, MaxX, MaxY, Image, 0, 0, Image.MyWidth, Image.MyHeight);
          }
       }
 
@@ -749,13 +749,13 @@ namespace EvreRa
                {
                   // Long arithmetic keeps the products from overflowing Int32, and a result of
                   // zero is raised to one so a very thin image still gets a visible size.
-                  long iTemp = ((long)Width * (long)NewHeight) / (long)Height;
-                  if (iTemp == 0L) { iTemp = 1L; }
+                  long iFitWidth = ((long)Width * (long)NewHeight) / (long)Height;
+                  if (iFitWidth == 0L) { iFitWidth = 1L; }
 
                   long iNewWidth = (long)NewWidth;
-                  if (iTemp <= iNewWidth)
+                  if (iFitWidth <= iNewWidth)
                   {
-                     rectangle = new System.Drawing.Rectangle(((Int32)(iNewWidth - iTemp)) / 2, 0, (Int32)iTemp, NewHeight);
+                     rectangle = new System.Drawing.Rectangle(((Int32)(iNewWidth - iFitWidth)) / 2, 0, (Int32)iFitWidth, NewHeight);
                      return rectangle;
                   }
                }
@@ -766,19 +766,19 @@ namespace EvreRa
 
                // Otherwise the width is fitted first. Example: 800 x 400 into 400 x 400 gives
                // height 400 * 400 / 800 = 200, so the result is (0, 100, 400, 200).
-               long iTemp3 = iNewWidth2 * iOldHeight / iOldWidth;
-               if (iTemp3 == 0L) { iTemp3 = 1L; }
+               long iFitHeight = iNewWidth2 * iOldHeight / iOldWidth;
+               if (iFitHeight == 0L) { iFitHeight = 1L; }
 
                long iNewHeight = (long)NewHeight;
-               if (iTemp3 <= iNewHeight) { rectangle = new System.Drawing.Rectangle(0, ((Int32)(iNewHeight - iTemp3)) / 2, NewWidth, (Int32)iTemp3); }
+               if (iFitHeight <= iNewHeight) { rectangle = new System.Drawing.Rectangle(0, ((Int32)(iNewHeight - iFitHeight)) / 2, NewWidth, (Int32)iFitHeight); }
                else
                {
                   // If the height would still be too large, the height is fitted instead and the
                   // width is scaled down.
-                  long iTemp4 = iNewHeight * iOldWidth / iOldHeight;
-                  if (iTemp4 == 0L) { iTemp4 = 1L; }
+                  long iFitWidth = iNewHeight * iOldWidth / iOldHeight;
+                  if (iFitWidth == 0L) { iFitWidth = 1L; }
 
-                  rectangle = new System.Drawing.Rectangle(((Int32)(iNewWidth2 - iTemp4)) / 2, 0, (Int32)iTemp4, NewHeight);
+                  rectangle = new System.Drawing.Rectangle(((Int32)(iNewWidth2 - iFitWidth)) / 2, 0, (Int32)iFitWidth, NewHeight);
                }
             }
          }
@@ -799,13 +799,13 @@ namespace EvreRa
          {
             if (Width < Height)
             {
-               long iTemp = ((long)Width * (long)NewHeight) / (long)Height;
-               if (iTemp == 0L) { iTemp = 1L; }
+               long iFitWidth = ((long)Width * (long)NewHeight) / (long)Height;
+               if (iFitWidth == 0L) { iFitWidth = 1L; }
 
                long iNewWidth = (long)NewWidth;
-               if (iTemp <= iNewWidth)
+               if (iFitWidth <= iNewWidth)
                {
-                  rectangle = new System.Drawing.Rectangle(((Int32)(iNewWidth - iTemp)) / 2, 0, (Int32)iTemp, NewHeight);
+                  rectangle = new System.Drawing.Rectangle(((Int32)(iNewWidth - iFitWidth)) / 2, 0, (Int32)iFitWidth, NewHeight);
                   return rectangle;
                }
             }
@@ -814,17 +814,17 @@ namespace EvreRa
             long iNewWidth2 = (long)NewWidth;
             long iOldWidth = (long)Width;
 
-            long iTemp3 = iNewWidth2 * iOldHeight / iOldWidth;
-            if (iTemp3 == 0L) { iTemp3 = 1L; }
+            long iFitHeight = iNewWidth2 * iOldHeight / iOldWidth;
+            if (iFitHeight == 0L) { iFitHeight = 1L; }
 
             long iNewHeight = (long)NewHeight;
-            if (iTemp3 <= iNewHeight) { rectangle = new System.Drawing.Rectangle(0, ((Int32)(iNewHeight - iTemp3)) / 2, NewWidth, (Int32)iTemp3); }
+            if (iFitHeight <= iNewHeight) { rectangle = new System.Drawing.Rectangle(0, ((Int32)(iNewHeight - iFitHeight)) / 2, NewWidth, (Int32)iFitHeight); }
             else
             {
-               long iTemp4 = iNewHeight * iOldWidth / iOldHeight;
-               if (iTemp4 == 0L) { iTemp4 = 1L; }
+               long iFitWidth = iNewHeight * iOldWidth / iOldHeight;
+               if (iFitWidth == 0L) { iFitWidth = 1L; }
 
-               rectangle = new System.Drawing.Rectangle(((Int32)(iNewWidth2 - iTemp4)) / 2, 0, (Int32)iTemp4, NewHeight);
+               rectangle = new System.Drawing.Rectangle(((Int32)(iNewWidth2 - iFitWidth)) / 2, 0, (Int32)iFitWidth, NewHeight);
             }
          }
          else { rectangle = new System.Drawing.Rectangle((NewWidth - Width) / 2, (NewHeight - Height) / 2, Width, Height); }
@@ -846,12 +846,12 @@ namespace EvreRa
          {
             if (Width < Height)
             {
-               long iTemp = ((long)Width * (long)NewHeight) / (long)Height;
-               if (iTemp == 0L) { iTemp = 1L; }
+               long iFitWidth = ((long)Width * (long)NewHeight) / (long)Height;
+               if (iFitWidth == 0L) { iFitWidth = 1L; }
 
-               if (iTemp <= (long)NewWidth)
+               if (iFitWidth <= (long)NewWidth)
                {
-                  size = new System.Drawing.Size((Int32)iTemp, NewHeight);
+                  size = new System.Drawing.Size((Int32)iFitWidth, NewHeight);
                   return size;
                }
             }
@@ -859,17 +859,17 @@ namespace EvreRa
             long iOldHeight = (long)Height;
             long iOldWidth = (long)Width;
 
-            long iTemp3 = (long)NewWidth * iOldHeight / iOldWidth;
-            if (iTemp3 == 0L) { iTemp3 = 1L; }
+            long iFitHeight = (long)NewWidth * iOldHeight / iOldWidth;
+            if (iFitHeight == 0L) { iFitHeight = 1L; }
 
             long iNewHeight = (long)NewHeight;
-            if (iTemp3 <= iNewHeight) { size = new System.Drawing.Size(NewWidth, (Int32)iTemp3); }
+            if (iFitHeight <= iNewHeight) { size = new System.Drawing.Size(NewWidth, (Int32)iFitHeight); }
             else
             {
-               long iTemp4 = iNewHeight * iOldWidth / iOldHeight;
-               if (iTemp4 == 0L) { iTemp4 = 1L; }
+               long iFitWidth = iNewHeight * iOldWidth / iOldHeight;
+               if (iFitWidth == 0L) { iFitWidth = 1L; }
 
-               size = new System.Drawing.Size((Int32)iTemp4, NewHeight);
+               size = new System.Drawing.Size((Int32)iFitWidth, NewHeight);
             }
          }
 
@@ -888,12 +888,12 @@ namespace EvreRa
          {
             if (Width < Height)
             {
-               long iTemp = ((long)Width * (long)NewHeight) / (long)Height;
-               if (iTemp == 0L) { iTemp = 1L; }
+               long iFitWidth = ((long)Width * (long)NewHeight) / (long)Height;
+               if (iFitWidth == 0L) { iFitWidth = 1L; }
 
-               if (iTemp <= (long)NewWidth)
+               if (iFitWidth <= (long)NewWidth)
                {
-                  size = new System.Drawing.Size((Int32)iTemp, NewHeight);
+                  size = new System.Drawing.Size((Int32)iFitWidth, NewHeight);
                   return size;
                }
             }
@@ -901,17 +901,17 @@ namespace EvreRa
             long iOldHeight = (long)Height;
             long iOldWidth = (long)Width;
 
-            long iTemp3 = (long)NewWidth * iOldHeight / iOldWidth;
-            if (iTemp3 == 0L) { iTemp3 = 1L; }
+            long iFitHeight = (long)NewWidth * iOldHeight / iOldWidth;
+            if (iFitHeight == 0L) { iFitHeight = 1L; }
 
             long iNewHeight = (long)NewHeight;
-            if (iTemp3 <= iNewHeight) { size = new System.Drawing.Size(NewWidth, (Int32)iTemp3); }
+            if (iFitHeight <= iNewHeight) { size = new System.Drawing.Size(NewWidth, (Int32)iFitHeight); }
             else
             {
-               long iTemp4 = iNewHeight * iOldWidth / iOldHeight;
-               if (iTemp4 == 0L) { iTemp4 = 1L; }
+               long iFitWidth = iNewHeight * iOldWidth / iOldHeight;
+               if (iFitWidth == 0L) { iFitWidth = 1L; }
 
-               size = new System.Drawing.Size((Int32)iTemp4, NewHeight);
+               size = new System.Drawing.Size((Int32)iFitWidth, NewHeight);
             }
          }
 
@@ -937,54 +937,54 @@ namespace EvreRa
                   Int32 MaxHeight = Image.MyHeight;
                   if (Height >= MaxHeight)
                   {
-                     Int32 Width2 = MyMaxX;
-                     if (X < Width2)
+                     Int32 MaxX = MyMaxX;
+                     if (X < MaxX)
                      {
-                        Int32 Beg = MyBeginX;
-                        if (Width + X > Beg)
+                        Int32 BeginX = MyBeginX;
+                        if (Width + X > BeginX)
                         {
-                           Int32 Height2 = MyMaxY;
-                           if (Y < Height2)
+                           Int32 MaxY = MyMaxY;
+                           if (Y < MaxY)
                            {
-                              Int32 jBeg = MyBeginY;
-                              if (Height + Y > jBeg)
+                              Int32 BeginY = MyBeginY;
+                              if (Height + Y > BeginY)
                               {
                                  Int32 Xb = X;
                                  Int32 Xe = Width + X;
                                  Int32 Yb = Y;
                                  Int32 Ye = Height + Y;
 
-                                 if (X < Beg) { Xb = Beg; }
-                                 if (Xe > Width2) { Xe = Width2; }
-                                 if (Y < jBeg) { Yb = jBeg; }
-                                 if (Ye > Height2) { Ye = Height2; }
+                                 if (X < BeginX) { Xb = BeginX; }
+                                 if (Xe > MaxX) { Xe = MaxX; }
+                                 if (Y < BeginY) { Yb = BeginY; }
+                                 if (Ye > MaxY) { Ye = MaxY; }
 
-                                 Int64 MaxWidth2 = MaxWidth;
+                                 Int64 MaxWidthLong = MaxWidth;
                                  Int64 stretchWidth = Xb - X;
                                  Int64 pWidth = Width;
                                  // The products are taken in Int64 so that a large clip offset
                                  // times the image width cannot overflow Int32 before the
                                  // division.
-                                 Int64 MinX = stretchWidth * MaxWidth2 / pWidth;
+                                 Int64 MinX = stretchWidth * MaxWidthLong / pWidth;
 
-                                 long MaxHeight2 = MaxHeight;
+                                 long MaxHeightLong = MaxHeight;
                                  Int64 stretchHeight = Yb - Y;
                                  Int64 pHeight = Height;
-                                 Int64 MaxY = stretchHeight * MaxHeight2 / pHeight;
+                                 Int64 MinY = stretchHeight * MaxHeightLong / pHeight;
 
                                  // The source offset is the clipped amount scaled back into image
                                  // pixels. Example: image 100 wide drawn 300 wide with 30 pixels
                                  // clipped on the left gives MinX = 30 * 100 / 300 = 10, so
                                  // drawing starts at image column 10.
-                                 UInt32* numPtr = pmem + (Image.MyMemWidth * MaxY + MinX);
+                                 UInt32* pStart = pmem + (Image.MyMemWidth * MinY + MinX);
                                  // minX is the part of the clipped distance not covered by whole
                                  // source pixels, in target pixels. With the numbers above, 30 -
                                  // 300 * 10 / 300 = 0; with 31 clipped it is 31 - 300 * 10 / 300 =
                                  // 1, so the stretch starts one target pixel into source column
                                  // 10.
-                                 Int64 minX = stretchWidth - pWidth * MinX / MaxWidth2;
-                                 Int64 minY = stretchHeight - pHeight * MaxY / MaxHeight2;
-                                 StretchWidthHeight(Xb, Yb, Xe - Xb, Ye - Yb, numPtr, MaxWidth, MaxHeight, Width, Height, (Int32)minX, (Int32)minY);
+                                 Int64 minX = stretchWidth - pWidth * MinX / MaxWidthLong;
+                                 Int64 minY = stretchHeight - pHeight * MinY / MaxHeightLong;
+                                 StretchWidthHeight(Xb, Yb, Xe - Xb, Ye - Yb, pStart, MaxWidth, MaxHeight, Width, Height, (Int32)minX, (Int32)minY);
                               }
                            }
                         }
