@@ -77,31 +77,31 @@ namespace EvreRa
                                         // localen Width der Bilder laden (muss nicht wie hier angegeben
                                         // identisch sein ...
 
-                                        int T2 = MyMemWidth;
-                                        int T3 = Image.MyMemWidth;
-                                        int T4 = BackImage.MyMemWidth;
+                                        int DestMemWidth = MyMemWidth;
+                                        int ImageMemWidth = Image.MyMemWidth;
+                                        int BackMemWidth = BackImage.MyMemWidth;
 
                                         // wir laden den Pointer für alle Zugriffe lokal hierhin
 
-                                        uint* Temp = pImage;
-                                        uint* Temp2 = pBack;
+                                        uint* pImageBase = pImage;
+                                        uint* pBackBase = pBack;
 
                                         // next pixel is on the next 32-bit boundary
                                         int FH = ( 4 * ( PixelMaxX - PixelBeginX ) );
 
                                         // now loop on y
 
-                                        int y, x2, y2, tf;
-                                        uint u, Int0;
+                                        int y, imageX, imageY, srcAlpha;
+                                        uint srcWeight, destWeight;
                                         byte* @base;
                                         byte* eol;
-                                        byte* ptr1;
-                                        byte* ptr2;
+                                        byte* pImageAlpha;
+                                        byte* pBackAlpha;
 
-                                        // x2 is the number of Image columns skipped by left
+                                        // imageX is the number of Image columns skipped by left
                                         // clipping and stays the same for every row. For example,
-                                        // PosX = -5 and MyBeginX = 0 give x2 = 5.
-                                        x2 = PixelBeginX - PosX;
+                                        // PosX = -5 and MyBeginX = 0 give imageX = 5.
+                                        imageX = PixelBeginX - PosX;
 
                                         for ( y = PixelBeginY; y < PixelMaxY; y++ )
                                         {
@@ -109,18 +109,18 @@ namespace EvreRa
                                             // @base pointer to the first pixel on the line
                                             // eol pointer to just past the end of the line
 
-                                            @base = (byte*)( pDest + ( y * T2 + PixelBeginX ) );
+                                            @base = (byte*)( pDest + ( y * DestMemWidth + PixelBeginX ) );
                                             eol = @base + FH;
 
                                             // only loop if this line is in the window
                                             if ( @base < eol )
                                             {
-                                                y2 = y - PosY;
+                                                imageY = y - PosY;
 
-                                                // ptr1 und ptr2 zeigen auf den Alphawert des Pixels
+                                                // pImageAlpha und pBackAlpha zeigen auf den Alphawert des Pixels
 
-                                                ptr1 = (byte*)( Temp + ( y2 * T3 + x2 ) ) + 3;
-                                                ptr2 = (byte*)( Temp2 + ( y2 * T4 + x2 ) ) + 3;
+                                                pImageAlpha = (byte*)( pImageBase + ( imageY * ImageMemWidth + imageX ) ) + 3;
+                                                pBackAlpha = (byte*)( pBackBase + ( imageY * BackMemWidth + imageX ) ) + 3;
 
                                                 // we are going to loop forwards through memory
                                                 // in 32-bit chunks, therefore 4 bytes at a time
@@ -132,52 +132,52 @@ namespace EvreRa
                                                     // from Color only in alpha is not treated as a key.
                                                     // On a match, the BackImage pixel at the same
                                                     // position is drawn instead of the Image pixel.
-                                                    if ( *(uint*)( ptr1 - 3 ) == Color )
+                                                    if ( *(uint*)( pImageAlpha - 3 ) == Color )
                                                     {
                                                         // Alpha 255 copies the source colour and alpha 0
                                                         // leaves the destination unchanged. Everything
                                                         // between is blended. The destination alpha byte at
                                                         // @base + 3 is never written.
-                                                        tf = *ptr2;
-                                                        if ( tf == 255 )
+                                                        srcAlpha = *pBackAlpha;
+                                                        if ( srcAlpha == 255 )
                                                         {
-                                                            *@base = *( ptr2 - 3 );
-                                                            *( @base + 1 ) = *( ptr2 - 2 );
-                                                            *( @base + 2 ) = *( ptr2 - 1 );
+                                                            *@base = *( pBackAlpha - 3 );
+                                                            *( @base + 1 ) = *( pBackAlpha - 2 );
+                                                            *( @base + 2 ) = *( pBackAlpha - 1 );
                                                         }
-                                                        else if ( tf != 0 )
+                                                        else if ( srcAlpha != 0 )
                                                         {
-                                                            // Weights u and 255 - u always sum to 255. For
+                                                            // Weights srcWeight and 255 - srcWeight always sum to 255. For
                                                             // example, source 200, destination 100 and alpha 128
                                                             // give (200*128 + 100*127) / 255 = 38300 / 255 =
                                                             // 150. The largest product sum is 255*255 = 65025,
                                                             // so uint cannot overflow.
-                                                            u = (uint)tf;
-                                                            Int0 = 255 - u;
+                                                            srcWeight = (uint)srcAlpha;
+                                                            destWeight = 255 - srcWeight;
 
-                                                            *( @base + 2 ) = (byte)( ( *( ptr2 - 1 ) * u + *( @base + 2 ) * Int0 ) / 255 );
-                                                            *( @base + 1 ) = (byte)( ( *( ptr2 - 2 ) * u + *( @base + 1 ) * Int0 ) / 255 );
-                                                            *@base = (byte)( ( *( ptr2 - 3 ) * u + *@base * Int0 ) / 255 );
+                                                            *( @base + 2 ) = (byte)( ( *( pBackAlpha - 1 ) * srcWeight + *( @base + 2 ) * destWeight ) / 255 );
+                                                            *( @base + 1 ) = (byte)( ( *( pBackAlpha - 2 ) * srcWeight + *( @base + 1 ) * destWeight ) / 255 );
+                                                            *@base = (byte)( ( *( pBackAlpha - 3 ) * srcWeight + *@base * destWeight ) / 255 );
                                                         }
 
                                                     }
                                                     else
                                                     {
-                                                        tf = *ptr1;
-                                                        if ( tf == 255 )
+                                                        srcAlpha = *pImageAlpha;
+                                                        if ( srcAlpha == 255 )
                                                         {
-                                                            *@base = *( ptr1 - 3 );
-                                                            *( @base + 1 ) = *( ptr1 - 2 );
-                                                            *( @base + 2 ) = *( ptr1 - 1 );
+                                                            *@base = *( pImageAlpha - 3 );
+                                                            *( @base + 1 ) = *( pImageAlpha - 2 );
+                                                            *( @base + 2 ) = *( pImageAlpha - 1 );
                                                         }
-                                                        else if ( tf != 0 )
+                                                        else if ( srcAlpha != 0 )
                                                         {
-                                                            u = (uint)tf;
-                                                            Int0 = 255 - u;
+                                                            srcWeight = (uint)srcAlpha;
+                                                            destWeight = 255 - srcWeight;
 
-                                                            *( @base + 2 ) = (byte)( ( *( ptr1 - 1 ) * u + *( @base + 2 ) * Int0 ) / 255 );
-                                                            *( @base + 1 ) = (byte)( ( *( ptr1 - 2 ) * u + *( @base + 1 ) * Int0 ) / 255 );
-                                                            *@base = (byte)( ( *@base * Int0 + *( ptr1 - 3 ) * u ) / 255 );
+                                                            *( @base + 2 ) = (byte)( ( *( pImageAlpha - 1 ) * srcWeight + *( @base + 2 ) * destWeight ) / 255 );
+                                                            *( @base + 1 ) = (byte)( ( *( pImageAlpha - 2 ) * srcWeight + *( @base + 1 ) * destWeight ) / 255 );
+                                                            *@base = (byte)( ( *@base * destWeight + *( pImageAlpha - 3 ) * srcWeight ) / 255 );
                                                         }
 
                                                     }
@@ -187,8 +187,8 @@ namespace EvreRa
                                                     // source and destination pixels from different
                                                     // columns.
                                                     @base += 4;
-                                                    ptr2 += 4;
-                                                    ptr1 += 4;
+                                                    pBackAlpha += 4;
+                                                    pImageAlpha += 4;
                                                 } while ( @base < eol );
                                             }
                                         }
@@ -273,30 +273,30 @@ namespace EvreRa
                                        // localen Width der Bilder laden (muss nicht wie hier angegeben
                                        // identisch sein ...
 
-                                       int T2 = MyMemWidth;
-                                       int T3 = Image.MyMemWidth;
+                                       int DestMemWidth = MyMemWidth;
+                                       int ImageMemWidth = Image.MyMemWidth;
 
                                        // wir laden den Pointer für alle Zugriffe lokal hierhin
 
-                                       uint* Temp = pImage;
+                                       uint* pImageBase = pImage;
 
                                        // and here pointers to the three alpha tables
 
-                                       byte* Pointer1 = pBlue;
-                                       byte* Pointer2 = pGreen;
-                                       byte* Pointer3 = pRed;
+                                       byte* pBlueTable = pBlue;
+                                       byte* pGreenTable = pGreen;
+                                       byte* pRedTable = pRed;
 
                                        // next pixel is on the next 32-bit boundary
                                        int FH = ( 4 * ( PixelMaxX - PixelBeginX ) );
 
                                        // now loop on y
 
-                                       int y, x2, y2, tf, xcount;
+                                       int y, imageX, imageY, srcAlpha, xcount;
                                        byte* @base;
                                        byte* eol;
-                                       byte* ptr2;
+                                       byte* pImagePixel;
 
-                                       x2 = PixelBeginX - PosX;
+                                       imageX = PixelBeginX - PosX;
 
                                        for ( y = PixelBeginY; y < PixelMaxY; y++ )
                                        {
@@ -304,15 +304,15 @@ namespace EvreRa
                                            // @base pointer to the first pixel on the line
                                            // eol pointer to just past the end of the line
 
-                                           @base = (byte*)( pDest + ( y * T2 + PixelBeginX ) );
+                                           @base = (byte*)( pDest + ( y * DestMemWidth + PixelBeginX ) );
                                            eol = @base + FH;
 
                                            // only loop if this line is in the window
                                            if ( @base < eol )
                                            {
-                                               y2 = y - PosY;
+                                               imageY = y - PosY;
 
-                                               ptr2 = (byte*)( Temp + ( y2 * T3 + x2 ) );
+                                               pImagePixel = (byte*)( pImageBase + ( imageY * ImageMemWidth + imageX ) );
 
                                                // we are going to loop forwards through memory
                                                // in 32-bit chunks, therefore 4 bytes at a time
@@ -321,34 +321,34 @@ namespace EvreRa
 
                                                do
                                                {
-                                                   // ptr2 points at the blue byte here, unlike the
+                                                   // pImagePixel points at the blue byte here, unlike the
                                                    // colour-key version, so +3 reaches alpha and +1 and
                                                    // +2 reach green and red.
-                                                   tf = *( ptr2 + 3 );
+                                                   srcAlpha = *( pImagePixel + 3 );
 
                                                    // Fully opaque pixels are copied directly without a
                                                    // table lookup. Fully transparent ones leave the
                                                    // destination untouched.
-                                                   if ( tf == 255 )
+                                                   if ( srcAlpha == 255 )
                                                    {
-                                                       *@base = *ptr2;
-                                                       *( @base + 1 ) = *( ptr2 + 1 );
-                                                       *( @base + 2 ) = *( ptr2 + 2 );
+                                                       *@base = *pImagePixel;
+                                                       *( @base + 1 ) = *( pImagePixel + 1 );
+                                                       *( @base + 2 ) = *( pImagePixel + 2 );
                                                    }
-                                                   else if ( tf != 0 )
+                                                   else if ( srcAlpha != 0 )
                                                    {
                                                        // Only alpha values 1 to 254 reach the tables. The
                                                        // highest index used is 254*256 + 255 = 65279. For
                                                        // example, alpha 128 with blue 40 reads
                                                        // pBlue[32808].
-                                                       uint alpha = (uint)( tf * 256 );
-                                                       *( @base + 2 ) = Pointer3[ *( ptr2 + 2 ) + alpha ];
-                                                       *( @base + 1 ) = Pointer2[ *( ptr2 + 1 ) + alpha ];
-                                                       *@base = Pointer1[ *ptr2 + alpha ];
+                                                       uint alpha = (uint)( srcAlpha * 256 );
+                                                       *( @base + 2 ) = pRedTable[ *( pImagePixel + 2 ) + alpha ];
+                                                       *( @base + 1 ) = pGreenTable[ *( pImagePixel + 1 ) + alpha ];
+                                                       *@base = pBlueTable[ *pImagePixel + alpha ];
                                                    }
 
                                                    @base += 4;
-                                                   ptr2 += 4;
+                                                   pImagePixel += 4;
 
                                                    xcount--;
                                                } while ( xcount > 0 );
@@ -474,12 +474,12 @@ namespace EvreRa
                                                         // localen Width der Bilder laden (muss nicht wie hier angegeben
                                                         // identisch sein ...
 
-                                                        int T2 = MyMemWidth;
-                                                        int T3 = Image.MyMemWidth;
+                                                        int DestMemWidth = MyMemWidth;
+                                                        int ImageMemWidth = Image.MyMemWidth;
 
                                                         // wir laden den Pointer für alle Zugriffe lokal hierhin
 
-                                                        uint* Temp = pImage;
+                                                        uint* pImageBase = pImage;
 
                                                         // These offsets map a destination coordinate to an
                                                         // image coordinate: image column = o + OffsetX, and
@@ -489,10 +489,10 @@ namespace EvreRa
 
                                                         for ( int i = PixelBeginY; i < PixelMaxY; i++ )
                                                         {
-                                                            uint* pLine = pDest + i * T2;
+                                                            uint* pLine = pDest + i * DestMemWidth;
                                                             // pChar points at the alpha byte of the first
                                                             // visible image pixel in this row.
-                                                            byte* pChar = (byte*)( Temp + ( ( i + OffsetY ) * T3 + OffsetX + PixelBeginX ) ) + 3;
+                                                            byte* pChar = (byte*)( pImageBase + ( ( i + OffsetY ) * ImageMemWidth + OffsetX + PixelBeginX ) ) + 3;
 
                                                             for ( int o = PixelBeginX; o < PixelMaxX; o++ )
                                                             {
@@ -581,7 +581,7 @@ namespace EvreRa
                                     // localen Width der Bilder laden (muss nicht wie hier angegeben
                                     // identisch sein ...
 
-                                    int T1 = MyMemWidth;
+                                    int DestMemWidth = MyMemWidth;
 
                                     // wir laden den Pointer für alle Zugriffe lokal hierhin
 
@@ -589,38 +589,38 @@ namespace EvreRa
 
                                     BitmapData Data = Bitmap.LockBits( Rect, ImageLockMode.ReadOnly, Bitmap.PixelFormat );
 
-                                    uint* Temp1 = (uint*)Data.Scan0.ToPointer();
+                                    uint* pSrc = (uint*)Data.Scan0.ToPointer();
 
                                     Bitmap.UnlockBits( Data );
 
-                                    int Width1 = Bitmap.Width;
+                                    int BitmapWidth = Bitmap.Width;
 
-                                    // x1 and y1 turn a destination coordinate into a bitmap
-                                    // coordinate by addition. For example, PosX = -4 gives x1 = 4,
+                                    // OffsetX and OffsetY turn a destination coordinate into a bitmap
+                                    // coordinate by addition. For example, PosX = -4 gives OffsetX = 4,
                                     // so destination column 0 reads bitmap column 4.
-                                    int x1 = PosX * -1;
-                                    int y1 = PosY * -1;
+                                    int OffsetX = PosX * -1;
+                                    int OffsetY = PosY * -1;
 
                                     // The row loop is a do-while, so it may only be entered when
                                     // there is at least one row.
                                     if ( PixelBeginY < PixelMaxY )
                                     {
-                                        int y2Pitch, y2Width;
+                                        int DestPitch, SrcPitch;
                                         // PixelMaxYFix counts the rows still to copy. The loop
                                         // ends when it reaches 0.
                                         int PixelMaxYFix = PixelMaxY - PixelBeginY;
 
                                         // Both pitches are in bytes. The destination pitch is
                                         // MyMemWidth * 4.
-                                        y2Pitch = T1 << 2;
+                                        DestPitch = DestMemWidth << 2;
                                         // The source is stepped by Width * 4 bytes per row, so
                                         // this copy reads the bitmap as 4 bytes per pixel with
                                         // rows packed back to back.
-                                        y2Width = Width1 << 2;
+                                        SrcPitch = BitmapWidth << 2;
 
 
-                                        byte* pDestY = (byte*)pDest + ( ( T1 * PixelBeginY ) << 2 );
-                                        byte* pTemp1Y = (byte*)Temp1 + ( ( ( y1 + PixelBeginY ) * Width1 ) << 2 );
+                                        byte* pDestY = (byte*)pDest + ( ( DestMemWidth * PixelBeginY ) << 2 );
+                                        byte* pSrcY = (byte*)pSrc + ( ( ( OffsetY + PixelBeginY ) * BitmapWidth ) << 2 );
 
                                         do
                                         {
@@ -628,7 +628,7 @@ namespace EvreRa
                                             if ( k < PixelMaxX )
                                             {
                                                 uint* pDestX = (uint*)pDestY;
-                                                uint* pTemp1 = (uint*)( pTemp1Y + ( ( x1 + PixelBeginX ) << 2 ) );
+                                                uint* pSrcX = (uint*)( pSrcY + ( ( OffsetX + PixelBeginX ) << 2 ) );
 
                                                 do
                                                 {
@@ -636,18 +636,18 @@ namespace EvreRa
                                                     // so it is indexed by the absolute column k. The
                                                     // source pointer, by contrast, is walked one pixel
                                                     // at a time.
-                                                    pDestX[ k ] = *pTemp1;
+                                                    pDestX[ k ] = *pSrcX;
                                                     k += 1;
 
-                                                    pTemp1++;
+                                                    pSrcX++;
 
                                                 } while ( k < PixelMaxX );
                                             }
 
                                             // Both row pointers advance once per row, after the
                                             // whole inner loop.
-                                            pTemp1Y += y2Width;
-                                            pDestY += y2Pitch;
+                                            pSrcY += SrcPitch;
+                                            pDestY += DestPitch;
 
                                             PixelMaxYFix -= 1;
 
@@ -677,7 +677,7 @@ namespace EvreRa
                 {
                     // und da hin ...
 
-                    void* Temp2 = Data.Scan0.ToPointer();
+                    void* pSrc = Data.Scan0.ToPointer();
 
 
                     // Breite, Höhe und Format laden
@@ -700,23 +700,23 @@ namespace EvreRa
     							
                                 // memory offscreen
                                 if ( MyHeight > Height )
-                                   StretchWidthHeight24Bit( (byte*)Temp2, (uint)Data.Stride, (uint)Width, (uint)Height );
+                                   StretchWidthHeight24Bit( (byte*)pSrc, (uint)Data.Stride, (uint)Width, (uint)Height );
                                 else
-                                   StretchWidthCompressHeight24Bit( (byte*)Temp2, (uint)Data.Stride, (uint)Width, (uint)Height );
+                                   StretchWidthCompressHeight24Bit( (byte*)pSrc, (uint)Data.Stride, (uint)Width, (uint)Height );
                             }
                             else if ( MyHeight > Height )
                             {
                                 // Zusammenpacken beim Zeichnen !
 
                                 // memory offscreen
-                                CompressWidthStretchHeight24Bit( (byte*)Temp2, (uint)Data.Stride, (uint)Width, (uint)Height );
+                                CompressWidthStretchHeight24Bit( (byte*)pSrc, (uint)Data.Stride, (uint)Width, (uint)Height );
                             }
                             else
                             {
                                 // Komplett wie Original !
 
                                 // memory offscreen
-                                CompressWidthHeight24Bit( (byte*)Temp2, (uint)Data.Stride, (uint)Width, (uint)Height );
+                                CompressWidthHeight24Bit( (byte*)pSrc, (uint)Data.Stride, (uint)Width, (uint)Height );
                             }
                             break;
 
@@ -728,23 +728,23 @@ namespace EvreRa
     							
                                 // memory offscreen
                                 if ( MyHeight > Height )
-                                   StretchWidthHeight32Bit( (uint*)Temp2, (uint)Width, (uint)Height );
+                                   StretchWidthHeight32Bit( (uint*)pSrc, (uint)Width, (uint)Height );
                                 else
-                                   StretchWidthCompressHeight32Bit( (byte*)Temp2, (uint)Width, (uint)Height );
+                                   StretchWidthCompressHeight32Bit( (byte*)pSrc, (uint)Width, (uint)Height );
                             }
                             else if ( MyHeight > Height )
                             {
                                 // Zusammenpacken beim Zeichnen !
 
                                 // memory offscreen
-                                CompressWidthStretchHeight32Bit( (byte*)Temp2, (uint)Width, (uint)Height );
+                                CompressWidthStretchHeight32Bit( (byte*)pSrc, (uint)Width, (uint)Height );
                             }
                             else
                             {
                                 // Komplett wie Original !
 
                                 // memory offscreen
-                                CompressWidthHeight32Bit( (byte*)Temp2, (uint)Width, (uint)Height );
+                                CompressWidthHeight32Bit( (byte*)pSrc, (uint)Width, (uint)Height );
                             }
                             break;
 
@@ -755,23 +755,23 @@ namespace EvreRa
 
                                 // memory offscreen
                                 if ( MyHeight > Height )
-                                    StretchWidthHeight32BitAlpha( (uint*)Temp2, (uint)Width, (uint)Height );
+                                    StretchWidthHeight32BitAlpha( (uint*)pSrc, (uint)Width, (uint)Height );
                                 else
-                                    StretchWidthCompressHeight32BitAlpha( (byte*)Temp2, (uint)Width, (uint)Height );
+                                    StretchWidthCompressHeight32BitAlpha( (byte*)pSrc, (uint)Width, (uint)Height );
                             }
                             else if ( MyHeight > Height )
                             {
                                 // Zusammenpacken beim Zeichnen !
 
                                 // memory offscreen
-                                CompressWidthStretchHeight32BitAlpha( (byte*)Temp2, (uint)Width, (uint)Height );
+                                CompressWidthStretchHeight32BitAlpha( (byte*)pSrc, (uint)Width, (uint)Height );
                             }
                             else
                             {
                                 // Komplett wie Original !
 
                                 // memory offscreen
-                                CompressWidthHeight32BitAlpha( (byte*)Temp2, (uint)Width, (uint)Height );
+                                CompressWidthHeight32BitAlpha( (byte*)pSrc, (uint)Width, (uint)Height );
                             }
                             break;
 
@@ -792,13 +792,13 @@ namespace EvreRa
 
             // von X-Pos und Y-Pos den jweiligen Screen ermitteln ...
 
-            Point XY1 = new Point( PosX, PosY );
+            Point TopLeft = new Point( PosX, PosY );
             // The screens of the top-left and bottom-right corners are looked up separately. That
             // way a region spanning two monitors is clipped only at the outer edges.
-            Screen ScreenLeft = Screen.FromPoint( XY1 );
+            Screen ScreenLeft = Screen.FromPoint( TopLeft );
 
-            Point XY2 = new Point( Width + PosX, Height + PosY );
-            Screen ScreenRight = Screen.FromPoint( XY2 );
+            Point BottomRight = new Point( Width + PosX, Height + PosY );
+            Screen ScreenRight = Screen.FromPoint( BottomRight );
 
             // und nun etwas clippen ...
 
@@ -847,8 +847,8 @@ namespace EvreRa
                 {
                     // Überwachtes Graphics-Object erstellen ...
 
-                    using ( Bitmap Bitmap000 = new Bitmap( Width, Height, PixelFormat.Format32bppArgb ) )
-                    using ( Graphics Graphics000 = Graphics.FromImage( Bitmap000 ) )
+                    using ( Bitmap ShotBitmap = new Bitmap( Width, Height, PixelFormat.Format32bppArgb ) )
+                    using ( Graphics ShotGraphics = Graphics.FromImage( ShotBitmap ) )
                     {
                         // hier mal die wichtigen Parameter initialisiern ...
 
@@ -856,12 +856,12 @@ namespace EvreRa
 
                         // Screenshot machen ...
 
-                        Graphics000.CopyFromScreen( PosX, PosY, 0, 0, SourceSize );
+                        ShotGraphics.CopyFromScreen( PosX, PosY, 0, 0, SourceSize );
 
                         // The EvreRaImage is built while the bitmap is still alive. The using
                         // blocks dispose the bitmap and Graphics only after the return value
                         // exists.
-                        EvreRaImage DDrawImage = new EvreRaImage( Bitmap000 );
+                        EvreRaImage DDrawImage = new EvreRaImage( ShotBitmap );
 
                         return DDrawImage;
                     }
@@ -1135,25 +1135,25 @@ namespace EvreRa
 
                                                             // Bottom-Bereich
 
-                                                            int TempA = BottomColorArray.Length;
+                                                            int BottomLength = BottomColorArray.Length;
 
-                                                            if ( TempA > RoundY )
+                                                            if ( BottomLength > RoundY )
                                                             {
                                                                 // The bottom array ends at the last row. Only its
-                                                                // first TempA - RoundY entries are drawn here, and
+                                                                // first BottomLength - RoundY entries are drawn here, and
                                                                 // the last RoundY rows are left to the ellipse fill.
-                                                                DrawLineXColorArray( PosX, PosY + Height - TempA,
+                                                                DrawLineXColorArray( PosX, PosY + Height - BottomLength,
                                                                     Width, BottomColorArray, 0,
-                                                                    TempA - RoundY );
+                                                                    BottomLength - RoundY );
                                                             }
 
-                                                            int TempB = TopColorArray.Length;
+                                                            int TopLength = TopColorArray.Length;
 
                                                             // The plain middle colour fills exactly the rows
                                                             // between the two arrays, Height minus both array
                                                             // lengths.
-                                                            FillRectangle( PosX, PosY + TempB,
-                                                                Width, Height - TempB - BottomColorArray.Length,
+                                                            FillRectangle( PosX, PosY + TopLength,
+                                                                Width, Height - TopLength - BottomColorArray.Length,
                                                                 MiddleColor );
 
                                                             if ( RoundX >= RoundY )
@@ -1173,10 +1173,10 @@ namespace EvreRa
 
                                                             DrawLineXColorArray( PosX, PosY, Width, TopColorArray );
 
-                                                            int Temp = TopColorArray.Length;
+                                                            int TopLength = TopColorArray.Length;
 
-                                                            FillRectangle( PosX, PosY + Temp, Width,
-                                                                Height - Temp - BottomColorArray.Length, MiddleColor );
+                                                            FillRectangle( PosX, PosY + TopLength, Width,
+                                                                Height - TopLength - BottomColorArray.Length, MiddleColor );
 
                                                             DrawLineXColorArray( PosX, PosY + Height - BottomColorArray.Length,
                                                                 Width, BottomColorArray );
@@ -1233,7 +1233,7 @@ namespace EvreRa
                                             // und weiter gehts
 
                                             int center = ColorArrayLength >> 1;
-                                            int center2 = ColorArrayLength - center;
+                                            int bottomHalf = ColorArrayLength - center;
 
                                             uint MiddleColor = ColorArray[ center ];
 
@@ -1254,17 +1254,17 @@ namespace EvreRa
                                                     // The row count here works out to center - RoundY,
                                                     // which is the top half without its rounded rows.
                                                     DrawLineXColorArray( PosX, PosY + RoundY, Width, ColorArray,
-                                                        RoundY, ColorArrayLength - RoundY - center2 );
+                                                        RoundY, ColorArrayLength - RoundY - bottomHalf );
                                                 }
 
                                                 // Bottom-Bereich
 
-                                                if ( center2 > RoundY )
+                                                if ( bottomHalf > RoundY )
                                                 {
                                                     // The bottom half is placed so that it ends on the
                                                     // last row. Its last RoundY entries are left to the
                                                     // ellipse fill.
-                                                    DrawLineXColorArray( PosX, PosY - center2 + Height, Width, ColorArray,
+                                                    DrawLineXColorArray( PosX, PosY - bottomHalf + Height, Width, ColorArray,
                                                         center, ColorArrayLength - RoundY - center );
                                                 }
 
@@ -1288,8 +1288,8 @@ namespace EvreRa
                                                 FillRectangle( PosX, PosY + center, Width,
                                                     Height - ColorArrayLength, MiddleColor );
 
-                                                DrawLineXColorArray( PosX, PosY - center2 + Height, Width,
-                                                    ColorArray, center, center2 );
+                                                DrawLineXColorArray( PosX, PosY - bottomHalf + Height, Width,
+                                                    ColorArray, center, bottomHalf );
                                             }
                                         }
                                     }
@@ -1350,18 +1350,18 @@ namespace EvreRa
                                         // the height. RoundY is clamped to half the length. For
                                         // example, length 7 with RoundY 5 becomes RoundY 3,
                                         // leaving 1 straight row.
-                                        int TempY1 = RoundY << 1;
+                                        int RoundRows = RoundY << 1;
 
-                                        if ( TempY1 > ColorArrayLength )
+                                        if ( RoundRows > ColorArrayLength )
                                         {
                                             RoundY = ColorArrayLength>>1;
-                                            TempY1 = RoundY << 1;
+                                            RoundRows = RoundY << 1;
                                         }
 
                                         // Only the straight rows between the roundings are drawn
                                         // here. The ellipse fills the RoundY rows at each end.
                                         DrawLineXColorArray( PosX, PosY + RoundY, Width, ColorArray,
-                                            RoundY, ColorArrayLength - TempY1 );
+                                            RoundY, ColorArrayLength - RoundRows );
 
                                         if ( RoundX >= RoundY )
                                             FillEllipseWidth( PosX, PosY, Width + 1, Height,
