@@ -18,21 +18,21 @@ namespace EvreRa
             {
                 return new uint[0];
             }
-            uint[] numArray = new uint[Count - 1 + 1];
+            uint[] colors = new uint[Count - 1 + 1];
             // Fewer than 4 entries are too short for a curve. Begin, Middle and End are used as
             // they are, in that order.
             if (Count < 4)
             {
-                numArray[0] = (uint)Begin.ToArgb();
+                colors[0] = (uint)Begin.ToArgb();
                 if (Count > 1)
                 {
-                    numArray[1] = (uint)Middle.ToArgb();
+                    colors[1] = (uint)Middle.ToArgb();
                 }
                 if (Count > 2)
                 {
-                    numArray[2] = (uint)End.ToArgb();
+                    colors[2] = (uint)End.ToArgb();
                 }
-                return numArray;
+                return colors;
             }
             // FactorBegin is clamped to 0..1 so that seqEnd stays within 0..Count.
             if (FactorBegin < 0)
@@ -59,11 +59,11 @@ namespace EvreRa
                 {
                     if (seqEnd > 0)
                     {
-                        numArray[0] = (uint)Begin.ToArgb();
+                        colors[0] = (uint)Begin.ToArgb();
                     }
                     if (seqEnd == 2)
                     {
-                        numArray[1] = (uint)Middle.ToArgb();
+                        colors[1] = (uint)Middle.ToArgb();
                     }
                     index = seqEnd;
                 }
@@ -73,13 +73,13 @@ namespace EvreRa
                     // lands exactly on Middle. At s = Count-1 the curve is 0, which gives Begin.
                     double XDivisor = 1d / Math.Pow(1.0 - (unchecked(seqBegin * seqBegin) / unchecked((double)(Count - 1) * (Count - 1))), Factor);
                     int A = Begin.A;
-                    int m_Value = unchecked(Middle.A - A);
+                    int deltaA = unchecked(Middle.A - A);
                     int R = Begin.R;
-                    int m_Value1 = unchecked(Middle.R - R);
+                    int deltaR = unchecked(Middle.R - R);
                     int G = Begin.G;
-                    int m_Value2 = unchecked(Middle.G - G);
+                    int deltaG = unchecked(Middle.G - G);
                     int BColor = Begin.B;
-                    int m_Value3 = unchecked(Middle.B - BColor);
+                    int deltaB = unchecked(Middle.B - BColor);
                     if (seqReverse >= seqBegin)
                     {
                         seqStep = seqReverse;
@@ -88,8 +88,8 @@ namespace EvreRa
                             double Xout = Math.Pow(1.0d - (unchecked(unchecked(seqStep) * unchecked(seqStep)) / unchecked((double)(Count - 1) * (Count - 1))), Factor) * XDivisor;
                             // Convert.ToInt32 rounds half to even. Color.FromArgb throws if a
                             // result leaves 0..255, so Xout has to stay within 0..1.
-                            Color Color = Color.FromArgb(Convert.ToInt32(unchecked((double)Begin.A + unchecked(Xout * m_Value))), Convert.ToInt32(unchecked((double)Begin.R + unchecked(Xout * m_Value1))), Convert.ToInt32(unchecked((double)Begin.G + unchecked(Xout * m_Value2))), Convert.ToInt32(unchecked((double)Begin.B + unchecked(Xout * m_Value3))));
-                            numArray[index] = (uint)Color.ToArgb();
+                            Color Color = Color.FromArgb(Convert.ToInt32(unchecked((double)Begin.A + unchecked(Xout * deltaA))), Convert.ToInt32(unchecked((double)Begin.R + unchecked(Xout * deltaR))), Convert.ToInt32(unchecked((double)Begin.G + unchecked(Xout * deltaG))), Convert.ToInt32(unchecked((double)Begin.B + unchecked(Xout * deltaB))));
+                            colors[index] = (uint)Color.ToArgb();
                             seqStep = unchecked(seqStep - 1);
                             index = unchecked(index + 1);
                         }
@@ -100,11 +100,11 @@ namespace EvreRa
                 {
                     if (seqBegin > 0)
                     {
-                        numArray[unchecked(index + seqBegin - 1)] = (uint)End.ToArgb();
+                        colors[unchecked(index + seqBegin - 1)] = (uint)End.ToArgb();
                     }
                     if (seqBegin == 2)
                     {
-                        numArray[index] = (uint)Middle.ToArgb();
+                        colors[index] = (uint)Middle.ToArgb();
                     }
                 }
                 else
@@ -114,13 +114,13 @@ namespace EvreRa
                     // that point to 0, which is Middle, and s = 0 to 1, which is End.
                     head = Math.Pow(1d - (unchecked(seqReverseBegin * seqReverseBegin) / unchecked((double)(Count - 1) * (Count - 1))), Factor);
                     int MA = Middle.A;
-                    int m_ValueMA = unchecked(End.A - MA);
+                    int deltaMA = unchecked(End.A - MA);
                     int MR = Middle.R;
-                    int m_ValueMR = unchecked(End.R - MR);
+                    int deltaMR = unchecked(End.R - MR);
                     int MG = Middle.G;
-                    int m_ValueMG = unchecked(End.G - MG);
+                    int deltaMG = unchecked(End.G - MG);
                     int MB = Middle.B;
-                    int m_ValueMB = unchecked(End.B - MB);
+                    int deltaMB = unchecked(End.B - MB);
                     seqReverseEnd = seqReverseBegin;
                     if (seqReverseEnd >= 0)
                     {
@@ -128,8 +128,8 @@ namespace EvreRa
                         do
                         {
                             double Xout = (Math.Pow(1d - (unchecked(unchecked(seqReverseEnd) * unchecked(seqReverseEnd)) / unchecked((double)(Count - 1) * (Count - 1))), Factor) - head) / AR;
-                            Color Color = Color.FromArgb(Convert.ToInt32(unchecked((double)Middle.A + unchecked(Xout * m_ValueMA))), Convert.ToInt32(unchecked((double)Middle.R + unchecked(Xout * m_ValueMR))), Convert.ToInt32(unchecked((double)Middle.G + unchecked(Xout * m_ValueMG))), Convert.ToInt32(unchecked((double)Middle.B + unchecked(Xout * m_ValueMB))));
-                            numArray[index] = (uint)Color.ToArgb();
+                            Color Color = Color.FromArgb(Convert.ToInt32(unchecked((double)Middle.A + unchecked(Xout * deltaMA))), Convert.ToInt32(unchecked((double)Middle.R + unchecked(Xout * deltaMR))), Convert.ToInt32(unchecked((double)Middle.G + unchecked(Xout * deltaMG))), Convert.ToInt32(unchecked((double)Middle.B + unchecked(Xout * deltaMB))));
+                            colors[index] = (uint)Color.ToArgb();
                             seqReverseEnd = unchecked(seqReverseEnd - 1);
                             index = unchecked(index + 1);
                         }
@@ -137,7 +137,7 @@ namespace EvreRa
                     }
                 }
             }
-            return numArray;
+            return colors;
         }
 
         /// <summary>
@@ -161,33 +161,33 @@ namespace EvreRa
             {
                 return new uint[0];
             }
-            uint[] numArray = new uint[Count - 1 + 1];
+            uint[] colors = new uint[Count - 1 + 1];
             checked
             {
-                int m_Value = End.A - Begin.A;
-                int m_Value1 = End.R - Begin.R;
-                int m_Value2 = End.G - Begin.G;
-                int m_Value3 = End.B - Begin.B;
-                int Countm = Count - 1;
-                double Countmm = unchecked(Countm * Countm);
+                int deltaA = End.A - Begin.A;
+                int deltaR = End.R - Begin.R;
+                int deltaG = End.G - Begin.G;
+                int deltaB = End.B - Begin.B;
+                int lastIndex = Count - 1;
+                double lastIndexSquared = unchecked(lastIndex * lastIndex);
                 int seqEnd = Count - 1;
                 int seqStep = 0;
                 if (seqEnd >= seqStep)
                 {
-                    int seqReverse = Countm;
+                    int seqReverse = lastIndex;
                     do
                     {
-                        double Xout = (seqStep == 0) ? 1.0 : Math.Pow(1.0d - (unchecked(unchecked(seqStep) * unchecked(seqStep)) / Countmm), Factor);
-                        Color Color = Color.FromArgb(Convert.ToInt32(unchecked((double)Begin.A + unchecked(Xout * m_Value))), Convert.ToInt32(unchecked((double)Begin.R + unchecked(Xout * m_Value1))), Convert.ToInt32(unchecked((double)Begin.G + unchecked(Xout * m_Value2))), Convert.ToInt32(unchecked((double)Begin.B + unchecked(Xout * m_Value3))));
+                        double Xout = (seqStep == 0) ? 1.0 : Math.Pow(1.0d - (unchecked(unchecked(seqStep) * unchecked(seqStep)) / lastIndexSquared), Factor);
+                        Color Color = Color.FromArgb(Convert.ToInt32(unchecked((double)Begin.A + unchecked(Xout * deltaA))), Convert.ToInt32(unchecked((double)Begin.R + unchecked(Xout * deltaR))), Convert.ToInt32(unchecked((double)Begin.G + unchecked(Xout * deltaG))), Convert.ToInt32(unchecked((double)Begin.B + unchecked(Xout * deltaB))));
                         // The array is filled from the back, so that index 0 gets Xout 0 (Begin)
                         // and the last index gets Xout 1 (End).
-                        numArray[seqReverse] = (uint)Color.ToArgb();
+                        colors[seqReverse] = (uint)Color.ToArgb();
                         seqStep = unchecked(seqStep + 1);
                         seqReverse = unchecked(seqReverse - 1);
                     }
                     while (seqStep <= seqEnd);
                 }
-                return numArray;
+                return colors;
             }
         }
 
@@ -246,20 +246,20 @@ namespace EvreRa
                 {
                     double XDivisor = 1d / Math.Pow(1.0 - (unchecked(unchecked(seqBegin) * seqBegin) / unchecked((double)(Count - 1) * (Count - 1))), Factor);
                     int A = Begin.A;
-                    int m_Value = unchecked(Middle.A - A);
+                    int deltaA = unchecked(Middle.A - A);
                     int R = Begin.R;
-                    int m_Value1 = unchecked(Middle.R - R);
+                    int deltaR = unchecked(Middle.R - R);
                     int G = Begin.G;
-                    int m_Value2 = unchecked(Middle.G - G);
+                    int deltaG = unchecked(Middle.G - G);
                     int BColor = Begin.B;
-                    int m_Value3 = unchecked(Middle.B - BColor);
+                    int deltaB = unchecked(Middle.B - BColor);
                     int seqStep = Count - 1;
                     if (seqStep >= seqBegin)
                     {
                         do
                         {
                             double Xout = Math.Pow(1.0d - (unchecked(unchecked(seqStep) * unchecked(seqStep)) / unchecked((double)(Count - 1) * (Count - 1))), Factor) * XDivisor;
-                            NewPixel = Color.FromArgb(Convert.ToInt32(unchecked((double)Begin.A + unchecked(Xout * m_Value))), Convert.ToInt32(unchecked((double)Begin.R + unchecked(Xout * m_Value1))), Convert.ToInt32(unchecked((double)Begin.G + unchecked(Xout * m_Value2))), Convert.ToInt32(unchecked((double)Begin.B + unchecked(Xout * m_Value3))));
+                            NewPixel = Color.FromArgb(Convert.ToInt32(unchecked((double)Begin.A + unchecked(Xout * deltaA))), Convert.ToInt32(unchecked((double)Begin.R + unchecked(Xout * deltaR))), Convert.ToInt32(unchecked((double)Begin.G + unchecked(Xout * deltaG))), Convert.ToInt32(unchecked((double)Begin.B + unchecked(Xout * deltaB))));
                             ColorArray[Index] = (uint)NewPixel.ToArgb();
                             seqStep = unchecked(seqStep - 1);
                             Index = unchecked(Index + 1);
@@ -282,13 +282,13 @@ namespace EvreRa
                 int seqReverseBegin = unchecked(seqBegin - 1);
                 double head = Math.Pow(1.0d - (unchecked(unchecked(seqReverseBegin) * seqReverseBegin) / unchecked((double)(Count - 1) * (Count - 1))), Factor);
                 int MA = Middle.A;
-                int m_ValueMA = unchecked(End.A - MA);
+                int deltaMA = unchecked(End.A - MA);
                 int MR = Middle.R;
-                int m_ValueMR = unchecked(End.R - MR);
+                int deltaMR = unchecked(End.R - MR);
                 int MG = Middle.G;
-                int m_ValueMG = unchecked(End.G - MG);
+                int deltaMG = unchecked(End.G - MG);
                 int MB = Middle.B;
-                int m_ValueMB = unchecked(End.B - MB);
+                int deltaMB = unchecked(End.B - MB);
                 int seqReverseEnd = seqReverseBegin;
                 if (seqReverseEnd >= 0)
                 {
@@ -296,7 +296,7 @@ namespace EvreRa
                     do
                     {
                         double Xout = (Math.Pow(1.0d - (unchecked(unchecked(seqReverseEnd) * seqReverseEnd) / unchecked((double)(Count - 1) * (Count - 1))), Factor) - head) / AR;
-                        NewPixel = Color.FromArgb(Convert.ToInt32(unchecked((double)Middle.A + unchecked(Xout * m_ValueMA))), Convert.ToInt32(unchecked((double)Middle.R + unchecked(Xout * m_ValueMR))), Convert.ToInt32(unchecked((double)Middle.G + unchecked(Xout * m_ValueMG))), Convert.ToInt32(unchecked((double)Middle.B + unchecked(Xout * m_ValueMB))));
+                        NewPixel = Color.FromArgb(Convert.ToInt32(unchecked((double)Middle.A + unchecked(Xout * deltaMA))), Convert.ToInt32(unchecked((double)Middle.R + unchecked(Xout * deltaMR))), Convert.ToInt32(unchecked((double)Middle.G + unchecked(Xout * deltaMG))), Convert.ToInt32(unchecked((double)Middle.B + unchecked(Xout * deltaMB))));
                         ColorArray[Index] = (uint)NewPixel.ToArgb();
                         seqReverseEnd = unchecked(seqReverseEnd - 1);
                         Index = unchecked(Index + 1);
@@ -320,17 +320,17 @@ namespace EvreRa
             double Xout = default(double);
             checked
             {
-                int m_Value = End.A - Begin.A;
-                int m_Value1 = End.R - Begin.R;
-                int m_Value2 = End.G - Begin.G;
-                int m_Value3 = End.B - Begin.B;
-                int Countm = Count - 1;
-                double Countmm = unchecked(Countm * Countm);
+                int deltaA = End.A - Begin.A;
+                int deltaR = End.R - Begin.R;
+                int deltaG = End.G - Begin.G;
+                int deltaB = End.B - Begin.B;
+                int lastIndex = Count - 1;
+                double lastIndexSquared = unchecked(lastIndex * lastIndex);
                 int seqEnd = Count - 1;
                 for (int i = 0; i <= seqEnd; i = unchecked(i + 1))
                 {
-                    Xout = (i == 0) ? 1.0 : Math.Pow(1.0d - (unchecked(unchecked(i) * unchecked(i)) / Countmm), Factor);
-                    Color NewPixel = Color.FromArgb(Convert.ToInt32(unchecked((double)Begin.A + unchecked(Xout * m_Value))), Convert.ToInt32(unchecked((double)Begin.R + unchecked(Xout * m_Value1))), Convert.ToInt32(unchecked((double)Begin.G + unchecked(Xout * m_Value2))), Convert.ToInt32(unchecked((double)Begin.B + unchecked(Xout * m_Value3))));
+                    Xout = (i == 0) ? 1.0 : Math.Pow(1.0d - (unchecked(unchecked(i) * unchecked(i)) / lastIndexSquared), Factor);
+                    Color NewPixel = Color.FromArgb(Convert.ToInt32(unchecked((double)Begin.A + unchecked(Xout * deltaA))), Convert.ToInt32(unchecked((double)Begin.R + unchecked(Xout * deltaR))), Convert.ToInt32(unchecked((double)Begin.G + unchecked(Xout * deltaG))), Convert.ToInt32(unchecked((double)Begin.B + unchecked(Xout * deltaB))));
                     ColorArray[unchecked(Count + Index - 1 - i)] = (uint)NewPixel.ToArgb();
                 }
             }
@@ -357,26 +357,26 @@ namespace EvreRa
             double Xout = default(double);
             checked
             {
-                uint[] numArray = new uint[Count - 1 + 1];
-                int m_Value = End.A - Begin.A;
-                int m_Value1 = End.R - Begin.R;
-                int m_Value2 = End.G - Begin.G;
-                int m_Value3 = End.B - Begin.B;
-                int Countmm = unchecked((Count - 1) * (Count - 1));
+                uint[] colors = new uint[Count - 1 + 1];
+                int deltaA = End.A - Begin.A;
+                int deltaR = End.R - Begin.R;
+                int deltaG = End.G - Begin.G;
+                int deltaB = End.B - Begin.B;
+                int lastIndexSquared = unchecked((Count - 1) * (Count - 1));
                 int seqEnd = Count - 1;
                 int seqCount = 0;
                 if (seqEnd >= seqCount)
                 {
                     do
                     {
-                        Xout = (seqCount == 0) ? 1.0 : Math.Pow(1.0d - (unchecked(unchecked(seqCount) * seqCount) / unchecked((double)Countmm)), Factor);
-                        Color NewPixel = Color.FromArgb(Convert.ToInt32(unchecked((double)End.A - unchecked(Xout * m_Value))), Convert.ToInt32(unchecked((double)End.R - unchecked(Xout * m_Value1))), Convert.ToInt32(unchecked((double)End.G - unchecked(Xout * m_Value2))), Convert.ToInt32(unchecked((double)End.B - unchecked(Xout * m_Value3))));
-                        numArray[seqCount] = (uint)NewPixel.ToArgb();
+                        Xout = (seqCount == 0) ? 1.0 : Math.Pow(1.0d - (unchecked(unchecked(seqCount) * seqCount) / unchecked((double)lastIndexSquared)), Factor);
+                        Color NewPixel = Color.FromArgb(Convert.ToInt32(unchecked((double)End.A - unchecked(Xout * deltaA))), Convert.ToInt32(unchecked((double)End.R - unchecked(Xout * deltaR))), Convert.ToInt32(unchecked((double)End.G - unchecked(Xout * deltaG))), Convert.ToInt32(unchecked((double)End.B - unchecked(Xout * deltaB))));
+                        colors[seqCount] = (uint)NewPixel.ToArgb();
                         seqCount = unchecked(seqCount + 1);
                     }
                     while (seqCount <= seqEnd);
                 }
-                return numArray;
+                return colors;
             }
         }
 
@@ -393,16 +393,16 @@ namespace EvreRa
             double Xout = default(double);
             checked
             {
-                int m_Value = End.A - Begin.A;
-                int m_Value1 = End.R - Begin.R;
-                int m_Value2 = End.G - Begin.G;
-                int m_Value3 = End.B - Begin.B;
-                int Countmm = unchecked((Count - 1) * (Count - 1));
+                int deltaA = End.A - Begin.A;
+                int deltaR = End.R - Begin.R;
+                int deltaG = End.G - Begin.G;
+                int deltaB = End.B - Begin.B;
+                int lastIndexSquared = unchecked((Count - 1) * (Count - 1));
                 int seqEnd = Count - 1;
                 for (int i = 0; i <= seqEnd; i = unchecked(i + 1))
                 {
-                    Xout = (i == 0) ? 1.0 : Math.Pow(1.0d - (unchecked(unchecked(i) * unchecked(i)) / unchecked((double)Countmm)), Factor);
-                    Color NewPixel = Color.FromArgb(Convert.ToInt32(unchecked((double)End.A - unchecked(Xout * m_Value))), Convert.ToInt32(unchecked((double)End.R - unchecked(Xout * m_Value1))), Convert.ToInt32(unchecked((double)End.G - unchecked(Xout * m_Value2))), Convert.ToInt32(unchecked((double)End.B - unchecked(Xout * m_Value3))));
+                    Xout = (i == 0) ? 1.0 : Math.Pow(1.0d - (unchecked(unchecked(i) * unchecked(i)) / unchecked((double)lastIndexSquared)), Factor);
+                    Color NewPixel = Color.FromArgb(Convert.ToInt32(unchecked((double)End.A - unchecked(Xout * deltaA))), Convert.ToInt32(unchecked((double)End.R - unchecked(Xout * deltaR))), Convert.ToInt32(unchecked((double)End.G - unchecked(Xout * deltaG))), Convert.ToInt32(unchecked((double)End.B - unchecked(Xout * deltaB))));
                     ColorArray[unchecked(i + Index)] = (uint)NewPixel.ToArgb();
                 }
             }
@@ -440,38 +440,38 @@ namespace EvreRa
             {
                 return new uint[0];
             }
-            uint[] numArray = new uint[Count - 1 + 1];
+            uint[] colors = new uint[Count - 1 + 1];
             if (Count < 5)
             {
                 // With a single entry only Middle is used, and with two entries Middle and End.
                 if (Count == 1)
                 {
-                    numArray[0] = (uint)Middle.ToArgb();
-                    return numArray;
+                    colors[0] = (uint)Middle.ToArgb();
+                    return colors;
                 }
                 if (Count == 2)
                 {
-                    numArray[0] = (uint)Middle.ToArgb();
-                    numArray[1] = (uint)End.ToArgb();
-                    return numArray;
+                    colors[0] = (uint)Middle.ToArgb();
+                    colors[1] = (uint)End.ToArgb();
+                    return colors;
                 }
                 if (Count == 3)
                 {
-                    numArray[0] = (uint)Begin.ToArgb();
-                    numArray[1] = (uint)Middle.ToArgb();
-                    numArray[2] = (uint)End.ToArgb();
-                    return numArray;
+                    colors[0] = (uint)Begin.ToArgb();
+                    colors[1] = (uint)Middle.ToArgb();
+                    colors[2] = (uint)End.ToArgb();
+                    return colors;
                 }
-                numArray[0] = (uint)Begin.ToArgb();
-                numArray[1] = (uint)Between.ToArgb();
-                numArray[2] = (uint)Middle.ToArgb();
-                numArray[3] = (uint)End.ToArgb();
-                return numArray;
+                colors[0] = (uint)Begin.ToArgb();
+                colors[1] = (uint)Between.ToArgb();
+                colors[2] = (uint)Middle.ToArgb();
+                colors[3] = (uint)End.ToArgb();
+                return colors;
             }
             int mid = checked(Count / 2);
-            CreateSinusColor(numArray, 0, mid, Factor, FactorBetween, Begin, Between, Middle);
-            CreateCosinusColor(numArray, mid, checked(Count - mid), Factor, Middle, End);
-            return numArray;
+            CreateSinusColor(colors, 0, mid, Factor, FactorBetween, Begin, Between, Middle);
+            CreateCosinusColor(colors, mid, checked(Count - mid), Factor, Middle, End);
+            return colors;
         }
 
         /// <summary>
@@ -485,29 +485,29 @@ namespace EvreRa
             {
                 return new uint[0];
             }
-            uint[] numArray = new uint[Count - 1 + 1];
+            uint[] colors = new uint[Count - 1 + 1];
             if (Count < 4)
             {
                 if (Count == 1)
                 {
-                    numArray[0] = (uint)Middle.ToArgb();
-                    return numArray;
+                    colors[0] = (uint)Middle.ToArgb();
+                    return colors;
                 }
                 if (Count == 2)
                 {
-                    numArray[0] = (uint)Middle.ToArgb();
-                    numArray[1] = (uint)End.ToArgb();
-                    return numArray;
+                    colors[0] = (uint)Middle.ToArgb();
+                    colors[1] = (uint)End.ToArgb();
+                    return colors;
                 }
-                numArray[0] = (uint)Begin.ToArgb();
-                numArray[1] = (uint)Middle.ToArgb();
-                numArray[2] = (uint)End.ToArgb();
-                return numArray;
+                colors[0] = (uint)Begin.ToArgb();
+                colors[1] = (uint)Middle.ToArgb();
+                colors[2] = (uint)End.ToArgb();
+                return colors;
             }
             int mid = checked(Count / 2);
-            CreateSinusColor(numArray, 0, mid, Factor, Begin, Middle);
-            CreateCosinusColor(numArray, mid, checked(Count - mid), Factor, Middle, End);
-            return numArray;
+            CreateSinusColor(colors, 0, mid, Factor, Begin, Middle);
+            CreateCosinusColor(colors, mid, checked(Count - mid), Factor, Middle, End);
+            return colors;
         }
 
         /// <summary>
