@@ -1559,12 +1559,12 @@ namespace EvreRa
         {
             Byte* Start = (Byte*)pMem;
             Byte* End = (Byte*)(pMem + (Width - 1));
-            Byte* ptr1 = (Byte*)(pMem + (Width * Height));
+            Byte* MemEnd = (Byte*)(pMem + (Width * Height));
             // This is the byte stride of one row: Width pixels of 4 bytes each.
             Int32 Length = Width << 2;
             Int32 Left = 765;
             Int32 Right = 765;
-            if (pMem < ptr1)
+            if (pMem < MemEnd)
             {
                 do
                 {
@@ -1581,7 +1581,7 @@ namespace EvreRa
                     }
                     End = (Byte*)(Length + End);
                 }
-                while (Start < ptr1);
+                while (Start < MemEnd);
             }
             if (Width == 1)
             {
@@ -1596,21 +1596,21 @@ namespace EvreRa
         private unsafe Double GetImageWidthA(UInt32* pMem, Int32 Width, Int32 Height)
         {
             Byte* Start = (Byte*)pMem;
-            Byte* ptr1 = (Byte*)(pMem + (Width * Height));
+            Byte* MemEnd = (Byte*)(pMem + (Width * Height));
             Int32 Length = Width << 2;
             Int32 MaxValue = 765;
-            if (pMem < ptr1)
+            if (pMem < MemEnd)
             {
                 do
                 {
-                    Int32 Num2 = (Int32)((Start[0] + Start[1]) + Start[2]);
-                    if (MaxValue > Num2)
+                    Int32 Sum = (Int32)((Start[0] + Start[1]) + Start[2]);
+                    if (MaxValue > Sum)
                     {
-                        MaxValue = Num2;
+                        MaxValue = Sum;
                     }
                     Start = (Byte*)(Length + Start);
                 }
-                while (Start < ptr1);
+                while (Start < MemEnd);
             }
             return ((Double)MaxValue / 765.0);
         }
@@ -1699,8 +1699,8 @@ namespace EvreRa
         {
             _TDINFOHEADER* pInfoItem = this.pInfo + Index;
             Int32 I = 0;
-            _TDINFOHEADER* ptr1 = pInfoItem + Count;
-            if (pInfoItem < ptr1)
+            _TDINFOHEADER* pInfoEnd = pInfoItem + Count;
+            if (pInfoItem < pInfoEnd)
             {
                 do
                 {
@@ -1710,7 +1710,7 @@ namespace EvreRa
                         ++I;
                     }
                 }
-                while (++pInfoItem < ptr1);
+                while (++pInfoItem < pInfoEnd);
             }
             return I;
         }
@@ -1718,8 +1718,8 @@ namespace EvreRa
         {
             _TDINFOHEADER* pInfoItem = this.pInfo + Index;
             Int32 I = 0;
-            _TDINFOHEADER* ptr1 = pInfoItem + Count;
-            if (pInfoItem < ptr1)
+            _TDINFOHEADER* pInfoEnd = pInfoItem + Count;
+            if (pInfoItem < pInfoEnd)
             {
                 do
                 {
@@ -1729,7 +1729,7 @@ namespace EvreRa
                         ++I;
                     }
                 }
-                while (++pInfoItem < ptr1);
+                while (++pInfoItem < pInfoEnd);
             }
             return I;
         }
