@@ -10,8 +10,8 @@ namespace EvreRa
       /// <summary>
       /// Draws the leftover right column and bottom row that an image whose size is not a multiple
       /// of Mode leaves after a Mode-times reduction, plus the corner where they meet. Example: a
-      /// 101 x 50 image at x2 reduces to 50 x 25, leaving SpareCols = 1 spare column and SpareRows = 0 spare
-      /// rows, so only the right edge is drawn.
+      /// 101 x 50 image at x2 reduces to 50 x 25, leaving SpareCols = 1 spare column and
+      /// SpareRows = 0 spare rows, so only the right edge is drawn.
       /// </summary>
       protected unsafe void DrawImageCompressBorder([MarshalAs(UnmanagedType.U1)] bool Alpha, EvreRaCompressMode Mode, EvreRaImage Image)
       {
