@@ -526,20 +526,8 @@ namespace EvreRa
             }
             if (Count < 4)
             {
-                if (Count == 1)
-                {
-                    ColorArray[0] = (uint)Middle.ToArgb();
-                    return;
-                }
-                if (Count == 2)
-                {
-                    ColorArray[0] = (uint)Middle.ToArgb();
-                    ColorArray[1] = (uint)End.ToArgb();
-                    return;
-                }
-                ColorArray[0] = (uint)Begin.ToArgb();
-                ColorArray[1] = (uint)Middle.ToArgb();
-                ColorArray[2] = (uint)End.ToArgb();
+                // The same fixed colours as the array-returning overload above.
+                CreateRoundColor(Count, Factor, Begin, Middle, End).CopyTo(ColorArray, 0);
                 return;
             }
             checked
