@@ -118,15 +118,17 @@ namespace Tests
             return b;
         }
 
-        [Fact] // a block of two string tables; a German culture without its own table falls back to de-DE
+        [Fact] // a block of two string tables and two translations; a German culture without its own table falls back to de-DE
         public void VersionLanguagesFallBackToPrimaryLanguage()
         {
             Func<string, byte[]> Table = lcid => VerNode(lcid + "04b0", 0, 1, new byte[0], VerNode("FileDescription", 3, 1, System.Text.Encoding.Unicode.GetBytes(lcid.Substring(2) + "\0")));
             byte[] fixedInfo = new byte[52]; BitConverter.GetBytes(0xfeef04bdu).CopyTo(fixedInfo, 0);
-            byte[] block = VerNode("VS_VERSION_INFO", 52, 0, fixedInfo, VerNode("StringFileInfo", 0, 1, new byte[0], Table("0409"), Table("0407")));
+            byte[] block = VerNode("VS_VERSION_INFO", 52, 0, fixedInfo, VerNode("StringFileInfo", 0, 1, new byte[0], Table("0409"), Table("0407")),
+                VerNode("VarFileInfo", 0, 1, new byte[0], VerNode("Translation", 8, 0, BitConverter.GetBytes(0x04b0040704b00409L))));
             var ver = new EvreRaVersionViewer();
             Assert.True(ver.Install(Reader(block), 0, block.Length));
             Assert.Equal("07", ver.GetCurrectLanguage("de-CH").StringList[0].Value);
+            Assert.Equal(new uint[] { 0x04b00409, 0x04b00407 }, ver.VersionVarLanguageList[0].ItemList);
         }
 
         [Fact] // a viewer of a .NET file left to the finalizer unloads its domain without hanging

@@ -851,7 +851,7 @@ namespace EvreRa
 				return false;
 			if(this.MyType != VarLanguageType)
 				return false;
-			if(this.MyValueLength != VarLanguageValueLength)
+			if(this.MyValueLength % VarLanguageValueLength != 0)
 				return false;
 
 			nextoffset = ((nextoffset + this.MyLength + 3) >> 2) << 2;
