@@ -398,7 +398,7 @@ namespace EvreRa
                     {
                         spanStart = MyBeginX;
                     }
-                    if (radiusX + centerRight > MyMaxX)
+                    if (radiusX + centerRight >= MyMaxX)
                     {
                         spanEnd = MyMaxX - 1;
                     }
@@ -469,7 +469,7 @@ namespace EvreRa
                     {
                         spanStart = MyBeginX;
                     }
-                    if (radiusX + centerRight > MyMaxX)
+                    if (radiusX + centerRight >= MyMaxX)
                     {
                         spanEnd = MyMaxX - 1;
                     }
@@ -556,7 +556,7 @@ namespace EvreRa
                     {
                         spanStart = MyBeginX;
                     }
-                    if (radiusX + centerRight > MyMaxX)
+                    if (radiusX + centerRight >= MyMaxX)
                     {
                         spanEnd = MyMaxX - 1;
                     }
@@ -617,7 +617,7 @@ namespace EvreRa
                     {
                         spanStart = MyBeginX;
                     }
-                    if (spanEnd > MyMaxX)
+                    if (spanEnd >= MyMaxX)
                     {
                         spanEnd = MyMaxX - 1;
                     }
