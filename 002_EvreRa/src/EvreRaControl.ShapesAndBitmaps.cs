@@ -591,8 +591,6 @@ namespace EvreRa
 
                                     uint* pSrc = (uint*)Data.Scan0.ToPointer();
 
-                                    Bitmap.UnlockBits( Data );
-
                                     int BitmapWidth = Bitmap.Width;
 
                                     // OffsetX and OffsetY turn a destination coordinate into a bitmap
@@ -653,6 +651,8 @@ namespace EvreRa
 
                                         } while ( PixelMaxYFix > 0 );
                                     }
+
+                                    Bitmap.UnlockBits( Data );
                                 }
                             }
                         }
